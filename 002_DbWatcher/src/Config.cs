@@ -76,9 +76,9 @@ namespace DbWatcher
                 portas.Add(_portaSerialAtual);
             }
 
-            // Names are taken as three letters plus a number and sorted by that number, so COM2
-            // comes before COM10.
-            foreach (var item in portas.OrderBy(p => Convert.ToInt32(p.Substring(3))).ToList())
+            // Names are sorted by length and then by text, so COM2 comes before COM10 and names
+            // of any form, such as /dev/ttyS0, are accepted.
+            foreach (var item in portas.OrderBy(p => p.Length).ThenBy(p => p).ToList())
             {
                 comboBoxPorta.Items.Add(item);
             }

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using FirebirdSql.Data.FirebirdClient;
+using ModbusDevice;
+using UsinaLibrary;
+
+namespace Testes
+{
+    /// <summary>
+    /// One plant per test process, joined as DbWatcher joins it: a fresh LocalAppData with
+    /// Comunic.dll, the drivers and fbexport in place, the device stand-in on a socat pty pair,
+    /// the RTU link opened through Usina, and the real main window (never shown).
+    /// </summary>
+    public static class Ambiente
+    {
+        public static readonly string Token = "teste" + Process.GetCurrentProcess().Id;
+        public static Usina Usina { get; private set; }
+        public static Form Principal { get; private set; }
+        public static string Pasta { get; private set; }
+        public static string LocalAppData { get; private set; }
+        public static string Porta { get; private set; }
+
+        private static readonly TabelaRegistros _tabela = new TabelaRegistros();
+        private static Dispositivo _dispositivo;
+        private static readonly string _bin = Path.GetDirectoryName(typeof(Ambiente).Assembly.Location);
+        private static readonly string _raiz = Path.GetFullPath(Path.Combine(_bin, "..", "..", "..", "..", ".."));
+
+        public static void Prepara()
+        {
+            if (Usina != null)
+                return;
+
+            // The folder that holds LocalAppData must be writable by the Firebird server, which
+            // creates the databases under the same literal names.
+            Pasta = "/tmp/dbwatcher-testes/" + Process.GetCurrentProcess().Id;
+            Directory.CreateDirectory(Pasta);
+            Roda("chmod", "777 /tmp/dbwatcher-testes " + Pasta);
+            LocalAppData = Pasta + "/lad";
+            Environment.SetEnvironmentVariable("LocalAppData", LocalAppData);
+
+            Directory.CreateDirectory("/etc/soltenor/" + Token);
+            Roda("chown", "firebird:firebird /etc/soltenor /etc/soltenor/" + Token);
+
+            Usina = new Usina(Token, "Usina Teste");
+            Usina.InicializaUsina(new Controlador("Controlador Teste"));
+
+            var drv = LocalAppData + "\\Landevo\\drv\\";
+            File.Copy(Path.Combine(_raiz, "001_Comunic", "bin", "Debug", "net48", "Comunic.dll"), drv + "Comunic.dll", true);
+            foreach (var dll in Directory.GetFiles(_bin, "*.dll"))
+            {
+                var nome = Path.GetFileName(dll);
+                if (Array.IndexOf(new[] { "KM3P.dll", "MD02.dll", "MIC90.dll", "MIC92.dll", "TALRAVEL.dll", "Sentron.dll", "TAC90.dll", "TFC.dll" }, nome) >= 0)
+                    File.Copy(dll, drv + nome, true);
+            }
+            var fbexport = LocalAppData + "\\Landevo\\res\\fbexport";
+            File.WriteAllText(fbexport, "#!/bin/sh\nexec mono " + Path.Combine(_raiz, "stubs", "FbExport", "bin", "Debug", "net48", "FbExport.exe") + " \"$@\"\n");
+            Roda("chmod", "+x '" + fbexport + "'");
+            var caminho = Environment.GetEnvironmentVariable("PATH");
+            if (!caminho.Contains("stubs/bin"))
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(_raiz, "stubs", "bin") + ":" + caminho);
+
+            Porta = Pasta + "/COM1";
+            IniciaDispositivo();
+            ArquivoIniHelper.EscreveValor("Geral", "Baudrate", "9600");
+            ArquivoIniHelper.EscreveValor("Geral", "PortaSerial", Porta);
+            Usina.AtualizaParametrosModbus(9600, Porta);
+
+            Principal = new DbWatcher.Principal(Usina);
+        }
+
+        public static void Registros(params string[] valores)
+        {
+            lock (_tabela)
+            {
+                _tabela.Limpa();
+                foreach (var valor in valores)
+                    _tabela.Define(valor);
+            }
+        }
+
+        public static void ParaDispositivo()
+        {
+            _dispositivo?.Para();
+            _dispositivo = null;
+        }
+
+        public static void IniciaDispositivo()
+        {
+            if (_dispositivo != null)
+                return;
+            _dispositivo = new Dispositivo(_tabela);
+            _dispositivo.ServeRtu(Porta);
+        }
+
+        public static Form CriaPainel(string modelo, string alias, string nome, string id, string modbus = "RTU", string minimo = "", string maximo = "")
+        {
+            return CriaPainel(modelo, new object[] { Principal, Token, alias, modbus, nome, id, minimo, maximo });
+        }
+
+        public static Form CriaPainelNovo(string modelo, string alias)
+        {
+            return CriaPainel(modelo, new object[] { Principal, Token, alias });
+        }
+
+        private static Form CriaPainel(string modelo, object[] argumentos)
+        {
+            Prepara();
+            var driver = Usina.CarregaDriverEquipamento(LocalAppData + "\\Landevo\\drv\\" + modelo + ".dll");
+            var painel = (Form)Activator.CreateInstance(driver.GetType(modelo + ".Painel"), argumentos);
+            painel.TopLevel = false;
+            return painel;
+        }
+
+        public static object Chama(object alvo, string metodo, params object[] args)
+        {
+            return alvo.GetType().InvokeMember(metodo, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, alvo, args);
+        }
+
+        public static object Campo(object alvo, string nome)
+        {
+            return alvo.GetType().GetField(nome, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(alvo);
+        }
+
+        public static string BancoLocal(string alias)
+        {
+            return string.Format(DadosHelper.GetStringConexao("BancoEquipamentoLocal"), LocalAppData, alias);
+        }
+
+        public static string BancoNuvem(string alias)
+        {
+            return string.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), Token, alias);
+        }
+
+        public static string BancoOcorrencias
+        {
+            get { return string.Format(DadosHelper.GetStringConexao("BancoOcorrenciasLocal"), LocalAppData); }
+        }
+
+        public static List<object[]> Consulta(string banco, string sql)
+        {
+            var linhas = new List<object[]>();
+            using (var conexao = new FbConnection(banco))
+            {
+                conexao.Open();
+                using (var reader = new FbCommand(sql, conexao).ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var linha = new object[reader.FieldCount];
+                        reader.GetValues(linha);
+                        linhas.Add(linha);
+                    }
+                }
+            }
+            return linhas;
+        }
+
+        public static void Executa(string banco, string sql)
+        {
+            using (var conexao = new FbConnection(banco))
+            {
+                conexao.Open();
+                new FbCommand(sql, conexao).ExecuteNonQuery();
+            }
+        }
+
+        private static void Roda(string programa, string argumentos)
+        {
+            using (var processo = Process.Start(new ProcessStartInfo(programa, argumentos) { UseShellExecute = false }))
+            {
+                processo.WaitForExit();
+            }
+        }
+    }
+}
