@@ -127,8 +127,7 @@ namespace Comunic
 
         public bool Desconecta(string tipo)
         {
-            // Nothing in this method ever sets this to true, so the method returns false on every
-            // path. The console messages show the real outcome.
+            // True when the link is closed afterwards.
             bool desconectado = false;
             try
             {
@@ -136,13 +135,15 @@ namespace Comunic
                 if (tipo == "RTU")
                 {
                     _modbusRTU.Disconnect();
-                    if (!_modbusRTU.Connected)
+                    desconectado = !_modbusRTU.Connected;
+                    if (desconectado)
                         Console.WriteLine("RS-485 desconectado");
                 }
                 else if (tipo == "TCP")
                 {
                     _modbusTCP.Disconnect();
-                    if (!_modbusTCP.Connected)
+                    desconectado = !_modbusTCP.Connected;
+                    if (desconectado)
                         Console.WriteLine("Equipamento TCP desconectado");
                 }
             }
@@ -241,8 +242,9 @@ namespace Comunic
             try
             {
                 _modbusRTU.UnitIdentifier = id;
-                // Reads two registers but returns only the first, as a single 16-bit value.
-                leitura = _modbusRTU.ReadHoldingRegisters(reg, 2);
+                // Two registers, high word first, make one 32-bit value.
+                leitura[0] = ModbusClient.ConvertRegistersToInt(_modbusRTU.ReadHoldingRegisters(reg, 2),
+                    ModbusClient.RegisterOrder.HighLow);
             }
             catch (Exception ex)
             {
@@ -260,7 +262,8 @@ namespace Comunic
             try
             {
                 if (_modbusTCP.Available(1000))
-                    leitura = _modbusTCP.ReadHoldingRegisters(reg, 2);
+                    leitura[0] = ModbusClient.ConvertRegistersToInt(_modbusTCP.ReadHoldingRegisters(reg, 2),
+                        ModbusClient.RegisterOrder.HighLow);
             }
             catch (Exception ex)
             {
