@@ -11,7 +11,9 @@ export PATH="$raiz/stubs/bin:$PATH"
 console=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 passou=0; falhou=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
-    saida=$(xvfb-run -a -s "-screen 0 1024x768x24" mono "$console" "$dll" -parallel none -noshadow 2>&1)
+    # Output goes through a file: a stand-in left running must not hold a pipe open.
+    xvfb-run -a -s "-screen 0 1024x768x24" mono "$console" "$dll" -parallel none -noshadow > tests/saida.txt 2>&1
+    saida=$(cat tests/saida.txt)
     echo "$saida" | grep -vE "^\s+at |^\*\* \(mono|^$|gdip_bitmap"
     linha=$(echo "$saida" | grep -oE "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" | tail -1)
     if [ -z "$linha" ]; then

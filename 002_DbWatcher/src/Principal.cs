@@ -356,7 +356,9 @@ namespace DbWatcher
                                 // constructor of the driver's Painel type. AdicionaDispoisitivo
                                 // uses a three-argument constructor instead.
                                 object[] oArgs = new object[] { this, _usina.Token, a, modbus, nomeEquipamento, id, batMinima, batMaxima };
-                                var painel = (Activator.CreateInstance(type, oArgs)) as Form;
+                                // The driver form is made on the UI thread, whose message loop runs
+                                // the timers its designer enables (timerRegistro).
+                                var painel = this.Invoke(new Func<object>(() => Activator.CreateInstance(type, oArgs))) as Form;
 
                                 painel.TopLevel = false;
                                 // Find(...)[0] throws if the driver form has no painelTransparente

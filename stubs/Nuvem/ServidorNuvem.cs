@@ -11,7 +11,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Web;
 
 namespace Nuvem
 {
@@ -68,7 +67,7 @@ namespace Nuvem
         {
             var caminho = contexto.Request.Url.AbsolutePath.Trim('/');
             var dados = contexto.Request.HttpMethod == "POST"
-                ? HttpUtility.ParseQueryString(new StreamReader(contexto.Request.InputStream).ReadToEnd())
+                ? LeFormulario(new StreamReader(contexto.Request.InputStream).ReadToEnd())
                 : contexto.Request.QueryString;
             var token = dados["token"] ?? "";
             var usina = File.ReadAllLines(_arquivoUsinas).Select(l => l.Split(';'))
@@ -129,6 +128,22 @@ namespace Nuvem
                     Escreve(contexto, 404, "Caminho desconhecido");
                     break;
             }
+        }
+
+        private static NameValueCollection LeFormulario(string corpo)
+        {
+            var dados = new NameValueCollection();
+            foreach (var par in corpo.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var partes = par.Split(new[] { '=' }, 2);
+                dados[Decodifica(partes[0])] = partes.Length > 1 ? Decodifica(partes[1]) : "";
+            }
+            return dados;
+        }
+
+        private static string Decodifica(string texto)
+        {
+            return Uri.UnescapeDataString(texto.Replace('+', ' '));
         }
 
         private static void Escreve(HttpListenerContext contexto, int status, string texto)

@@ -65,6 +65,8 @@ namespace Testes
 
             Porta = Pasta + "/COM1";
             IniciaDispositivo();
+            AppDomain.CurrentDomain.DomainUnload += delegate { ParaDispositivo(); };
+            AppDomain.CurrentDomain.ProcessExit += delegate { ParaDispositivo(); };
             ArquivoIniHelper.EscreveValor("Geral", "Baudrate", "9600");
             ArquivoIniHelper.EscreveValor("Geral", "PortaSerial", Porta);
             Usina.AtualizaParametrosModbus(9600, Porta);

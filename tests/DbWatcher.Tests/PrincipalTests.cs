@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+using System.Windows.Forms;
+using Testes;
+using UsinaLibrary;
+using Xunit;
+
+namespace DbWatcher.Tests
+{
+    public class PrincipalTests
+    {
+        public PrincipalTests()
+        {
+            NuvemTests.Garante();
+        }
+
+        private static string Texto(object form, string controle)
+        {
+            return ((Control)Ambiente.Campo(form, controle)).Text;
+        }
+
+        [Fact]
+        public void Load_MostraUsinaControladorNuvemEPosicaoGuardada()
+        {
+            ArquivoIniHelper.EscreveValor("Geral", "X", "30");
+            ArquivoIniHelper.EscreveValor("Geral", "Y", "40");
+            var principal = new Principal(Ambiente.Usina);
+            Ambiente.Chama(principal, "Principal_Load", principal, EventArgs.Empty);
+
+            Assert.Equal("Usina Teste", Texto(principal, "labelUsina"));
+            Assert.Equal("Controlador Teste", Texto(principal, "labelControlador"));
+            Assert.Equal("Conectado", Texto(principal, "labelNuvem"));
+            Assert.Equal(new Point(30, 40), principal.Location);
+            Assert.True(((Control)Ambiente.Campo(principal, "buttonBackup")).Enabled);
+
+            principal.Location = new Point(50, 60);
+            Ambiente.Chama(principal, "Principal_FormClosing", principal, null);
+            Assert.Equal("50", ArquivoIniHelper.LeValor("Geral", "X", ""));
+            Assert.Equal("60", ArquivoIniHelper.LeValor("Geral", "Y", ""));
+        }
+
+        [Fact]
+        public void Load_SemAutenticacao()
+        {
+            var principal = new Principal(new Usina(null, null));
+            Ambiente.Chama(principal, "Principal_Load", principal, EventArgs.Empty);
+
+            Assert.Equal("Não autenticado", Texto(principal, "labelUsina"));
+            Assert.Equal("-", Texto(principal, "labelControlador"));
+            Assert.False(((Control)Ambiente.Campo(principal, "buttonBackup")).Enabled);
+        }
+
+        [Fact]
+        public void Config_GravaOIniEReabreOLinkRTU()
+        {
+            var config = new Config(Ambiente.Usina);
+            Ambiente.Chama(config, "Configuração_Load", config, EventArgs.Empty);
+            var portas = (ComboBox)Ambiente.Campo(config, "comboBoxPorta");
+            Assert.Contains(Ambiente.Porta, portas.Items.Cast<object>());
+
+            ((ComboBox)Ambiente.Campo(config, "comboBoxBaudrate")).SelectedItem = "19200";
+            ((TextBox)Ambiente.Campo(config, "textBoxDemanda")).Text = "500";
+            Ambiente.Chama(config, "buttonConfirma_Click", config, EventArgs.Empty);
+
+            Assert.Equal("19200", ArquivoIniHelper.LeValor("Geral", "Baudrate", ""));
+            Assert.Equal(Ambiente.Porta, ArquivoIniHelper.LeValor("Geral", "PortaSerial", ""));
+            Assert.Equal("500", ArquivoIniHelper.LeValor("Geral", "Demanda", ""));
+            Assert.True(config.IsDisposed);
+        }
+
+        [Fact]
+        public void Slots_UmSlotVazioAMaisEPaginacao()
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                ArquivoIniHelper.EscreveValor("Z_" + i, "Modelo", "Nenhum");
+                ArquivoIniHelper.EscreveValor("Z_" + i, "Slot", i.ToString());
+            }
+            try
+            {
+                var principal = new Principal(Ambiente.Usina);
+                var handle = principal.Handle;
+                Ambiente.Chama(principal, "Principal_Load", principal, EventArgs.Empty);
+                Ambiente.Chama(principal, "InicializaEquipamentos");
+
+                Assert.Equal(5, ((Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis")).Count);
+                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                Assert.Equal(5, Ambiente.Campo(principal, "_tela"));
+                Ambiente.Chama(principal, "buttonAnterior_Click", principal, EventArgs.Empty);
+                Assert.Equal(4, Ambiente.Campo(principal, "_tela"));
+            }
+            finally
+            {
+                for (int i = 0; i < 4; i++)
+                    ArquivoIniHelper.DeletaSecao("Z_" + i);
+            }
+        }
+    }
+}
