@@ -6,7 +6,7 @@
 set -e
 raiz="$(cd "$(dirname "$0")" && pwd)"
 run="$raiz/run"
-token=usina1
+token=DEMO
 bin=bin/Debug/net48
 
 command -v mono >/dev/null && command -v socat >/dev/null && command -v Xvfb >/dev/null || {

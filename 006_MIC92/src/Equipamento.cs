@@ -206,7 +206,7 @@ namespace MIC92
         {
             FbConnectionStringBuilder sb = new FbConnectionStringBuilder();
 
-            sb.DataSource = "nuvem.example";
+            sb.DataSource = "db.nuvem.example";
             sb.UserID = "USUARIO_NUVEM";
             sb.Password = "SENHA_NUVEM";
             sb.Database = "/etc/soltenor/" + _token + "/" + Alias + ".fdb";
@@ -731,7 +731,7 @@ namespace MIC92
                                 // the half-open range from inicio up to but not including fim. A
                                 // reading exactly at fim goes in the next window, whose start is
                                 // found again from the cloud's newest Data.
-                                process.StartInfo.Arguments = string.Format(@"/C {0} -S -V {1} -D {2}\Landevo\db\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R"
+                                process.StartInfo.Arguments = string.Format(@"/C {0} -S -V {1} -D {2}\Landevo\db\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R"
                                 , fbExportPath, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicio, fim, fbExportPath, Alias, _token, Alias);                      
                                 process.StartInfo.CreateNoWindow = true;
                                 process.StartInfo.UseShellExecute = false;

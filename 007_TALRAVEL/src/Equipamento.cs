@@ -101,7 +101,7 @@ namespace TALRAVEL
         {
             try
             {
-                string caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + @"\Pandhora\drv\Comunic.dll";
+                string caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
                 // With no driver file, _modbus stays null and any later read throws.
                 if (File.Exists(caminhoDriver))
                 {
@@ -188,7 +188,7 @@ namespace TALRAVEL
                 conexaoBancoLocalStringBuilder.DataSource = "localhost";
                 conexaoBancoLocalStringBuilder.UserID = "SYSDBA";
                 conexaoBancoLocalStringBuilder.Password = "masterkey";
-                conexaoBancoLocalStringBuilder.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Pandhora\db\" + Alias + ".fdb";
+                conexaoBancoLocalStringBuilder.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
                 conexaoBancoLocalStringBuilder.ServerType = FbServerType.Default;
                 if (!File.Exists(conexaoBancoLocalStringBuilder.Database))
                     FbConnection.CreateDatabase(conexaoBancoLocalStringBuilder.ToString(), 4096, true, false);
@@ -212,9 +212,9 @@ namespace TALRAVEL
             try
             {
                 FbConnectionStringBuilder conexaoBancoNuvemStringBuilder = new FbConnectionStringBuilder();
-                conexaoBancoNuvemStringBuilder.DataSource = "banco-nuvem.example";
-                conexaoBancoNuvemStringBuilder.UserID = "soltenor";
-                conexaoBancoNuvemStringBuilder.Password = "<senha-nuvem>";
+                conexaoBancoNuvemStringBuilder.DataSource = "db.nuvem.example";
+                conexaoBancoNuvemStringBuilder.UserID = "USUARIO_NUVEM";
+                conexaoBancoNuvemStringBuilder.Password = "SENHA_NUVEM";
                 conexaoBancoNuvemStringBuilder.Database = "/etc/soltenor/" + _token + "/" + Alias + ".fdb";
                 conexaoBancoNuvemStringBuilder.ServerType = FbServerType.Default;
                 // Called without an existence check. With overwrite false an existing remote file
@@ -423,6 +423,13 @@ namespace TALRAVEL
                 return true;
             }
             return false;
+        }
+
+        private bool FalhaLeitura(int? valor)
+        {
+            // LeInt32 signals a failed read with int.MinValue, so that value is passed on as the
+            // float sentinel.
+            return FalhaLeitura(valor == int.MinValue ? float.MinValue : (float?)valor);
         }
 
         public bool LeEquipamento()
@@ -818,13 +825,13 @@ namespace TALRAVEL
                                 // and later calls catch up day by day.
                                 dataTemp = dataTemp.AddDays(1);
                                 long finalPeriodo = Convert.ToInt64(dataTemp.ToString("yyyyMMddHHmmssfff"));
-                                string fbexportLocal = Environment.GetEnvironmentVariable("LocalAppData") + @"\Pandhora\res\fbexport";
+                                string fbexportLocal = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\res\fbexport";
                                 Process processo = new Process();
                                 // The export and import are joined with a pipe, which only a shell
                                 // interprets. That is why this goes through cmd /C with
                                 // UseShellExecute false.
                                 processo.StartInfo.FileName = "cmd.exe";
-                                processo.StartInfo.Arguments = String.Format(@"/C {0} -S -V {1} -D {2}\Pandhora\db\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H banco-nuvem.example -U soltenor -P <senha-nuvem> -F - -R", fbexportLocal, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioPeriodo, finalPeriodo, fbexportLocal, Alias, _token, Alias);
+                                processo.StartInfo.Arguments = String.Format(@"/C {0} -S -V {1} -D {2}\Landevo\db\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R", fbexportLocal, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioPeriodo, finalPeriodo, fbexportLocal, Alias, _token, Alias);
                                 processo.StartInfo.CreateNoWindow = true;
                                 processo.StartInfo.UseShellExecute = false;
                                 processo.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Testes;
+using UsinaLibrary;
+using Xunit;
+
+namespace MIC90.Tests
+{
+    public class MIC90Tests
+    {
+        static readonly string[] Valores = { "1=f:5.3", "3=f:1234.5", "9=i32:1200", "11=f:35.5", "13=256", "25=10020" };
+
+        static Form Painel(string alias, string id)
+        {
+            Ambiente.Prepara();
+            Ambiente.Registros(Valores);
+            var painel = Ambiente.CriaPainel("MIC90", alias, "Balança " + id, id);
+            var handle = painel.Handle; // AtualizaDisplay runs through Invoke
+            return painel;
+        }
+
+        /// <summary>Starts the stand-in again and polls until Comunic's 5 s timer has reopened the
+        /// link, as the program's offline retry does.</summary>
+        static void Reinicia(Form painel)
+        {
+            Ambiente.IniciaDispositivo();
+            for (var fim = DateTime.Now.AddSeconds(20); DateTime.Now < fim && !(bool)Ambiente.Chama(painel, "LeEquipamento"); )
+                System.Threading.Thread.Sleep(500);
+        }
+
+        static string[] Textos(Form painel) =>
+            new[] { "labelCima", "labelBaixo" }.Select(l => ((Label)Ambiente.Campo(painel, l)).Text).ToArray();
+
+        static int Conta(string alias, int codigo) => Convert.ToInt32(Ambiente.Consulta(Ambiente.BancoOcorrencias,
+            $"SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = '{alias}' AND Ocorrencia = {codigo}")[0][0]);
+
+        [Fact]
+        public void LeEquipamento_MostraAsDuasTelasESegueOsValores_DesconectadoSemResposta()
+        {
+            var painel = Painel("MIC90_1", "21");
+            Assert.Equal(true, Ambiente.Chama(painel, "LeEquipamento"));
+            Assert.Equal(new[] { "Prd >    5,3 t/h", "Par >  1234,5 ton" }, Textos(painel));
+            Ambiente.Chama(painel, "buttonMenu_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { "   Totalizador  ", "1235,5 t" }, Textos(painel));
+            Ambiente.Chama(painel, "buttonMenu_Click", null, EventArgs.Empty);
+
+            // From 100 t/h the rate loses its decimal; the partial keeps it at every size.
+            Ambiente.Registros(Valores.Concat(new[] { "1=f:150.6", "3=f:42" }).ToArray());
+            Ambiente.Chama(painel, "LeEquipamento");
+            Assert.Equal(new[] { "Prd >   151, t/h", "Par >   42,0 ton" }, Textos(painel));
+
+            Ambiente.ParaDispositivo();
+            try
+            {
+                Assert.Equal(false, Ambiente.Chama(painel, "LeEquipamento"));
+                Assert.Equal(new[] { "  DESCONECTADO  ", "" }, Textos(painel));
+            }
+            finally { Reinicia(painel); }
+        }
+
+        [Fact]
+        public void GravaRegistro_GravaALeituraSoQuandoConectado()
+        {
+            var painel = Painel("MIC90_2", "22");
+            Ambiente.Chama(painel, "LeEquipamento");
+            Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+            Ambiente.ParaDispositivo();
+            try
+            {
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+            }
+            finally { Reinicia(painel); }
+            var linha = Assert.Single(Ambiente.Consulta(Ambiente.BancoLocal("MIC90_2"),
+                "SELECT Produzido, Parcial, Totalizador FROM MIC90_2"));
+            Assert.Equal(new[] { 5.3f, 1234.5f, 1235.5f }, linha.Select(v => (float)Convert.ToDouble(v)));
+        }
+
+        [Fact]
+        public void GravaOcorrencias_CodigoDoRegistro25Ate30Vezes_10086UmaVezPorCiclo()
+        {
+            var painel = Painel("MIC90_3", "23");
+            Ambiente.Executa(Ambiente.BancoOcorrencias, "DELETE FROM Ocorrencias");
+            for (int i = 0; i < 31; i++)
+            {
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "GravaOcorrencias");
+            }
+            Assert.Equal(30, Conta("MIC90_3", 10020));
+
+            // 10000 is no fault code, and a cycle without 10020 starts its count again.
+            Ambiente.Registros(Valores.Concat(new[] { "25=10000" }).ToArray());
+            Ambiente.Chama(painel, "LeEquipamento");
+            Ambiente.Chama(painel, "GravaOcorrencias");
+            Ambiente.Registros(Valores);
+            Ambiente.Chama(painel, "LeEquipamento");
+            Ambiente.Chama(painel, "GravaOcorrencias");
+            Assert.Equal(31, Conta("MIC90_3", 10020));
+            Assert.Equal(0, Conta("MIC90_3", 10000));
+
+            Ambiente.ParaDispositivo();
+            try
+            {
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "GravaOcorrencias");
+            }
+            finally { Reinicia(painel); }
+            Assert.Equal(1, Conta("MIC90_3", 10086));
+        }
+
+        [Fact]
+        public void UpaRegistros_CopiaAsLeiturasLocaisParaANuvem()
+        {
+            var painel = Painel("MIC90_4", "24");
+            Ambiente.Chama(painel, "LeEquipamento");
+            Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+            Ambiente.Chama(painel, "UpaRegistros");
+            const string sql = "SELECT Data, Produzido, Parcial, Totalizador FROM MIC90_4 WHERE Data > '19900101000000000' ORDER BY Data";
+            var local = Ambiente.Consulta(Ambiente.BancoLocal("MIC90_4"), sql);
+            Assert.Single(local);
+            Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("MIC90_4"), sql));
+        }
+
+        /// <summary>Runs the driver's Config as Principal does, types nome and id and presses
+        /// Confirmar; returns the text of the message box shown, or null.</summary>
+        static string Configura(Form painel, string alias, string nome, string id, out bool configurado)
+        {
+            var tipo = painel.GetType().Assembly.GetType("MIC90.Config");
+            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
+            string mensagem = null;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    mensagem = (string)Ambiente.Campo(f, "msgbox_text");
+                    f.Close();
+                }
+            };
+            config.Shown += (s, e) => config.BeginInvoke((MethodInvoker)delegate
+            {
+                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
+                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
+                timer.Start();
+                ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
+                timer.Stop();
+                if (!config.IsDisposed) config.Close();
+            });
+            config.ShowDialog();
+            configurado = (bool)tipo.GetMethod("Configurado").Invoke(config, null);
+            return mensagem;
+        }
+
+        [Fact]
+        public void Config_GravaOIniEditaERecusaCamposVaziosIdRepetidoEForaDaFaixa()
+        {
+            Ambiente.Prepara();
+            var painel = Ambiente.CriaPainelNovo("MIC90", "MIC90_5");
+            Assert.Null(Configura(painel, "MIC90_5", "Balança 5", "25", out bool configurado));
+            Assert.True(configurado);
+            Assert.Equal(new[] { "MIC90", "Dosagem", "Balança 5", "25" },
+                new[] { "Modelo", "Tipo", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("MIC90_5", c, "")));
+
+            Assert.Null(Configura(painel, "MIC90_5", "Balança nova", "25", out configurado));
+            Assert.Equal("Balança nova", ArquivoIniHelper.LeValor("MIC90_5", "Nome", ""));
+
+            var outro = Ambiente.CriaPainelNovo("MIC90", "MIC90_6");
+            Assert.Contains("campos requeridos", Configura(outro, "MIC90_6", "", "26", out configurado));
+            Assert.Contains("Id inserido", Configura(outro, "MIC90_6", "Outra", "25", out configurado));
+            Assert.Contains("entre 1 e 247", Configura(outro, "MIC90_6", "Outra", "248", out configurado));
+            Assert.False(configurado);
+            Assert.Equal("", ArquivoIniHelper.LeValor("MIC90_6", "Nome", ""));
+        }
+    }
+}
