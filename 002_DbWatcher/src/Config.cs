@@ -189,12 +189,12 @@ namespace DbWatcher
                 return;
             }
 
-            Dispose();
+            Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -110,12 +110,12 @@ namespace DbWatcher
             // dialog closes.
             _principal.AdicionaDispoisitivo(driver, _slot);
 
-            this.Dispose();
+            this.Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            this.Dispose();
+            this.Close();
         }
     }
 }

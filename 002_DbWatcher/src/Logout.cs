@@ -6,7 +6,7 @@ namespace DbWatcher
     using System.Windows.Forms;
 
     /// <summary>
-    /// Asks the user to confirm closing. Sim ends the whole application; Cancelar only disposes
+    /// Asks the user to confirm closing. Sim ends the whole application; Cancelar only closes
     /// this dialog.
     /// </summary>
     public class Logout : Form
@@ -84,7 +84,7 @@ namespace DbWatcher
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

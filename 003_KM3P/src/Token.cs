@@ -78,12 +78,12 @@ namespace KM3P
         {
             string token = textBoxToken.Text;
             _painel.ExcluiEquipamento(token);
-            this.Dispose();
+            this.Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            this.Dispose();
+            this.Close();
         }
     }
 }

@@ -63,6 +63,7 @@ namespace MD02
             this.buttonTemperatura.Size = new System.Drawing.Size(6, 18);
             this.buttonTemperatura.TabIndex = 0;
             this.buttonTemperatura.TabStop = false;
+            this.buttonTemperatura.Click += new System.EventHandler(this.buttonTemperatura_Click);
             // 
             // buttonUmidade
             // 
@@ -74,6 +75,7 @@ namespace MD02
             this.buttonUmidade.Size = new System.Drawing.Size(10, 18);
             this.buttonUmidade.TabIndex = 1;
             this.buttonUmidade.TabStop = false;
+            this.buttonUmidade.Click += new System.EventHandler(this.buttonUmidade_Click);
             // 
             // labelTemperatura
             // 

@@ -93,13 +93,13 @@ namespace MD02
             // any check here.
             _painel.ExcluiEquipamento(token);
             // The dialog closes whatever the outcome of the removal.
-            Dispose();
+            Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
             // Escape also lands here, since this button is the form's CancelButton.
-            Dispose();
+            Close();
         }
     }
 }

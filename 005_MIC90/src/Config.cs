@@ -157,7 +157,7 @@ namespace MIC90
                     string IdAlias = ArquivoIniHelper.LeValor(_alias, "Id", "");
                     _painel.AtualizaParametros(NomeAlias, IdAlias);
                     _configurado = true;
-                    Dispose();
+                    Close();
                 }
                 else
                 {
@@ -177,7 +177,7 @@ namespace MIC90
         private void buttonCancela_Click(object sender, EventArgs e)
         {
             _configurado = false;
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -74,12 +74,12 @@ namespace MIC90
         {
             string token = textBoxToken.Text;
             _painel.ExcluiEquipamento(token);
-            Dispose();
+            Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            Dispose();
+            Close();
         }
     }
 }

@@ -76,12 +76,12 @@ namespace MIC92
             {
                 _painel.ExcluiEquipamento(string.Empty);
             }
-            Dispose();
+            Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

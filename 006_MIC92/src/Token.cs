@@ -80,12 +80,12 @@ namespace MIC92
             // forwarded, and the dialog closes regardless.
             _painel.ExcluiEquipamento(tokenDigitado);
 
-            Dispose();
+            Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

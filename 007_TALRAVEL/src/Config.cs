@@ -158,7 +158,7 @@ namespace TALRAVEL
                     string IdAlias = ArquivoIniHelper.LeValor(_alias, "Id", "");
                     _painel.AtualizaParametros(NomeAlias, IdAlias);
                     _configurado = true;
-                    Dispose();
+                    Close();
                 }
                 else
                 {
@@ -178,7 +178,7 @@ namespace TALRAVEL
         private void buttonCancela_Click(object sender, EventArgs e)
         {
             _configurado = false;
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -82,13 +82,13 @@ namespace TALRAVEL
             _painel.ExcluiEquipamento(token);
             // The dialog closes whatever the principal does with the token. The Enter key also
             // reaches this handler through AcceptButton.
-            Dispose();
+            Close();
         }
 
         private void buttonCancela_Click(object sender, EventArgs e)
         {
             // Escape also reaches this handler through CancelButton.
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -312,7 +312,7 @@ namespace Sentron
                     string IdAlias = ArquivoIniHelper.LeValor(_alias, "Id", "");
                     _painel.AtualizaParametros(ModbusAlias, NomeAlias, IdAlias);
                     _configurado = true;
-                    Dispose();
+                    Close();
                 }
                 else
                 {
@@ -332,7 +332,7 @@ namespace Sentron
         private void buttonCancela_Click(object sender, EventArgs e)
         {
             _configurado = false;
-            Dispose();
+            Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -299,9 +299,9 @@ namespace Sentron
             {
                 FbConnectionStringBuilder strConn = new FbConnectionStringBuilder();
 
-                strConn.DataSource = "banco.example";
-                strConn.UserID = "soltenor";
-                strConn.Password = "PASSWORD_PLACEHOLDER";
+                strConn.DataSource = "db.nuvem.example";
+                strConn.UserID = "USUARIO_NUVEM";
+                strConn.Password = "SENHA_NUVEM";
                 strConn.Database = "/etc/soltenor/" + _token + "/" + Alias + ".fdb";
                 strConn.ServerType = FbServerType.Default;
 
@@ -1888,7 +1888,7 @@ namespace Sentron
                                     // pipe between them. The quoted WHERE compares strings, which
                                     // order correctly only because every Data value has the same
                                     // width.
-                                    processo.StartInfo.Arguments = $"/C {fbprg} -S -V {Alias} -D {Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{data_inicio}' AND Data < '{data_fim}'\" -F - | {fbprg} -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H banco.example -U soltenor -P PASSWORD_PLACEHOLDER -F - -R";
+                                    processo.StartInfo.Arguments = $"/C {fbprg} -S -V {Alias} -D {Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{data_inicio}' AND Data < '{data_fim}'\" -F - | {fbprg} -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R";
                                     processo.StartInfo.CreateNoWindow = true;
                                     processo.StartInfo.UseShellExecute = false;
                                     processo.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -210,9 +210,9 @@ namespace TAC90
             try
             {
                 var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "cloud-db.example";
-                builder2.UserID = "clouduser";
-                builder2.Password = "CLOUD_DB_PASSWORD";
+                builder2.DataSource = "db.nuvem.example";
+                builder2.UserID = "USUARIO_NUVEM";
+                builder2.Password = "SENHA_NUVEM";
                 builder2.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
                 builder2.ServerType = FbServerType.Default;
 
@@ -760,7 +760,7 @@ namespace TAC90
                                     // The export of the local window is piped straight into the
                                     // import on the cloud server inside one cmd process, so no
                                     // intermediate file is written.
-                                    pExpImp.StartInfo.Arguments = string.Format("/C {0} -S -V {1} -D {2}\\Landevo\\db\\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{4}' AND Data < '{5}'\" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H cloud-db.example -U clouduser -P CLOUD_DB_PASSWORD -F - -R", fbexport, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioUpaLocal, fimUpaLocal, fbexport, Alias, _token, Alias);
+                                    pExpImp.StartInfo.Arguments = string.Format("/C {0} -S -V {1} -D {2}\\Landevo\\db\\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{4}' AND Data < '{5}'\" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R", fbexport, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioUpaLocal, fimUpaLocal, fbexport, Alias, _token, Alias);
                                     pExpImp.StartInfo.CreateNoWindow = true;
                                     pExpImp.StartInfo.UseShellExecute = false;
                                     pExpImp.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -56,7 +56,7 @@ namespace DbWatcher.Tests
         public void Config_GravaOIniEReabreOLinkRTU()
         {
             var config = new Config(Ambiente.Usina);
-            Ambiente.Chama(config, "Configuração_Load", config, EventArgs.Empty);
+            config.Show();
             var portas = (ComboBox)Ambiente.Campo(config, "comboBoxPorta");
             Assert.Contains(Ambiente.Porta, portas.Items.Cast<object>());
 

@@ -1,0 +1,681 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Data;
+using System.Diagnostics;
+using System.Globalization;
+using FirebirdSql.Data.FirebirdClient;
+
+namespace KM3P
+{
+    /// <summary>
+    /// One Modbus controller. It reads four registers, stores readings and faults in local
+    /// Firebird databases and mirrors readings to a cloud database per token and Alias.
+    /// </summary>
+    public class Equipamento
+    {
+        private Painel _painel;
+        private string _token;
+        private object[] _modbus;
+        private bool _conectadoModbus;
+        private bool _conectadoSensor;
+        private List<int> _listaOcorrencias = new List<int>();
+        private Dictionary<int, int> _ocorrenciasRecorrentes = new Dictionary<int, int>();
+
+        public string Alias {get;}
+        public string Nome {get; set;}
+        public byte Id {get; set;}
+        public string Minimo {get; set;}
+        public string Maximo {get; set;}
+        public int? Endereco1 {get; set;}
+        public int? Endereco5 {get; set;}
+        public int? Endereco10 {get; set;}
+        public int? Endereco11 {get; set;}
+        
+        public Equipamento(Painel painel, string token, string alias)
+        {
+            _painel = painel;
+            _token = token;
+            
+            Alias = alias;
+            
+            InicializaEquipamento();
+        }
+        
+        public Equipamento(Painel painel, string token, string alias, string modbus, string nome, string id, string minimo, string maximo)
+        {
+            _painel = painel;
+            _token = token;
+            
+            Alias = alias;
+            Nome = nome;
+            // Convert.ToByte throws on non-numeric text or values above 255. A null string gives
+            // 0.
+            Id = Convert.ToByte(id);
+            Minimo = minimo;
+            Maximo = maximo;
+
+            InicializaEquipamento();
+        }
+        
+        /// <summary>
+        /// Loads the Modbus driver by reflection. _modbus[0] holds the Type and _modbus[1] the
+        /// instance. _modbus stays null when the file is absent or loading throws.
+        /// </summary>
+        private void InicializaEquipamento()
+        {
+            try
+            {
+                var caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\drv\\" + "Comunic.dll";
+                
+                if (File.Exists(caminhoDriver))
+                {
+                    var assemblyModbus = Assembly.LoadFrom(caminhoDriver).GetType("Comunic.Modbus");
+                    object modbus = Activator.CreateInstance(assemblyModbus);
+                    _modbus = (new object[] { assemblyModbus, modbus });
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);    
+            }
+        }
+
+        /// <summary>
+        /// Alias is concatenated into table names, file names and command lines. It must start with
+        /// a letter followed by letters, digits, _ or $. Null and empty are rejected.
+        /// </summary>
+        private bool AliasValido()
+        {
+            return !string.IsNullOrEmpty(Alias) && Regex.IsMatch(Alias, "^[A-Za-z][A-Za-z0-9_$]*$");
+        }
+        
+        private FbConnection AbreConexaoBancoLocal()
+        {
+            if (!AliasValido())
+            {
+                return null;
+            }
+
+            var conexaoBancoLocal = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoLocal"), Environment.GetEnvironmentVariable("LocalAppData"), Alias));
+
+            try
+            {
+                conexaoBancoLocal.Open();
+
+                using (var cmd = new FbCommand(
+                    "SELECT 1 FROM RDB$RELATIONS " +
+                    "WHERE RDB$RELATION_NAME = @nome", conexaoBancoLocal))
+                {
+                    cmd.Parameters.AddWithValue("nome", Alias);
+
+                    var reader = cmd.ExecuteReader();
+
+                    // No row in RDB$RELATIONS means the table is missing, so it is created. If
+                    // creation fails the connection is discarded and null is returned.
+                    if (!reader.Read() && !CriaTabelaBancoLocal(conexaoBancoLocal))
+                    {
+                        conexaoBancoLocal = null;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                // Any failure to open or query, such as a missing database file, falls back to
+                // creating the database and table.
+                conexaoBancoLocal = CriaBancoLocal();
+                Console.WriteLine(e.Message);
+            }
+
+            return conexaoBancoLocal;
+        }
+
+        private FbConnection AbreConexaoBancoNuvem()
+        {
+            if (!AliasValido())
+            {
+                return null;
+            }
+
+            var conexaoBancoNuvem = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
+            
+            if (_token != null)
+            {
+                try
+                {
+                    conexaoBancoNuvem.Open();
+
+                    using (var cmd = new FbCommand(
+                        "SELECT 1 FROM RDB$RELATIONS " +
+                        "WHERE RDB$RELATION_NAME = @nome", conexaoBancoNuvem))
+                    {
+                        cmd.Parameters.AddWithValue("nome", Alias);
+
+                        var reader = cmd.ExecuteReader();
+
+                        if (!reader.Read() && !CriaTabelaBancoNuvem(conexaoBancoNuvem))
+                        {
+                            conexaoBancoNuvem = null;
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    conexaoBancoNuvem = CriaBancoNuvem();
+                    Console.WriteLine(e.Message);
+                }
+            }
+
+            return conexaoBancoNuvem;
+        }
+
+        private FbConnection CriaBancoLocal()
+        {
+            var conexaoBancoLocal = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoLocal"), Environment.GetEnvironmentVariable("LocalAppData"), Alias));
+
+            try
+            {
+                var fbConnection = new FbConnectionStringBuilder();
+                
+                fbConnection.DataSource = "localhost";
+                fbConnection.UserID = "SYSDBA";
+                fbConnection.Password = "masterkey";
+                fbConnection.Database = Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\db\\" + Alias + ".fdb";
+                fbConnection.ServerType = FbServerType.Default;
+
+                // CreateDatabase is called with page size 4096, forced writes and no overwrite.
+                // The existence check avoids the exception it raises for an existing file.
+                if (!File.Exists(fbConnection.Database))
+                {
+                    FbConnection.CreateDatabase(fbConnection.ToString(), 4096, true, false);
+                }
+
+                conexaoBancoLocal.Open();
+
+                return CriaTabelaBancoLocal(conexaoBancoLocal) ? conexaoBancoLocal : null;
+            }
+            catch (Exception e)
+            {
+                if (conexaoBancoLocal.State == ConnectionState.Open)
+                {
+                    conexaoBancoLocal.Dispose();
+                }
+            
+                Console.WriteLine(e.Message);
+                return null;
+            }
+        }
+
+        private FbConnection CriaBancoNuvem()
+        {
+            var conexaoBancoNuvem = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
+
+            try
+            {
+                var fbConnection = new FbConnectionStringBuilder();
+                
+                fbConnection.DataSource = "db.nuvem.example";
+                fbConnection.UserID = "USUARIO_NUVEM";
+                fbConnection.Password = "SENHA_NUVEM";
+                fbConnection.Database = "/etc/soltenor/" + _token + "/" + Alias + ".fdb";
+                fbConnection.ServerType = FbServerType.Default;
+
+                // No existence check here, so an existing cloud file makes CreateDatabase throw
+                // and the method return null.
+                FbConnection.CreateDatabase(fbConnection.ToString(), 4096, true, false);
+
+                conexaoBancoNuvem.Open();
+
+                return CriaTabelaBancoNuvem(conexaoBancoNuvem) ? conexaoBancoNuvem : null;
+            }
+            catch (Exception e)
+            {
+                if (conexaoBancoNuvem.State == ConnectionState.Open)
+                {
+                    conexaoBancoNuvem.Dispose();
+                }
+            
+                Console.WriteLine(e.Message);
+                return null;
+            }
+        }
+
+        private bool CriaTabelaBancoLocal(FbConnection conexaoBancoLocal)
+        {
+            using (var t = conexaoBancoLocal.BeginTransaction())
+            {
+                // Schema shared with the cloud table. Data is a varchar primary key holding the
+                // 17-digit timestamp.
+                using (var cmd = new FbCommand(
+                    "CREATE TABLE " + Alias + "(Data varchar(25) not null primary key, Valor1 integer not null, Valor2 integer not null)", conexaoBancoLocal, t))
+                {
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                        t.Commit();
+                        return true;
+                    }
+                    catch (Exception e)
+                    {
+                        t.Rollback();
+                        Console.WriteLine(e.Message);
+                        return false;
+                    }
+                }
+            }
+        }
+
+        private bool CriaTabelaBancoNuvem(FbConnection conexaoBancoNuvem)
+        {
+            using (var t = conexaoBancoNuvem.BeginTransaction())
+            {
+                using (var cmd = new FbCommand(
+                    "CREATE TABLE " + Alias + "(Data varchar(25) not null primary key, Valor1 integer not null, Valor2 integer not null)", conexaoBancoNuvem, t))
+                {
+                    // A failed CREATE TABLE, for example because the table already exists, is only
+                    // logged. The seed insert still runs, and its outcome alone decides the return
+                    // value.
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                        t.Commit();
+                    }
+                    catch (Exception e)
+                    {
+                        t.Rollback();
+                        Console.WriteLine(e.Message);
+                    }
+                }
+            }
+
+            using (var t = conexaoBancoNuvem.BeginTransaction())
+            {
+                using (var cmd = new FbCommand(
+                    "INSERT INTO " + Alias + "(Data, Valor1, Valor2) VALUES(@data, @valor1, @valor2)", conexaoBancoNuvem, t))
+                {
+                    try
+                    {
+                        // Seed row so the cloud table is never empty. UpaRegistros reads the first
+                        // row without checking Read, and its DELETE excludes exactly this Data
+                        // value so the seed survives trimming.
+                        string dateTime = "19900101000000000";
+                        
+                        cmd.Parameters.AddWithValue("data", FbDbType.VarChar).Value = dateTime;
+                        cmd.Parameters.AddWithValue("valor1", FbDbType.Integer).Value = 0;
+                        cmd.Parameters.AddWithValue("valor2", FbDbType.Integer).Value = 0;
+                        
+                        cmd.ExecuteNonQuery();
+                        t.Commit();
+                        return true;
+                    }
+                    catch (Exception e)
+                    {
+                        t.Rollback();
+                        Console.WriteLine(e.Message);
+                        return false;
+                    }
+                }
+            }
+        }
+        
+        public bool ChecaConexaoModbus()
+        {
+            return _conectadoModbus;
+        }
+        
+        public bool ChecaConexaoSensor()
+        {
+            return _conectadoSensor;
+        }
+        
+        public bool LeEquipamento()
+        {
+            var assemblyModbus = _modbus[0] as Type;
+            Endereco1 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
+
+            // LeInt signals a failed read with Int32.MinValue. Each register is read only after
+            // the one before it succeeds, and any failure marks the device disconnected.
+            if (Endereco1 == Int32.MinValue)
+            {
+                // Each fault code is listed at most once per cycle, however many reads fail before
+                // GravaOcorrencias runs.
+                if (!_listaOcorrencias.Contains(10086))
+                {
+                    _listaOcorrencias.Add(10086);
+                }
+
+                _conectadoModbus = false;
+                _painel.AtualizaDisplay(_conectadoModbus, _conectadoSensor);
+
+                return false;
+            }
+
+            Endereco5 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5 }) as int?;
+
+            if (Endereco5 == Int32.MinValue)
+            {
+                if (!_listaOcorrencias.Contains(10086))
+                {
+                    _listaOcorrencias.Add(10086);
+                }
+
+                _conectadoModbus = false;
+                _painel.AtualizaDisplay(_conectadoModbus, _conectadoSensor);
+
+                return false;
+            }
+
+            Endereco10 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 10 }) as int?;
+
+            if (Endereco10 == Int32.MinValue)
+            {
+                if (!_listaOcorrencias.Contains(10086))
+                {
+                    _listaOcorrencias.Add(10086);
+                }
+
+                _conectadoModbus = false;
+                _painel.AtualizaDisplay(_conectadoModbus, _conectadoSensor);
+
+                return false;
+            }
+
+            Endereco11 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11 }) as int?;
+
+            if (Endereco11 == Int32.MinValue)
+            {
+                if (!_listaOcorrencias.Contains(10086))
+                {
+                    _listaOcorrencias.Add(10086);
+                }
+
+                _conectadoModbus = false;
+                _painel.AtualizaDisplay(_conectadoModbus, _conectadoSensor);
+
+                return false;
+            }
+
+            // Bits 0-2 of register 10 are the alarms. Bit 3, the first bit above them, is taken as
+            // the sensor fault flag: when it is set the sensor is reported not connected.
+            _conectadoModbus = true;
+            _conectadoSensor = (Endereco10 & 8) == 0;
+            _painel.AtualizaDisplay(_conectadoModbus, _conectadoSensor);
+
+            return true;
+        }
+        
+        public void GravaRegistro()
+        {
+            // The yyyyMMddHHmmssfff format gives 17 fixed-width digits. That keeps ORDER BY Data
+            // chronological and the value parseable as a long.
+            var dateTime = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+
+            using (var conexaoBancoLocal = AbreConexaoBancoLocal())
+            {
+                if (conexaoBancoLocal != null)
+                {
+                    var gravar = true;
+
+                    using (var cmd = new FbCommand(
+                        "SELECT FIRST 1 Data " +
+                        "FROM " + Alias + " ORDER BY Data DESC", conexaoBancoLocal))
+                    {
+                        using (var reader = cmd.ExecuteReader())
+                        {
+                            if (reader.Read())
+                            {
+                                var novoRegistro = DateTime.ParseExact(dateTime, "yyyyMMddHHmmssfff", null);
+                                var ultimoRegistro = DateTime.ParseExact(reader["Data"].ToString(), "yyyyMMddHHmmssfff", null);
+
+                                // Data is the primary key, so a reading at the same millisecond as
+                                // the last row, or earlier after a clock change, is skipped rather
+                                // than inserted.
+                                if (novoRegistro <= ultimoRegistro)
+                                {
+                                    gravar = false;
+                                }
+                            }
+                        }
+                    }
+
+                    if (gravar)
+                    {
+                        using (var t = conexaoBancoLocal.BeginTransaction())
+                        {
+                            using (var cmd = new FbCommand(
+                                "INSERT INTO " + Alias + "(Data, Valor1, Valor2) VALUES(@data, @valor1, @valor2)", conexaoBancoLocal, t))
+                            {
+                                try
+                                {
+                                    cmd.Parameters.AddWithValue("data", FbDbType.VarChar).Value = dateTime;
+                                    cmd.Parameters.AddWithValue("valor1", FbDbType.Integer).Value = Endereco1;
+                                    cmd.Parameters.AddWithValue("valor2", FbDbType.Integer).Value = Endereco5;
+
+                                    cmd.ExecuteNonQuery();
+                                    t.Commit();
+                                }
+                                catch (Exception e)
+                                {
+                                    t.Rollback();
+                                    Console.WriteLine(e.Message);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        
+        public void GravaOcorrencias()
+        {
+            // This refers to the same list as _listaOcorrencias, not a copy. The Clear below
+            // empties both.
+            var listaOcorrencias = _listaOcorrencias;
+                
+            using (var conexaoBancoOcorrenciasLocal = new FbConnection(string.Format(DadosHelper.GetStringConexao("BancoOcorrenciasLocal"), Environment.GetEnvironmentVariable("LocalAppData"))))
+            {
+                conexaoBancoOcorrenciasLocal.Open();
+                
+                foreach (var ocorrencia in listaOcorrencias)
+                {
+                    bool exists = false;
+                    
+                    // Counts how many consecutive cycles each code has been reported. A new code
+                    // is written with count 1, and each later cycle raises the count and writes
+                    // again. Once the count reaches 30 the code is no longer written, so a
+                    // persistent fault gives exactly 30 rows.
+                    if (_ocorrenciasRecorrentes.ContainsKey(ocorrencia))
+                    {
+                        if (_ocorrenciasRecorrentes[ocorrencia] < 30)
+                        {
+                            _ocorrenciasRecorrentes[ocorrencia]++;
+                        }
+                        else
+                        {
+                            exists = true;
+                        }
+                    }
+                    else
+                    {
+                        _ocorrenciasRecorrentes.Add(ocorrencia, 1);
+                    }
+                    
+                    if (!exists)
+                    {
+                        var dateTime = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+                        var gravar = true;
+                        
+                        using (var cmd = new FbCommand(
+                            "SELECT FIRST 1 Data " +
+                            "FROM Ocorrencias ORDER BY Data DESC", conexaoBancoOcorrenciasLocal))
+                        {
+                            using (var reader = cmd.ExecuteReader())
+                            {
+                                if (reader.Read())
+                                {
+                                    var ocorrenciaAtual = DateTime.ParseExact(dateTime, "yyyyMMddHHmmssfff", null);
+                                    var ultimaOcorrencia = DateTime.ParseExact(reader["Data"].ToString(), "yyyyMMddHHmmssfff", null);
+
+                                    // The comparison is against the newest row of any code. If two
+                                    // codes are written within the same millisecond, only the
+                                    // first is stored.
+                                    if (ocorrenciaAtual <= ultimaOcorrencia)
+                                    {
+                                        gravar = false;
+                                    }
+                                }
+                            }
+                        }
+                        
+                        if (gravar)
+                        {
+                            using (var t = conexaoBancoOcorrenciasLocal.BeginTransaction())
+                            {
+                                using (var cmd = new FbCommand(
+                                        "INSERT INTO Ocorrencias(Data, Id, Dispositivo, Ocorrencia) VALUES(@data, @id, @dispositivo, @ocorrencia)"
+                                        , conexaoBancoOcorrenciasLocal, t))
+                                {
+                                    try
+                                    {
+                                        cmd.Parameters.AddWithValue("data", FbDbType.VarChar).Value = dateTime;
+                                        cmd.Parameters.AddWithValue("id", FbDbType.Integer).Value = Id;
+                                        cmd.Parameters.AddWithValue("dispositivo", FbDbType.VarChar).Value = Alias;
+                                        cmd.Parameters.AddWithValue("ocorrencia", FbDbType.Integer).Value = ocorrencia;
+                                        
+                                        cmd.ExecuteNonQuery();
+                                        t.Commit();
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        t.Rollback();
+                                        Console.WriteLine(e.Message);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                    
+                // The keys are copied to a list because removing from the dictionary while
+                // enumerating its Keys would throw. Dropping codes absent from this cycle resets
+                // their count, so a fault that clears and comes back is logged again from 1.
+                foreach (var ocorrenciaRecorrente in new List<int>(_ocorrenciasRecorrentes.Keys))
+                {
+                    if (!_listaOcorrencias.Contains(ocorrenciaRecorrente))
+                    {
+                        _ocorrenciasRecorrentes.Remove(ocorrenciaRecorrente);
+                    }
+                }
+            }
+            
+            // Emptied after writing so the next cycle lists only the faults it sees itself.
+            _listaOcorrencias.Clear();
+        }
+
+        /// <summary>
+        /// Uploads in two stages. First it reads the newest cloud row and trims the cloud table to
+        /// one year. Then it copies to the cloud at most one day of local rows that follow the
+        /// newest cloud row. A backlog of several days therefore takes several calls to catch up.
+        /// </summary>
+        public void UpaRegistros()
+        {
+            long ultimoUpado = 0;
+            
+            using (var conexaoBancoNuvem = AbreConexaoBancoNuvem())
+            {
+                if (conexaoBancoNuvem != null)
+                {
+                    using (var cmd = new FbCommand(
+                        "SELECT FIRST 1 Data " +
+                        "FROM " + Alias + " ORDER BY Data DESC", conexaoBancoNuvem))
+                    {
+                        using(var reader = cmd.ExecuteReader())
+                        {
+                            reader.Read();
+                            // A 17-digit value fits in a long, which holds up to 19 digits.
+                            ultimoUpado = Convert.ToInt64(reader["Data"]);
+                        }
+                    }
+                    
+                    // InvariantCulture keeps parsing independent of the machine's regional
+                    // settings.
+                    var ultimoUpadoDateTime = DateTime.ParseExact(ultimoUpado.ToString(), "yyyyMMddHHmmssfff", CultureInfo.InvariantCulture);
+                    // The cutoff is one year before the newest cloud row, not before the current
+                    // time. AddYears maps 29 February to 28 February.
+                    var dataMenosUmAno = ultimoUpadoDateTime.AddYears(-1);
+                    
+                    long dataMenosUmAnoLong = Convert.ToInt64(dataMenosUmAno.ToString("yyyyMMddHHmmssfff"));
+
+                    using (var t = conexaoBancoNuvem.BeginTransaction())
+                    {
+                        using (var cmd = new FbCommand(
+                            $"DELETE FROM {Alias} WHERE Data > '19900101000000000' AND Data < '{dataMenosUmAnoLong}'", conexaoBancoNuvem, t))
+                        {
+                            try
+                            {
+                                cmd.ExecuteNonQuery();
+                                t.Commit();
+                            }
+                            catch (Exception e)
+                            {
+                                t.Rollback();
+                                Console.WriteLine(e.Message);
+                            }
+                        }
+                    }
+                }
+            }
+
+            // Stays 0 when the cloud connection was null, so no upload is attempted without a
+            // cloud baseline.
+            if (ultimoUpado != 0)
+            {
+                using (var conexaoBancoLocal = AbreConexaoBancoLocal())
+                {
+                    if (conexaoBancoLocal != null)
+                    {
+                        // Data strings are 17 fixed-width digits, so text comparison matches
+                        // chronological order. This finds the oldest local row newer than the
+                        // newest cloud row.
+                        using (var cmd = new FbCommand(
+                            $"SELECT FIRST 1 Data FROM {Alias} WHERE Data > '{ultimoUpado}' ORDER BY Data", conexaoBancoLocal))
+                        {
+                            using(var reader = cmd.ExecuteReader())
+                            {
+                                // The token is checked against letters, digits, underscore and
+                                // hyphen because it is placed into a file path inside the shell
+                                // command below.
+                                if (reader.Read() && _token != null && Regex.IsMatch(_token, "^[A-Za-z0-9_-]+$"))
+                                {
+                                    var primeiraDataBancoLocal = Convert.ToInt64(reader["Data"]);
+                                    var primeiraDataBancoLocalDateTime = DateTime.ParseExact(reader["Data"].ToString(), "yyyyMMddHHmmssfff", null);
+                                    // The export window is [first pending row, same instant plus
+                                    // one day). AddDays keeps the 17-digit form, so bounds compare
+                                    // correctly as text.
+                                    var primeiraDataBancoLocalMaisUmDiaDateTime = primeiraDataBancoLocalDateTime.AddDays(1);
+                                    long primeiraDataBancoLocalMaisUmDiaLong = Convert.ToInt64(primeiraDataBancoLocalMaisUmDiaDateTime.ToString("yyyyMMddHHmmssfff"));
+                                        
+                                    var caminhoFbExport = Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\res\\" + "fbexport";
+                                    var processFbExport = new Process();
+                                    
+                                    processFbExport.StartInfo.FileName = "cmd.exe";
+                                    // cmd /C runs the two fbexport calls as a pipe, feeding the
+                                    // output of the local export into the cloud import.
+                                    processFbExport.StartInfo.Arguments = $"/C {caminhoFbExport} -S -V {Alias} -D {Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{primeiraDataBancoLocal}' AND Data < '{primeiraDataBancoLocalMaisUmDiaLong}'\" -F - | {caminhoFbExport} -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R";
+                                    processFbExport.StartInfo.CreateNoWindow = true;
+                                    processFbExport.StartInfo.UseShellExecute = false;
+                                    processFbExport.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                                    processFbExport.Start();
+                                    // Blocks the caller until both piped processes have finished.
+                                    processFbExport.WaitForExit();
+                                }
+                            }
+                        }
+                    }   
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows.Forms;
+
+namespace Sentron
+{
+    /// <summary>
+    /// The other controls paint first and show through this panel, because its own background is
+    /// never drawn.
+    /// </summary>
+    public class PainelTransparente : Panel 
+    {
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                var cp = base.CreateParams;
+                cp.ExStyle |= 0x00000020; //WS_EX_TRANSPARENT
+                return cp;
+            }
+        }
+
+        protected override void OnPaintBackground(PaintEventArgs e) { }
+    }
+}

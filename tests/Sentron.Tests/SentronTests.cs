@@ -1,0 +1,249 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using ModbusDevice;
+using Testes;
+using UsinaLibrary;
+using Xunit;
+
+namespace Sentron.Tests
+{
+    public class SentronTests
+    {
+        static readonly string[] Valores = { "1=f:231.25", "3=f:42.5", "5=f:7.25", "7=f:400.25", "9=f:401.75", "11=f:399.25",
+            "13=f:12.5", "15=f:14", "17=f:1.5", "55=f:60", "63=f:5000", "65=f:4500", "67=f:-250", "69=f:0.75",
+            "801=d:123456.25", "817=d:2345.75", "833=d:130000" };
+
+        static Form Painel(string alias, string id)
+        {
+            Ambiente.Prepara();
+            Ambiente.Registros(Valores);
+            var painel = Ambiente.CriaPainel("Sentron", alias, "Medidor " + id, id);
+            var handle = painel.Handle; // AtualizaDisplay runs through Invoke
+            return painel;
+        }
+
+        /// <summary>Reads until the device answers: the RTU link reopens on Comunic's 5 s timer
+        /// after the stand-in was stopped, the TCP link after a new address.</summary>
+        static bool Le(Form painel)
+        {
+            var relogio = Stopwatch.StartNew();
+            bool lido;
+            while (!(lido = (bool)Ambiente.Chama(painel, "LeEquipamento")) && relogio.Elapsed.TotalSeconds < 15)
+                Thread.Sleep(200);
+            return lido;
+        }
+
+        static string[] Linhas(Form painel) =>
+            new[] { "labelDisplay1", "labelDisplay2", "labelDisplay3", "labelDisplay4" }.Select(l => ((Label)Ambiente.Campo(painel, l)).Text).ToArray();
+
+        static int Conta(string alias, string id) => Convert.ToInt32(Ambiente.Consulta(Ambiente.BancoOcorrencias,
+            $"SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = '{alias}' AND Ocorrencia = 10086 AND Id = {id}")[0][0]);
+
+        [Fact]
+        public void LeEquipamento_MostraCadaTelaESegueOsValores_DesconectadoMostraOFF()
+        {
+            var painel = Painel("Sentron_1", "21");
+            Assert.True(Le(painel));
+            Assert.Equal(new[] { "231", "42.5", "7.25", "" }, Linhas(painel));
+            var telas = new[] { new[] { "400", "402", "399", "" }, new[] { "12.5", "14.0", "1.50", "" },
+                new[] { "5000", "4500", "-250.00", "0.75" }, new[] { "60.0", "", "", "" },
+                new[] { "123456", "2346", "130000", "" }, new[] { "231", "42.5", "7.25", "" } };
+            foreach (var tela in telas)
+            {
+                Ambiente.Chama(painel, "buttonBaixo_Click", null, EventArgs.Empty);
+                Assert.Equal(tela, Linhas(painel));
+            }
+            Ambiente.Chama(painel, "buttonCima_Click", null, EventArgs.Empty);
+            Assert.Equal(telas[4], Linhas(painel));
+            Ambiente.Registros(Valores.Concat(new[] { "801=d:5.5" }).ToArray());
+            Ambiente.Chama(painel, "LeEquipamento");
+            Assert.Equal("5.50", Linhas(painel)[0]);
+
+            Ambiente.ParaDispositivo();
+            try
+            {
+                Assert.Equal(false, Ambiente.Chama(painel, "LeEquipamento"));
+                Assert.Equal(new[] { "OFF", "OFF", "OFF", "OFF" }, Linhas(painel));
+            }
+            finally { Ambiente.IniciaDispositivo(); }
+        }
+
+        [Fact]
+        public void GravaRegistro_GravaALeituraSoQuandoConectado()
+        {
+            var painel = Painel("Sentron_2", "22");
+            Le(painel);
+            Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+            Ambiente.ParaDispositivo();
+            try
+            {
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+            }
+            finally { Ambiente.IniciaDispositivo(); }
+            var linha = Assert.Single(Ambiente.Consulta(Ambiente.BancoLocal("Sentron_2"), "SELECT U1N, U2N, U3N, U12, U23, U31, I1, I2, I3, " +
+                "PotenciaAp, PotenciaAt, PotenciaR, FP, Frequencia, EnergiaAt, EnergiaR, EnergiaAp FROM Sentron_2"));
+            Assert.Equal(new[] { 231.25, 42.5, 7.25, 400.25, 401.75, 399.25, 12.5, 14, 1.5, 5000, 4500, -250, 0.75, 60, 123456.25, 2345.75, 130000 },
+                linha.Select(Convert.ToDouble));
+        }
+
+        [Fact]
+        public void GravaOcorrencias_10086UmaVezPorCicloAte30Vezes()
+        {
+            var painel = Painel("Sentron_3", "23");
+            Ambiente.Executa(Ambiente.BancoOcorrencias, "DELETE FROM Ocorrencias");
+            Ambiente.ParaDispositivo();
+            try
+            {
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "GravaOcorrencias");
+                Assert.Equal(1, Conta("Sentron_3", "23"));
+                for (int i = 0; i < 30; i++)
+                {
+                    Ambiente.Chama(painel, "LeEquipamento");
+                    Ambiente.Chama(painel, "GravaOcorrencias");
+                }
+            }
+            finally { Ambiente.IniciaDispositivo(); }
+            Assert.Equal(30, Conta("Sentron_3", "23"));
+        }
+
+        [Fact]
+        public void UpaRegistros_CopiaAsLeiturasLocaisParaANuvem()
+        {
+            var painel = Painel("Sentron_4", "24");
+            Le(painel);
+            Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+            Ambiente.Chama(painel, "UpaRegistros");
+            const string sql = "SELECT Data, U1N, FP, EnergiaAp FROM Sentron_4 WHERE Data > '19900101000000000' ORDER BY Data";
+            var local = Ambiente.Consulta(Ambiente.BancoLocal("Sentron_4"), sql);
+            Assert.Single(local);
+            Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("Sentron_4"), sql));
+        }
+
+        /// <summary>Runs acao, closing the message boxes it shows; returns the last text, or null.</summary>
+        static string Mensagem(Action acao)
+        {
+            string mensagem = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    mensagem = (string)Ambiente.Campo(f, "msgbox_text");
+                    f.Close();
+                }
+            };
+            timer.Start();
+            try { acao(); } finally { timer.Stop(); }
+            return mensagem;
+        }
+
+        /// <summary>Runs the driver's Config as Principal does: protocol, nome and id typed, then
+        /// Confirmar pressed inside the dialog's own message loop.</summary>
+        static string Configura(Form painel, string alias, string modbus, string nome, string id, out bool configurado)
+        {
+            var tipo = painel.GetType().Assembly.GetType("Sentron.Config");
+            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
+            config.Shown += (o, e) => config.BeginInvoke(new MethodInvoker(() =>
+            {
+                ((RadioButton)Ambiente.Campo(config, "radioButton" + modbus)).Checked = true;
+                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
+                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
+                ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
+                if (!config.IsDisposed) config.Close();
+            }));
+            var mensagem = Mensagem(() => config.ShowDialog());
+            configurado = (bool)tipo.GetMethod("Configurado").Invoke(config, null);
+            return mensagem;
+        }
+
+        [Fact]
+        public void Config_GravaOIniERecusaIdRepetido()
+        {
+            Ambiente.Prepara();
+            var painel = Ambiente.CriaPainelNovo("Sentron", "Sentron_5");
+            Assert.Null(Configura(painel, "Sentron_5", "RTU", "Medidor 5", "25", out bool configurado));
+            Assert.True(configurado);
+            Assert.Equal(new[] { "Sentron", "Energia", "RTU", "Medidor 5", "25" },
+                new[] { "Modelo", "Tipo", "Modbus", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("Sentron_5", c, "")));
+
+            var outro = Ambiente.CriaPainelNovo("Sentron", "Sentron_6");
+            Assert.Contains("Id inserido", Configura(outro, "Sentron_6", "RTU", "Outro", "25", out configurado));
+            Assert.False(configurado);
+            Assert.Equal("", ArquivoIniHelper.LeValor("Sentron_6", "Nome", ""));
+        }
+
+        [Fact]
+        public void Config_DeRTUParaTCP_LeOMedidorNoEnderecoEPortaDoIni()
+        {
+            Ambiente.Prepara();
+            var tabela = new TabelaRegistros();
+            tabela.Define("1=f:127.25");
+            var dispositivo = new Dispositivo(tabela);
+            int porta = 16080;
+            for (; ; porta++)
+            {
+                try { dispositivo.ServeTcp(porta); break; }
+                catch (SocketException) when (porta < 16099) { }
+            }
+            try
+            {
+                ArquivoIniHelper.EscreveValor("Geral", "Porta", porta.ToString());
+                Ambiente.Registros(Valores);
+                var painel = Ambiente.CriaPainelNovo("Sentron", "Sentron_7");
+                var handle = painel.Handle;
+                Assert.Null(Configura(painel, "Sentron_7", "RTU", "Medidor 7", "27", out bool configurado));
+                Assert.True(Le(painel));
+                Assert.Equal("231", Linhas(painel)[0]);
+
+                Assert.Null(Configura(painel, "Sentron_7", "TCP", "Medidor 7", "127.0.0.1", out configurado));
+                Assert.Equal("TCP", ArquivoIniHelper.LeValor("Sentron_7", "Modbus", ""));
+                Assert.True(Le(painel));
+                Assert.Equal("127", Linhas(painel)[0]);
+
+                Ambiente.Executa(Ambiente.BancoOcorrencias, "DELETE FROM Ocorrencias");
+                dispositivo.Para();
+                Assert.Equal(false, Ambiente.Chama(painel, "LeEquipamento"));
+                Assert.Equal("OFF", Linhas(painel)[0]);
+                Ambiente.Chama(painel, "GravaOcorrencias");
+                Assert.Equal(1, Conta("Sentron_7", "1"));
+            }
+            finally { dispositivo.Para(); ArquivoIniHelper.EscreveValor("Geral", "Porta", "502"); }
+        }
+
+        [Fact]
+        public void Minimiza_MostraSoAPrimeiraLinhaESegueLendo()
+        {
+            var painel = Painel("Sentron_9", "29");
+            Ambiente.Chama(painel, "Minimiza");
+            var linha1 = (Label)Ambiente.Campo(painel, "labelDisplay1");
+            Assert.Equal(new Size(130, 36), painel.Size);
+            Assert.Equal(new Rectangle(0, 0, 130, 36), linha1.Bounds);
+            Assert.True(Le(painel));
+            Assert.Equal("231", linha1.Text);
+            Ambiente.Chama(painel, "Maximiza");
+            Assert.Equal(new Size(198, 198), painel.Size);
+        }
+
+        [Fact]
+        public void ExcluiEquipamento_SoComOTokenDaUsina()
+        {
+            Ambiente.Prepara();
+            var painel = Ambiente.CriaPainelNovo("Sentron", "Sentron_10");
+            Assert.Null(Configura(painel, "Sentron_10", "RTU", "Medidor 10", "30", out bool configurado));
+            ArquivoIniHelper.EscreveValor("Sentron_10", "Slot", "0");
+            Ambiente.Usina.Equipamentos.Add(new UsinaLibrary.Equipamento("Sentron_10", "Sentron", "Energia", "Medidor 10", "30", new object[] { painel.GetType(), painel }));
+            Assert.Equal("Token incorreto.", Mensagem(() => Ambiente.Chama(painel, "ExcluiEquipamento", "XXXX")));
+            Assert.Equal("Medidor 10", ArquivoIniHelper.LeValor("Sentron_10", "Nome", ""));
+            Ambiente.Chama(painel, "ExcluiEquipamento", Ambiente.Token);
+            Assert.Equal("", ArquivoIniHelper.LeValor("Sentron_10", "Nome", ""));
+        }
+    }
+}
