@@ -18,6 +18,19 @@ namespace KM3P
             }
         }
 
-        protected override void OnPaintBackground(PaintEventArgs e) { }
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            // Mono's X11 windows are never transparent: there the background is painted and the
+            // panel goes behind the other controls (OnHandleCreated), so they stay visible.
+            if (System.Type.GetType("Mono.Runtime") != null)
+                base.OnPaintBackground(e);
+        }
+
+        protected override void OnHandleCreated(System.EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (System.Type.GetType("Mono.Runtime") != null)
+                SendToBack();
+        }
     }
 }

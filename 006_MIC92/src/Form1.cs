@@ -604,7 +604,18 @@ namespace MIC92
         /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            // Don't draw any background. 
+            // Don't draw any background. Mono's X11 windows are never transparent: there the
+            // background is painted and the panel goes behind the other controls
+            // (OnHandleCreated), so they stay visible.
+            if (System.Type.GetType("Mono.Runtime") != null)
+                base.OnPaintBackground(e);
+        }
+
+        protected override void OnHandleCreated(System.EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (System.Type.GetType("Mono.Runtime") != null)
+                SendToBack();
         }
     }
 
