@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Drawing;
 using System.Windows.Forms;
 using Testes;
@@ -39,6 +40,31 @@ namespace DbWatcher.Tests
             Ambiente.Chama(principal, "Principal_FormClosing", principal, null);
             Assert.Equal("50", ArquivoIniHelper.LeValor("Geral", "X", ""));
             Assert.Equal("60", ArquivoIniHelper.LeValor("Geral", "Y", ""));
+        }
+
+        [Fact]
+        public void Inicio_AutenticaComOsTokensGuardadosOuAbreSemAutenticacao()
+        {
+            var criaUsina = typeof(Principal).Assembly.GetType("DbWatcher.Program").GetMethod("CriaUsina", BindingFlags.NonPublic | BindingFlags.Static);
+            var geral = LocalHelper.StringConexao("Geral").ToString();
+            ArquivoIniHelper.EscreveValor("Geral", "Token", Ambiente.Token);
+            Ambiente.Executa(geral, "DELETE FROM Acesso");
+            try
+            {
+                Assert.Null(((Usina)criaUsina.Invoke(null, null)).Nome);
+
+                Ambiente.Executa(geral, "INSERT INTO Acesso VALUES('outro')");
+                Assert.Null(((Usina)criaUsina.Invoke(null, null)).Token);
+
+                Ambiente.Executa(geral, "UPDATE Acesso SET Access_Token = 'acesso'");
+                var usina = (Usina)criaUsina.Invoke(null, null);
+                Assert.Equal(Ambiente.Token, usina.Token);
+                Assert.Equal("Usina Teste", usina.Nome);
+            }
+            finally
+            {
+                Ambiente.Executa(geral, "DELETE FROM Acesso");
+            }
         }
 
         [Fact]
