@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using FirebirdSql.Data.FirebirdClient;
 using ModbusDevice;
@@ -26,6 +28,7 @@ namespace Testes
 
         private static readonly TabelaRegistros _tabela = new TabelaRegistros();
         private static Dispositivo _dispositivo;
+        private static bool _iniciado;
         private static readonly string _bin = Path.GetDirectoryName(typeof(Ambiente).Assembly.Location);
         private static readonly string _raiz = Path.GetFullPath(Path.Combine(_bin, "..", "..", "..", "..", ".."));
 
@@ -90,12 +93,40 @@ namespace Testes
             _dispositivo = null;
         }
 
+        /// <summary>
+        /// Starts the stand-in. After a stop, waits (up to 20 s) until Comunic's 5 s timer has
+        /// reopened the RTU link and a read answers again; the first start, inside Prepara, comes
+        /// before the link is opened.
+        /// </summary>
         public static void IniciaDispositivo()
         {
             if (_dispositivo != null)
                 return;
             _dispositivo = new Dispositivo(_tabela);
             _dispositivo.ServeRtu(Porta);
+            if (!_iniciado)
+            {
+                _iniciado = true;
+                return;
+            }
+            // Comunic's RTU client is static, so a bare instance reads through the program's link.
+            var modbus = Activator.CreateInstance(Assembly.LoadFrom(LocalAppData + "\\Landevo\\drv\\Comunic.dll").GetType("Comunic.Modbus"));
+            for (var relogio = Stopwatch.StartNew(); relogio.Elapsed.TotalSeconds < 20; Thread.Sleep(200))
+            {
+                if ((int)Chama(modbus, "LeInt", (byte)1, 0) != int.MinValue)
+                    return;
+            }
+        }
+
+        /// <summary>Reads until the device answers (up to 15 s), as the program's offline retry does.</summary>
+        public static bool Le(Form painel)
+        {
+            for (var relogio = Stopwatch.StartNew(); relogio.Elapsed.TotalSeconds < 15; Thread.Sleep(200))
+            {
+                if ((bool)Chama(painel, "LeEquipamento"))
+                    return true;
+            }
+            return false;
         }
 
         public static Form CriaPainel(string modelo, string alias, string nome, string id, string modbus = "RTU", string minimo = "", string maximo = "")
@@ -115,6 +146,89 @@ namespace Testes
             var painel = (Form)Activator.CreateInstance(driver.GetType(modelo + ".Painel"), argumentos);
             painel.TopLevel = false;
             return painel;
+        }
+
+        /// <summary>
+        /// Runs acao while a timer answers the modal dialogs it opens, as no user is there: message
+        /// boxes are closed and their texts returned, other dialogs go to responde.
+        /// </summary>
+        public static List<string> Dialogos(Action acao, Action<Form> responde)
+        {
+            var mensagens = new List<string>();
+            var vistos = new HashSet<Form>();
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && vistos.Add(f)).ToList())
+                {
+                    if (f.GetType().Name == "MessageBoxForm")
+                    {
+                        mensagens.Add((string)Campo(f, "msgbox_text"));
+                        f.Close();
+                    }
+                    else
+                    {
+                        // Posted, so a dialog that responde opens in turn is seen by a later tick
+                        // (Mono does not re-enter a waiting tick).
+                        f.BeginInvoke((MethodInvoker)(() => responde(f)));
+                    }
+                }
+            };
+            timer.Start();
+            try { acao(); } finally { timer.Dispose(); }
+            return mensagens;
+        }
+
+        /// <summary>
+        /// Runs the driver's Config as Principal does: checks the radio button marca (if given),
+        /// types textos (text box field -> text) and presses Confirmar from the dialog's own loop.
+        /// Returns the text of the last message box shown, or null.
+        /// </summary>
+        public static string Configura(Form painel, string alias, IDictionary<string, string> textos, out bool configurado, string marca = null)
+        {
+            var config = (Form)Activator.CreateInstance(painel.GetType().Assembly.GetType(painel.GetType().Namespace + ".Config"), painel, alias);
+            string mensagem = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    mensagem = (string)Campo(f, "msgbox_text");
+                    f.Close();
+                }
+            };
+            config.Shown += delegate
+            {
+                config.BeginInvoke((MethodInvoker)delegate
+                {
+                    // The protocol first: it changes the Id box's layout and length.
+                    if (marca != null)
+                        ((RadioButton)Campo(config, marca)).Checked = true;
+                    foreach (var texto in textos)
+                        ((TextBox)Campo(config, texto.Key)).Text = texto.Value;
+                    timer.Start();
+                    ((Button)Campo(config, "buttonConfirma")).PerformClick();
+                    timer.Stop();
+                    if (!config.IsDisposed) config.Close();
+                });
+            };
+            config.ShowDialog();
+            timer.Dispose();
+            configurado = (bool)Chama(config, "Configurado");
+            return mensagem;
+        }
+
+        /// <summary>Configura with the name and id boxes every driver's Config has.</summary>
+        public static string Configura(Form painel, string alias, string nome, string id, out bool configurado, string marca = null)
+        {
+            return Configura(painel, alias, new Dictionary<string, string> { { "textBoxNome", nome }, { "textBoxId", id } }, out configurado, marca);
+        }
+
+        /// <summary>How many Ocorrencias rows alias has with codigo.</summary>
+        public static int Conta(string alias, int codigo)
+        {
+            return Convert.ToInt32(Consulta(BancoOcorrencias,
+                string.Format("SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = '{0}' AND Ocorrencia = {1}", alias, codigo))[0][0]);
         }
 
         public static object Chama(object alvo, string metodo, params object[] args)

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Testes;
@@ -27,50 +25,9 @@ namespace KM3PTests
             return painel;
         }
 
-        /// <summary>Reads until the device answers: Comunic reopens the RTU link on a 5 s timer.</summary>
-        private static bool Le(Form painel)
-        {
-            for (var i = 0; i < 60; i++, Thread.Sleep(250))
-            {
-                if ((bool)Ambiente.Chama(painel, "LeEquipamento"))
-                    return true;
-            }
-            return false;
-        }
-
         private static Label Label(Form painel, string nome)
         {
             return (Label)Ambiente.Campo(painel, nome);
-        }
-
-        /// <summary>
-        /// Runs acao while a timer answers the modal dialogs it opens, as no user is there: message
-        /// boxes are closed and their texts returned, other dialogs go to responde.
-        /// </summary>
-        private static List<string> Dialogos(Action acao, Action<Form> responde)
-        {
-            var mensagens = new List<string>();
-            var vistos = new HashSet<Form>();
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && vistos.Add(f)).ToList())
-                {
-                    if (f.GetType().Name == "MessageBoxForm")
-                    {
-                        mensagens.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-                        f.Close();
-                    }
-                    else
-                    {
-                        // Posted, so a dialog that responde opens in turn is seen by a later tick.
-                        f.BeginInvoke((MethodInvoker)(() => responde(f)));
-                    }
-                }
-            };
-            timer.Start();
-            try { acao(); } finally { timer.Dispose(); }
-            return mensagens;
         }
 
         private static void Confere(Form painel, string valor1, string valor2, bool alarme, string saidas)
@@ -93,7 +50,7 @@ namespace KM3PTests
                 painel.Show();
 
                 Ambiente.Registros("1=250", "5=300", "10=5", "11=10");
-                Assert.True(Le(painel));
+                Assert.True(Ambiente.Le(painel));
                 Confere(painel, "250", "300", true, "0101");
 
                 Ambiente.Registros("1=180", "5=200", "10=0", "11=5");
@@ -113,7 +70,7 @@ namespace KM3PTests
                 }
                 finally { Ambiente.IniciaDispositivo(); }
                 Ambiente.Registros("1=180", "5=200");
-                Assert.True(Le(painel));
+                Assert.True(Ambiente.Le(painel));
                 Assert.Equal("180", Label(painel, "labelValor1").Text);
             }
         }
@@ -135,7 +92,7 @@ namespace KM3PTests
         {
             var painel = Painel("KM3P_3");
             Ambiente.Registros("1=250", "5=300");
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
 
             Ambiente.Registros("1=260", "5=310", "10=8");
@@ -181,7 +138,7 @@ namespace KM3PTests
         {
             var painel = Painel("KM3P_5");
             Ambiente.Registros("1=250", "5=300");
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
 
             Ambiente.Chama(painel, "UpaRegistros");
@@ -218,7 +175,7 @@ namespace KM3PTests
                 new[] { "Outro", "248", "O Id do equipamento deve estar entre 1 e 247." } })
             {
                 var tela = config("KM3P_7", caso[0], caso[1]);
-                Assert.Equal(new[] { caso[2] }, Dialogos(() => Ambiente.Chama(tela, "buttonConfirma_Click", null, EventArgs.Empty), f => { }));
+                Assert.Equal(new[] { caso[2] }, Ambiente.Dialogos(() => Ambiente.Chama(tela, "buttonConfirma_Click", null, EventArgs.Empty), f => { }));
                 Assert.Equal(false, Ambiente.Chama(tela, "Configurado"));
                 Assert.DoesNotContain("KM3P_7", ArquivoIniHelper.LeSecoes());
             }
@@ -229,7 +186,7 @@ namespace KM3PTests
         {
             var painel = Painel("KM3P_8");
             var confirmacao = (Form)Activator.CreateInstance(painel.GetType().Assembly.GetType("KM3P.Confirmacao"), painel, Ambiente.Token);
-            var mensagens = Dialogos(() => Ambiente.Chama(confirmacao, "buttonSim_Click", null, EventArgs.Empty), f =>
+            var mensagens = Ambiente.Dialogos(() => Ambiente.Chama(confirmacao, "buttonSim_Click", null, EventArgs.Empty), f =>
             {
                 ((TextBox)Ambiente.Campo(f, "textBoxToken")).Text = "ERRO";
                 Ambiente.Chama(f, "buttonConfirma_Click", null, EventArgs.Empty);

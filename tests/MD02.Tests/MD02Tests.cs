@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Testes;
@@ -28,53 +27,9 @@ namespace MD02Tests
             return painel;
         }
 
-        /// <summary>
-        /// Reads until the device answers: after the stand-in starts again, Comunic reopens the RTU
-        /// link on its 5 s timer (the program retries offline devices every 10 s).
-        /// </summary>
-        private static bool Le(Form painel)
-        {
-            for (var i = 0; i < 60; i++, Thread.Sleep(250))
-            {
-                if ((bool)Ambiente.Chama(painel, "LeEquipamento"))
-                    return true;
-            }
-            return false;
-        }
-
         private static string Texto(Form painel, string label)
         {
             return ((Label)Ambiente.Campo(painel, label)).Text;
-        }
-
-        /// <summary>
-        /// Runs acao while a timer answers the modal dialogs it opens, as no user is there: message
-        /// boxes are closed and their texts returned, other dialogs go to responde.
-        /// </summary>
-        private static List<string> Dialogos(Action acao, Action<Form> responde)
-        {
-            var mensagens = new List<string>();
-            var vistos = new HashSet<Form>();
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && vistos.Add(f)).ToList())
-                {
-                    if (f.GetType().Name == "MessageBoxForm")
-                    {
-                        mensagens.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-                        f.Close();
-                    }
-                    else
-                    {
-                        // Posted, so a dialog that responde opens in turn is seen by a later tick.
-                        f.BeginInvoke((MethodInvoker)(() => responde(f)));
-                    }
-                }
-            };
-            timer.Start();
-            try { acao(); } finally { timer.Dispose(); }
-            return mensagens;
         }
 
         [Fact]
@@ -83,7 +38,7 @@ namespace MD02Tests
             var painel = Painel("MD02_1");
 
             Ambiente.Registros("1=235", "2=455");
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Assert.Equal("23,5 °C", Texto(painel, "labelTemperatura"));
             Assert.Equal("45,5%", Texto(painel, "labelUmidade"));
 
@@ -100,7 +55,7 @@ namespace MD02Tests
                 Assert.Equal("-", Texto(painel, "labelUmidade"));
             }
             finally { Ambiente.IniciaDispositivo(); }
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Assert.Equal("101,2 °C", Texto(painel, "labelTemperatura"));
         }
 
@@ -109,7 +64,7 @@ namespace MD02Tests
         {
             var painel = Painel("MD02_2");
             Ambiente.Registros("1=235", "2=455");
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
 
             Ambiente.ParaDispositivo();
@@ -152,7 +107,7 @@ namespace MD02Tests
         {
             var painel = Painel("MD02_4");
             Ambiente.Registros("1=235", "2=455");
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
 
             Ambiente.Chama(painel, "UpaRegistros");
@@ -177,7 +132,7 @@ namespace MD02Tests
             };
 
             var vazio = config("MD02_5", "", "45");
-            Assert.Equal(new[] { "Preencha todos os campos requeridos." }, Dialogos(() => Ambiente.Chama(vazio, "buttonConfirma_Click", null, EventArgs.Empty), f => { }));
+            Assert.Equal(new[] { "Preencha todos os campos requeridos." }, Ambiente.Dialogos(() => Ambiente.Chama(vazio, "buttonConfirma_Click", null, EventArgs.Empty), f => { }));
 
             var boa = config("MD02_5", "Estufa", "45");
             Ambiente.Chama(boa, "buttonConfirma_Click", null, EventArgs.Empty);
@@ -188,7 +143,7 @@ namespace MD02Tests
             Assert.Equal("45", ArquivoIniHelper.LeValor("MD02_5", "Id", ""));
 
             var duplicada = config("MD02_6", "Outra", "45");
-            var mensagens = Dialogos(() => Ambiente.Chama(duplicada, "buttonConfirma_Click", null, EventArgs.Empty), f => { });
+            var mensagens = Ambiente.Dialogos(() => Ambiente.Chama(duplicada, "buttonConfirma_Click", null, EventArgs.Empty), f => { });
             Assert.Equal(new[] { "Não foi possível adicionar esse equipamento pois já existe um equipamento com o Id inserido." }, mensagens);
             Assert.Equal(false, Ambiente.Chama(duplicada, "Configurado"));
             Assert.Equal("", ArquivoIniHelper.LeValor("MD02_6", "Nome", ""));
@@ -202,7 +157,7 @@ namespace MD02Tests
             foreach (var icone in new[] { "buttonTemperatura", "buttonUmidade" })
             {
                 var abertas = new List<string>();
-                Dialogos(() => Ambiente.Chama(Ambiente.Campo(painel, icone), "OnClick", EventArgs.Empty), f => { abertas.Add(f.GetType().FullName); f.Close(); });
+                Ambiente.Dialogos(() => Ambiente.Chama(Ambiente.Campo(painel, icone), "OnClick", EventArgs.Empty), f => { abertas.Add(f.GetType().FullName); f.Close(); });
                 Assert.Equal(new[] { "MD02.Config" }, abertas);
             }
         }
@@ -216,7 +171,7 @@ namespace MD02Tests
             foreach (var token in new[] { "ERRO", Ambiente.Token })
             {
                 var confirmacao = (Form)Activator.CreateInstance(painel.GetType().Assembly.GetType("MD02.Confirmacao"), painel, Ambiente.Token);
-                var mensagens = Dialogos(() => Ambiente.Chama(confirmacao, "buttonSim_Click", null, EventArgs.Empty), f =>
+                var mensagens = Ambiente.Dialogos(() => Ambiente.Chama(confirmacao, "buttonSim_Click", null, EventArgs.Empty), f =>
                 {
                     ((TextBox)Ambiente.Campo(f, "textBoxToken")).Text = token;
                     Ambiente.Chama(f, "buttonConfirma_Click", null, EventArgs.Empty);

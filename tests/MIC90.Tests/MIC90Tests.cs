@@ -20,20 +20,8 @@ namespace MIC90.Tests
             return painel;
         }
 
-        /// <summary>Starts the stand-in again and polls until Comunic's 5 s timer has reopened the
-        /// link, as the program's offline retry does.</summary>
-        static void Reinicia(Form painel)
-        {
-            Ambiente.IniciaDispositivo();
-            for (var fim = DateTime.Now.AddSeconds(20); DateTime.Now < fim && !(bool)Ambiente.Chama(painel, "LeEquipamento"); )
-                System.Threading.Thread.Sleep(500);
-        }
-
         static string[] Textos(Form painel) =>
             new[] { "labelCima", "labelBaixo" }.Select(l => ((Label)Ambiente.Campo(painel, l)).Text).ToArray();
-
-        static int Conta(string alias, int codigo) => Convert.ToInt32(Ambiente.Consulta(Ambiente.BancoOcorrencias,
-            $"SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = '{alias}' AND Ocorrencia = {codigo}")[0][0]);
 
         [Fact]
         public void LeEquipamento_MostraAsDuasTelasESegueOsValores_DesconectadoSemResposta()
@@ -56,7 +44,7 @@ namespace MIC90.Tests
                 Assert.Equal(false, Ambiente.Chama(painel, "LeEquipamento"));
                 Assert.Equal(new[] { "  DESCONECTADO  ", "" }, Textos(painel));
             }
-            finally { Reinicia(painel); }
+            finally { Ambiente.IniciaDispositivo(); }
         }
 
         [Fact]
@@ -71,7 +59,7 @@ namespace MIC90.Tests
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
             }
-            finally { Reinicia(painel); }
+            finally { Ambiente.IniciaDispositivo(); }
             var linha = Assert.Single(Ambiente.Consulta(Ambiente.BancoLocal("MIC90_2"),
                 "SELECT Produzido, Parcial, Totalizador FROM MIC90_2"));
             Assert.Equal(new[] { 5.3f, 1234.5f, 1235.5f }, linha.Select(v => (float)Convert.ToDouble(v)));
@@ -86,8 +74,10 @@ namespace MIC90.Tests
             {
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
+                // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                System.Threading.Thread.Sleep(2);
             }
-            Assert.Equal(30, Conta("MIC90_3", 10020));
+            Assert.Equal(30, Ambiente.Conta("MIC90_3", 10020));
 
             // 10000 is no fault code, and a cycle without 10020 starts its count again.
             Ambiente.Registros(Valores.Concat(new[] { "25=10000" }).ToArray());
@@ -96,8 +86,8 @@ namespace MIC90.Tests
             Ambiente.Registros(Valores);
             Ambiente.Chama(painel, "LeEquipamento");
             Ambiente.Chama(painel, "GravaOcorrencias");
-            Assert.Equal(31, Conta("MIC90_3", 10020));
-            Assert.Equal(0, Conta("MIC90_3", 10000));
+            Assert.Equal(31, Ambiente.Conta("MIC90_3", 10020));
+            Assert.Equal(0, Ambiente.Conta("MIC90_3", 10000));
 
             Ambiente.ParaDispositivo();
             try
@@ -106,8 +96,8 @@ namespace MIC90.Tests
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
             }
-            finally { Reinicia(painel); }
-            Assert.Equal(1, Conta("MIC90_3", 10086));
+            finally { Ambiente.IniciaDispositivo(); }
+            Assert.Equal(1, Ambiente.Conta("MIC90_3", 10086));
         }
 
         [Fact]
@@ -123,53 +113,23 @@ namespace MIC90.Tests
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("MIC90_4"), sql));
         }
 
-        /// <summary>Runs the driver's Config as Principal does, types nome and id and presses
-        /// Confirmar; returns the text of the message box shown, or null.</summary>
-        static string Configura(Form painel, string alias, string nome, string id, out bool configurado)
-        {
-            var tipo = painel.GetType().Assembly.GetType("MIC90.Config");
-            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
-            string mensagem = null;
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    mensagem = (string)Ambiente.Campo(f, "msgbox_text");
-                    f.Close();
-                }
-            };
-            config.Shown += (s, e) => config.BeginInvoke((MethodInvoker)delegate
-            {
-                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
-                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
-                timer.Start();
-                ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
-                timer.Stop();
-                if (!config.IsDisposed) config.Close();
-            });
-            config.ShowDialog();
-            configurado = (bool)tipo.GetMethod("Configurado").Invoke(config, null);
-            return mensagem;
-        }
-
         [Fact]
         public void Config_GravaOIniEditaERecusaCamposVaziosIdRepetidoEForaDaFaixa()
         {
             Ambiente.Prepara();
             var painel = Ambiente.CriaPainelNovo("MIC90", "MIC90_5");
-            Assert.Null(Configura(painel, "MIC90_5", "Balança 5", "25", out bool configurado));
+            Assert.Null(Ambiente.Configura(painel, "MIC90_5", "Balança 5", "25", out bool configurado));
             Assert.True(configurado);
             Assert.Equal(new[] { "MIC90", "Dosagem", "Balança 5", "25" },
                 new[] { "Modelo", "Tipo", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("MIC90_5", c, "")));
 
-            Assert.Null(Configura(painel, "MIC90_5", "Balança nova", "25", out configurado));
+            Assert.Null(Ambiente.Configura(painel, "MIC90_5", "Balança nova", "25", out configurado));
             Assert.Equal("Balança nova", ArquivoIniHelper.LeValor("MIC90_5", "Nome", ""));
 
             var outro = Ambiente.CriaPainelNovo("MIC90", "MIC90_6");
-            Assert.Contains("campos requeridos", Configura(outro, "MIC90_6", "", "26", out configurado));
-            Assert.Contains("Id inserido", Configura(outro, "MIC90_6", "Outra", "25", out configurado));
-            Assert.Contains("entre 1 e 247", Configura(outro, "MIC90_6", "Outra", "248", out configurado));
+            Assert.Contains("campos requeridos", Ambiente.Configura(outro, "MIC90_6", "", "26", out configurado));
+            Assert.Contains("Id inserido", Ambiente.Configura(outro, "MIC90_6", "Outra", "25", out configurado));
+            Assert.Contains("entre 1 e 247", Ambiente.Configura(outro, "MIC90_6", "Outra", "248", out configurado));
             Assert.False(configurado);
             Assert.Equal("", ArquivoIniHelper.LeValor("MIC90_6", "Nome", ""));
         }

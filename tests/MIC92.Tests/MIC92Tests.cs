@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Testes;
 using UsinaLibrary;
@@ -23,18 +22,7 @@ namespace MIC92.Tests
             return painel;
         }
 
-        // Comunic's 5 s timer reopens the RTU link once the stand-in answers again.
-        static void Religa(Form painel)
-        {
-            Ambiente.IniciaDispositivo();
-            for (int i = 0; i < 75 && !(bool)Ambiente.Chama(painel, "LeEquipamento"); i++)
-                Thread.Sleep(200);
-        }
-
         static string Texto(Form painel, string label) => ((Label)Ambiente.Campo(painel, label)).Text;
-
-        static int Conta(string alias, int codigo) => Convert.ToInt32(Ambiente.Consulta(Ambiente.BancoOcorrencias,
-            $"SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = '{alias}' AND Ocorrencia = {codigo}")[0][0]);
 
         [Fact]
         public void LeEquipamento_MostraCadaTelaESegueOsValores_DesconectadoSemResposta()
@@ -61,7 +49,7 @@ namespace MIC92.Tests
                 Assert.Equal("  DESCONECTADO  ", Texto(painel, "labelCima"));
                 Assert.Equal("", Texto(painel, "labelBaixo"));
             }
-            finally { Religa(painel); }
+            finally { Ambiente.IniciaDispositivo(); }
         }
 
         [Fact]
@@ -76,7 +64,7 @@ namespace MIC92.Tests
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
             }
-            finally { Religa(painel); }
+            finally { Ambiente.IniciaDispositivo(); }
             var linha = Assert.Single(Ambiente.Consulta(Ambiente.BancoLocal("MIC92_2"),
                 "SELECT Produzido, ParcialPrd, Aditivo, ParcialAdt, TotalPrd, TotalAdt FROM MIC92_2"));
             Assert.Equal(new[] { 5.5, 142.5, 12.5, 1.25, 1000.5, 300.5 }, linha.Select(Convert.ToDouble));
@@ -90,8 +78,10 @@ namespace MIC92.Tests
             {
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
+                // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                System.Threading.Thread.Sleep(2);
             }
-            Assert.Equal(30, Conta("MIC92_3", 10012));
+            Assert.Equal(30, Ambiente.Conta("MIC92_3", 10012));
 
             // 10000 is no fault code; a cycle without 10012 starts its count again.
             Ambiente.Registros(Valores.Concat(new[] { "25=10000" }).ToArray());
@@ -100,8 +90,8 @@ namespace MIC92.Tests
             Ambiente.Registros(Valores);
             Ambiente.Chama(painel, "LeEquipamento");
             Ambiente.Chama(painel, "GravaOcorrencias");
-            Assert.Equal(31, Conta("MIC92_3", 10012));
-            Assert.Equal(0, Conta("MIC92_3", 10000));
+            Assert.Equal(31, Ambiente.Conta("MIC92_3", 10012));
+            Assert.Equal(0, Ambiente.Conta("MIC92_3", 10000));
 
             Ambiente.ParaDispositivo();
             try
@@ -110,8 +100,8 @@ namespace MIC92.Tests
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
             }
-            finally { Religa(painel); }
-            Assert.Equal(1, Conta("MIC92_3", 10086));
+            finally { Ambiente.IniciaDispositivo(); }
+            Assert.Equal(1, Ambiente.Conta("MIC92_3", 10086));
         }
 
         [Fact]
@@ -127,56 +117,22 @@ namespace MIC92.Tests
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("MIC92_4"), sql));
         }
 
-        /// <summary>Runs the driver's Config as Principal does, typing nome and id and pressing
-        /// Confirmar; returns the text of the message box it showed, or null.</summary>
-        static string Configura(Form painel, string alias, string nome, string id, out bool configurado)
-        {
-            var tipo = painel.GetType().Assembly.GetType("MIC92.Config");
-            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
-            string mensagem = null;
-            var fecha = new System.Windows.Forms.Timer { Interval = 200 };
-            fecha.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    mensagem = (string)Ambiente.Campo(f, "msgbox_text");
-                    f.Close();
-                }
-            };
-            // The click comes from inside the dialog's message loop, as the user's would.
-            var clica = new System.Windows.Forms.Timer { Interval = 100 };
-            clica.Tick += delegate
-            {
-                clica.Stop();
-                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
-                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
-                fecha.Start();
-                ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
-                fecha.Stop();
-                if (!config.IsDisposed) config.Close();
-            };
-            config.Shown += delegate { clica.Start(); };
-            config.ShowDialog();
-            configurado = (bool)tipo.GetMethod("Configurado").Invoke(config, null);
-            return mensagem;
-        }
-
         [Fact]
         public void Config_GravaOIniEditaERecusaIdRepetido()
         {
             Ambiente.Prepara();
             var painel = Ambiente.CriaPainelNovo("MIC92", "MIC92_5");
-            Assert.Null(Configura(painel, "MIC92_5", "Dosador 5", "15", out bool configurado));
+            Assert.Null(Ambiente.Configura(painel, "MIC92_5", "Dosador 5", "15", out bool configurado));
             Assert.True(configurado);
             Assert.Equal(new[] { "MIC92", "Dosagem", "Dosador 5", "15" },
                 new[] { "Modelo", "Tipo", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("MIC92_5", c, "")));
 
-            Assert.Null(Configura(painel, "MIC92_5", "Dosador novo", "15", out configurado));
+            Assert.Null(Ambiente.Configura(painel, "MIC92_5", "Dosador novo", "15", out configurado));
             Assert.True(configurado);
             Assert.Equal("Dosador novo", ArquivoIniHelper.LeValor("MIC92_5", "Nome", ""));
 
             var outro = Ambiente.CriaPainelNovo("MIC92", "MIC92_6");
-            Assert.Contains("Id inserido", Configura(outro, "MIC92_6", "Outro", "15", out configurado));
+            Assert.Contains("Id inserido", Ambiente.Configura(outro, "MIC92_6", "Outro", "15", out configurado));
             Assert.False(configurado);
             Assert.Equal("", ArquivoIniHelper.LeValor("MIC92_6", "Nome", ""));
         }

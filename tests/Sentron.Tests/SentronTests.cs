@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Net.Sockets;
-using System.Threading;
 using System.Windows.Forms;
 using ModbusDevice;
 using Testes;
@@ -27,17 +25,6 @@ namespace Sentron.Tests
             return painel;
         }
 
-        /// <summary>Reads until the device answers: the RTU link reopens on Comunic's 5 s timer
-        /// after the stand-in was stopped, the TCP link after a new address.</summary>
-        static bool Le(Form painel)
-        {
-            var relogio = Stopwatch.StartNew();
-            bool lido;
-            while (!(lido = (bool)Ambiente.Chama(painel, "LeEquipamento")) && relogio.Elapsed.TotalSeconds < 15)
-                Thread.Sleep(200);
-            return lido;
-        }
-
         static string[] Linhas(Form painel) =>
             new[] { "labelDisplay1", "labelDisplay2", "labelDisplay3", "labelDisplay4" }.Select(l => ((Label)Ambiente.Campo(painel, l)).Text).ToArray();
 
@@ -48,7 +35,7 @@ namespace Sentron.Tests
         public void LeEquipamento_MostraCadaTelaESegueOsValores_DesconectadoMostraOFF()
         {
             var painel = Painel("Sentron_1", "21");
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Assert.Equal(new[] { "231", "42.5", "7.25", "" }, Linhas(painel));
             var telas = new[] { new[] { "400", "402", "399", "" }, new[] { "12.5", "14.0", "1.50", "" },
                 new[] { "5000", "4500", "-250.00", "0.75" }, new[] { "60.0", "", "", "" },
@@ -77,7 +64,7 @@ namespace Sentron.Tests
         public void GravaRegistro_GravaALeituraSoQuandoConectado()
         {
             var painel = Painel("Sentron_2", "22");
-            Le(painel);
+            Ambiente.Le(painel);
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
             Ambiente.ParaDispositivo();
             try
@@ -108,6 +95,8 @@ namespace Sentron.Tests
                 {
                     Ambiente.Chama(painel, "LeEquipamento");
                     Ambiente.Chama(painel, "GravaOcorrencias");
+                    // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                    System.Threading.Thread.Sleep(2);
                 }
             }
             finally { Ambiente.IniciaDispositivo(); }
@@ -118,7 +107,7 @@ namespace Sentron.Tests
         public void UpaRegistros_CopiaAsLeiturasLocaisParaANuvem()
         {
             var painel = Painel("Sentron_4", "24");
-            Le(painel);
+            Ambiente.Le(painel);
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
             Ambiente.Chama(painel, "UpaRegistros");
             const string sql = "SELECT Data, U1N, FP, EnergiaAp FROM Sentron_4 WHERE Data > '19900101000000000' ORDER BY Data";
@@ -145,37 +134,18 @@ namespace Sentron.Tests
             return mensagem;
         }
 
-        /// <summary>Runs the driver's Config as Principal does: protocol, nome and id typed, then
-        /// Confirmar pressed inside the dialog's own message loop.</summary>
-        static string Configura(Form painel, string alias, string modbus, string nome, string id, out bool configurado)
-        {
-            var tipo = painel.GetType().Assembly.GetType("Sentron.Config");
-            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
-            config.Shown += (o, e) => config.BeginInvoke(new MethodInvoker(() =>
-            {
-                ((RadioButton)Ambiente.Campo(config, "radioButton" + modbus)).Checked = true;
-                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
-                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
-                ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
-                if (!config.IsDisposed) config.Close();
-            }));
-            var mensagem = Mensagem(() => config.ShowDialog());
-            configurado = (bool)tipo.GetMethod("Configurado").Invoke(config, null);
-            return mensagem;
-        }
-
         [Fact]
         public void Config_GravaOIniERecusaIdRepetido()
         {
             Ambiente.Prepara();
             var painel = Ambiente.CriaPainelNovo("Sentron", "Sentron_5");
-            Assert.Null(Configura(painel, "Sentron_5", "RTU", "Medidor 5", "25", out bool configurado));
+            Assert.Null(Ambiente.Configura(painel, "Sentron_5", "Medidor 5", "25", out bool configurado, "radioButtonRTU"));
             Assert.True(configurado);
             Assert.Equal(new[] { "Sentron", "Energia", "RTU", "Medidor 5", "25" },
                 new[] { "Modelo", "Tipo", "Modbus", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("Sentron_5", c, "")));
 
             var outro = Ambiente.CriaPainelNovo("Sentron", "Sentron_6");
-            Assert.Contains("Id inserido", Configura(outro, "Sentron_6", "RTU", "Outro", "25", out configurado));
+            Assert.Contains("Id inserido", Ambiente.Configura(outro, "Sentron_6", "Outro", "25", out configurado, "radioButtonRTU"));
             Assert.False(configurado);
             Assert.Equal("", ArquivoIniHelper.LeValor("Sentron_6", "Nome", ""));
         }
@@ -199,13 +169,13 @@ namespace Sentron.Tests
                 Ambiente.Registros(Valores);
                 var painel = Ambiente.CriaPainelNovo("Sentron", "Sentron_7");
                 var handle = painel.Handle;
-                Assert.Null(Configura(painel, "Sentron_7", "RTU", "Medidor 7", "27", out bool configurado));
-                Assert.True(Le(painel));
+                Assert.Null(Ambiente.Configura(painel, "Sentron_7", "Medidor 7", "27", out bool configurado, "radioButtonRTU"));
+                Assert.True(Ambiente.Le(painel));
                 Assert.Equal("231", Linhas(painel)[0]);
 
-                Assert.Null(Configura(painel, "Sentron_7", "TCP", "Medidor 7", "127.0.0.1", out configurado));
+                Assert.Null(Ambiente.Configura(painel, "Sentron_7", "Medidor 7", "127.0.0.1", out configurado, "radioButtonTCP"));
                 Assert.Equal("TCP", ArquivoIniHelper.LeValor("Sentron_7", "Modbus", ""));
-                Assert.True(Le(painel));
+                Assert.True(Ambiente.Le(painel));
                 Assert.Equal("127", Linhas(painel)[0]);
 
                 Ambiente.Executa(Ambiente.BancoOcorrencias, "DELETE FROM Ocorrencias");
@@ -226,7 +196,7 @@ namespace Sentron.Tests
             var linha1 = (Label)Ambiente.Campo(painel, "labelDisplay1");
             Assert.Equal(new Size(130, 36), painel.Size);
             Assert.Equal(new Rectangle(0, 0, 130, 36), linha1.Bounds);
-            Assert.True(Le(painel));
+            Assert.True(Ambiente.Le(painel));
             Assert.Equal("231", linha1.Text);
             Ambiente.Chama(painel, "Maximiza");
             Assert.Equal(new Size(198, 198), painel.Size);
@@ -237,7 +207,7 @@ namespace Sentron.Tests
         {
             Ambiente.Prepara();
             var painel = Ambiente.CriaPainelNovo("Sentron", "Sentron_10");
-            Assert.Null(Configura(painel, "Sentron_10", "RTU", "Medidor 10", "30", out bool configurado));
+            Assert.Null(Ambiente.Configura(painel, "Sentron_10", "Medidor 10", "30", out bool configurado, "radioButtonRTU"));
             ArquivoIniHelper.EscreveValor("Sentron_10", "Slot", "0");
             Ambiente.Usina.Equipamentos.Add(new UsinaLibrary.Equipamento("Sentron_10", "Sentron", "Energia", "Medidor 10", "30", new object[] { painel.GetType(), painel }));
             Assert.Equal("Token incorreto.", Mensagem(() => Ambiente.Chama(painel, "ExcluiEquipamento", "XXXX")));

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Testes;
 using UsinaLibrary;
@@ -22,18 +21,8 @@ namespace TAC90.Tests
             return painel;
         }
 
-        // Comunic's timer reopens the serial link within 5 s of the stand-in coming back.
-        static void Religa()
-        {
-            Ambiente.IniciaDispositivo();
-            Thread.Sleep(6000);
-        }
-
         static string[] Tela(Form painel) =>
             new[] { ((Label)Ambiente.Campo(painel, "labelCima")).Text, ((Label)Ambiente.Campo(painel, "labelBaixo")).Text };
-
-        static int Conta(string alias, int codigo) => Convert.ToInt32(Ambiente.Consulta(Ambiente.BancoOcorrencias,
-            $"SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = '{alias}' AND Ocorrencia = {codigo}")[0][0]);
 
         [Fact]
         public void LeEquipamento_MostraAsTresTelasESegueOsValores_DesconectadoSemResposta()
@@ -60,7 +49,7 @@ namespace TAC90.Tests
                 Assert.Equal(false, Ambiente.Chama(painel, "LeEquipamento"));
                 Assert.Equal(new[] { "  DESCONECTADO  ", "" }, Tela(painel));
             }
-            finally { Religa(); }
+            finally { Ambiente.IniciaDispositivo(); }
         }
 
         [Fact]
@@ -75,7 +64,7 @@ namespace TAC90.Tests
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
             }
-            finally { Religa(); }
+            finally { Ambiente.IniciaDispositivo(); }
             var linha = Assert.Single(Ambiente.Consulta(Ambiente.BancoLocal("TAC90_2"),
                 "SELECT Referencia, Medido, Diferenca, Bomba, Totalizador FROM TAC90_2"));
             Assert.Equal(new[] { 9.5, 12.5, 5.5, 150.25, 1520.5 }, linha.Select(Convert.ToDouble));
@@ -90,8 +79,10 @@ namespace TAC90.Tests
             {
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
+                // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                System.Threading.Thread.Sleep(2);
             }
-            Assert.Equal(30, Conta("TAC90_3", 10123));
+            Assert.Equal(30, Ambiente.Conta("TAC90_3", 10123));
 
             // 10000 is no fault code; a cycle without 10123 starts its count again.
             Ambiente.Registros(Valores.Concat(new[] { "25=10000" }).ToArray());
@@ -100,8 +91,8 @@ namespace TAC90.Tests
             Ambiente.Registros(Valores);
             Ambiente.Chama(painel, "LeEquipamento");
             Ambiente.Chama(painel, "GravaOcorrencias");
-            Assert.Equal(31, Conta("TAC90_3", 10123));
-            Assert.Equal(0, Conta("TAC90_3", 10000));
+            Assert.Equal(31, Ambiente.Conta("TAC90_3", 10123));
+            Assert.Equal(0, Ambiente.Conta("TAC90_3", 10000));
 
             Ambiente.ParaDispositivo();
             try
@@ -110,8 +101,8 @@ namespace TAC90.Tests
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
             }
-            finally { Religa(); }
-            Assert.Equal(1, Conta("TAC90_3", 10086));
+            finally { Ambiente.IniciaDispositivo(); }
+            Assert.Equal(1, Ambiente.Conta("TAC90_3", 10086));
         }
 
         [Fact]
@@ -127,57 +118,24 @@ namespace TAC90.Tests
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("TAC90_4"), sql));
         }
 
-        /// <summary>Runs Config as Principal does, types nome and id and presses Confirmar;
-        /// returns the text of the message box it showed, or null.</summary>
-        static string Configura(Form painel, string alias, string nome, string id, out bool configurado)
-        {
-            var tipo = painel.GetType().Assembly.GetType("TAC90.Config");
-            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
-            string mensagem = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    mensagem = (string)Ambiente.Campo(f, "msgbox_text");
-                    f.Close();
-                }
-            };
-            config.Shown += delegate
-            {
-                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
-                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
-                config.BeginInvoke(new MethodInvoker(() => // clicked from the dialog's own loop, as a user does
-                {
-                    timer.Start();
-                    ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
-                    timer.Stop();
-                    if (!config.IsDisposed) config.Close();
-                }));
-            };
-            config.ShowDialog();
-            configurado = (bool)Ambiente.Chama(config, "Configurado");
-            return mensagem;
-        }
-
         [Fact]
         public void Config_GravaOIniEditaERecusaVazioEIdRepetido()
         {
             Ambiente.Prepara();
             var painel = Ambiente.CriaPainelNovo("TAC90", "TAC90_5");
-            Assert.Null(Configura(painel, "TAC90_5", "Dosador 5", "25", out bool configurado));
+            Assert.Null(Ambiente.Configura(painel, "TAC90_5", "Dosador 5", "25", out bool configurado));
             Assert.True(configurado);
             Assert.Equal(new[] { "TAC90", "Dosagem", "Dosador 5", "25" },
                 new[] { "Modelo", "Tipo", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("TAC90_5", c, "")));
 
-            Assert.Null(Configura(painel, "TAC90_5", "Dosador novo", "25", out configurado));
+            Assert.Null(Ambiente.Configura(painel, "TAC90_5", "Dosador novo", "25", out configurado));
             Assert.True(configurado);
             Assert.Equal("Dosador novo", ArquivoIniHelper.LeValor("TAC90_5", "Nome", ""));
 
             var outro = Ambiente.CriaPainelNovo("TAC90", "TAC90_6");
-            Assert.Contains("Preencha", Configura(outro, "TAC90_6", "Outro", "", out configurado));
-            Assert.Contains("entre 1 e 247", Configura(outro, "TAC90_6", "Outro", "248", out configurado));
-            Assert.Contains("Id inserido", Configura(outro, "TAC90_6", "Outro", "25", out configurado));
+            Assert.Contains("Preencha", Ambiente.Configura(outro, "TAC90_6", "Outro", "", out configurado));
+            Assert.Contains("entre 1 e 247", Ambiente.Configura(outro, "TAC90_6", "Outro", "248", out configurado));
+            Assert.Contains("Id inserido", Ambiente.Configura(outro, "TAC90_6", "Outro", "25", out configurado));
             Assert.False(configurado);
             Assert.Equal("", ArquivoIniHelper.LeValor("TAC90_6", "Nome", ""));
         }

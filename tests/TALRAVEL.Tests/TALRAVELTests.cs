@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Testes;
 using UsinaLibrary;
@@ -52,9 +51,7 @@ namespace TALRAVEL.Tests
                 Assert.All(Linhas(painel), l => Assert.Equal("OFF", l));
             }
             finally { Ambiente.IniciaDispositivo(); }
-            // Comunic's timer reopens the dropped link within 5 s.
-            for (int i = 0; i < 40 && !(bool)Ambiente.Chama(painel, "LeEquipamento"); i++)
-                Thread.Sleep(500);
+            Ambiente.Le(painel);
             Assert.Equal("9.50", Linhas(painel)[0]);
         }
 
@@ -81,10 +78,11 @@ namespace TALRAVEL.Tests
             {
                 Assert.Equal(false, Ambiente.Chama(painel, "LeEquipamento"));
                 Ambiente.Chama(painel, "GravaOcorrencias");
+                // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                System.Threading.Thread.Sleep(2);
             }
             Assert.Equal("OFF", Linhas(painel)[0]);
-            Assert.Equal(30, Convert.ToInt32(Ambiente.Consulta(Ambiente.BancoOcorrencias,
-                "SELECT COUNT(*) FROM Ocorrencias WHERE Dispositivo = 'TALRAVEL_3' AND Ocorrencia = 10086")[0][0]));
+            Assert.Equal(30, Ambiente.Conta("TALRAVEL_3", 10086));
         }
 
         [Fact]
@@ -100,54 +98,20 @@ namespace TALRAVEL.Tests
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("TALRAVEL_4"), sql));
         }
 
-        /// <summary>Runs the driver's Config as Principal does, typing nome and id and pressing
-        /// Confirmar; returns the text of the message box it showed, or null.</summary>
-        static string Configura(Form painel, string alias, string nome, string id, out bool configurado)
-        {
-            var tipo = painel.GetType().Assembly.GetType("TALRAVEL.Config");
-            var config = (Form)Activator.CreateInstance(tipo, painel, alias);
-            string mensagem = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    mensagem = (string)Ambiente.Campo(f, "msgbox_text");
-                    f.Close();
-                }
-            };
-            config.Shown += delegate
-            {
-                ((TextBox)Ambiente.Campo(config, "textBoxNome")).Text = nome;
-                ((TextBox)Ambiente.Campo(config, "textBoxId")).Text = id;
-                // Clicked from the dialog's own loop, as a user would; Confirmar disposes it.
-                config.BeginInvoke(new MethodInvoker(() =>
-                {
-                    timer.Start();
-                    ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
-                    timer.Stop();
-                    if (!config.IsDisposed) config.Close();
-                }));
-            };
-            config.ShowDialog();
-            configurado = (bool)tipo.GetMethod("Configurado").Invoke(config, null);
-            return mensagem;
-        }
-
         [Fact]
         public void Config_GravaOIniERecusaCampoVazioIdRepetidoEForaDaFaixa()
         {
             Ambiente.Prepara();
             var painel = Ambiente.CriaPainelNovo("TALRAVEL", "TALRAVEL_5");
-            Assert.Null(Configura(painel, "TALRAVEL_5", "Medidor 5", "25", out bool configurado));
+            Assert.Null(Ambiente.Configura(painel, "TALRAVEL_5", "Medidor 5", "25", out bool configurado));
             Assert.True(configurado);
             Assert.Equal(new[] { "TALRAVEL", "Energia", "Medidor 5", "25" },
                 new[] { "Modelo", "Tipo", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("TALRAVEL_5", c, "")));
 
             var outro = Ambiente.CriaPainelNovo("TALRAVEL", "TALRAVEL_6");
-            Assert.Contains("Preencha", Configura(outro, "TALRAVEL_6", "", "26", out configurado));
-            Assert.Contains("Id inserido", Configura(outro, "TALRAVEL_6", "Outro", "25", out configurado));
-            Assert.Contains("entre 1 e 247", Configura(outro, "TALRAVEL_6", "Outro", "248", out configurado));
+            Assert.Contains("Preencha", Ambiente.Configura(outro, "TALRAVEL_6", "", "26", out configurado));
+            Assert.Contains("Id inserido", Ambiente.Configura(outro, "TALRAVEL_6", "Outro", "25", out configurado));
+            Assert.Contains("entre 1 e 247", Ambiente.Configura(outro, "TALRAVEL_6", "Outro", "248", out configurado));
             Assert.False(configurado);
             Assert.Equal("", ArquivoIniHelper.LeValor("TALRAVEL_6", "Nome", ""));
         }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Testes;
 using UsinaLibrary;
@@ -32,43 +30,14 @@ namespace TFCTests
             return new[] { "labelCima", "labelBaixo" }.Select(n => ((Label)Ambiente.Campo(painel, n)).Text).ToArray();
         }
 
-        // After the stand-in restarts, Comunic's timer reconnects the RTU link within 5 s.
         private static void Le(Form painel, params string[] registros)
         {
             Ambiente.Registros(registros);
-            for (var i = 0; i < 50 && !(bool)Ambiente.Chama(painel, "LeEquipamento"); i++)
-                System.Threading.Thread.Sleep(200);
+            Ambiente.Le(painel);
             Assert.Equal(true, Ambiente.Chama(painel, "LeEquipamento"));
         }
 
         private static readonly string[] Valores = { "1=f:5", "3=f:25", "5=i32:70000", "7=f:12.5", "9=f:300", "11=f:0.4", "13=2560", "26=1" };
-
-        // Answers the modal dialogs acao opens: message boxes are closed and their texts returned,
-        // other dialogs go to responde after the tick (Mono does not re-enter a waiting tick).
-        private static List<string> Dialogos(Action acao, Action<Form> responde)
-        {
-            var mensagens = new List<string>();
-            var vistos = new HashSet<Form>();
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && vistos.Add(f)).ToList())
-                {
-                    if (f.GetType().Name == "MessageBoxForm")
-                    {
-                        mensagens.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-                        f.Close();
-                    }
-                    else
-                    {
-                        f.BeginInvoke(new Action(() => responde(f)));
-                    }
-                }
-            };
-            timer.Start();
-            try { acao(); } finally { timer.Dispose(); }
-            return mensagens;
-        }
 
         [Fact]
         public void LeituraMostraTresTelasEDesconexao()
@@ -126,6 +95,8 @@ namespace TFCTests
                     Ambiente.Chama(painel, "LeEquipamento");
                     Ambiente.Chama(painel, "LeEquipamento");
                     Ambiente.Chama(painel, "GravaOcorrencias");
+                    // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                    System.Threading.Thread.Sleep(2);
                     var linhas = Ambiente.Consulta(Ambiente.BancoOcorrencias, "SELECT Ocorrencia FROM Ocorrencias WHERE Dispositivo = 'TFC_3'");
                     Assert.Equal(Math.Min(ciclo, 30), linhas.Count);
                     Assert.All(linhas, l => Assert.Equal(10086, Convert.ToInt32(l[0])));
@@ -174,7 +145,7 @@ namespace TFCTests
             };
 
             var vazio = config("TFC_6", "Caldeira", "");
-            Assert.Equal(new[] { "Preencha todos os campos requeridos." }, Dialogos(() => Ambiente.Chama(vazio, "buttonConfirma_Click", null, EventArgs.Empty), f => { }));
+            Assert.Equal(new[] { "Preencha todos os campos requeridos." }, Ambiente.Dialogos(() => Ambiente.Chama(vazio, "buttonConfirma_Click", null, EventArgs.Empty), f => { }));
 
             var boa = config("TFC_6", "Caldeira", "45");
             Ambiente.Chama(boa, "buttonConfirma_Click", null, EventArgs.Empty);
@@ -182,7 +153,7 @@ namespace TFCTests
             Assert.Equal(new[] { "TFC", "Vazao", "Caldeira", "45" }, new[] { "Modelo", "Tipo", "Nome", "Id" }.Select(c => ArquivoIniHelper.LeValor("TFC_6", c, "")));
 
             var duplicada = config("TFC_7", "Outra", "45");
-            var mensagens = Dialogos(() => Ambiente.Chama(duplicada, "buttonConfirma_Click", null, EventArgs.Empty), f => { });
+            var mensagens = Ambiente.Dialogos(() => Ambiente.Chama(duplicada, "buttonConfirma_Click", null, EventArgs.Empty), f => { });
             Assert.Equal(new[] { "Não foi possível adicionar esse equipamento pois já existe um equipamento com o Id inserido." }, mensagens);
             Assert.Equal(false, Ambiente.Chama(duplicada, "Configurado"));
             Assert.Equal("", ArquivoIniHelper.LeValor("TFC_7", "Nome", ""));
@@ -209,7 +180,7 @@ namespace TFCTests
             foreach (var token in new[] { "ERRO", Ambiente.Token })
             {
                 var confirmacao = (Form)Activator.CreateInstance(painel.GetType().Assembly.GetType("TFC.Confirmacao"), painel, Ambiente.Token);
-                var mensagens = Dialogos(() => Ambiente.Chama(confirmacao, "buttonSim_Click", null, EventArgs.Empty), f =>
+                var mensagens = Ambiente.Dialogos(() => Ambiente.Chama(confirmacao, "buttonSim_Click", null, EventArgs.Empty), f =>
                 {
                     ((TextBox)Ambiente.Campo(f, "textBoxToken")).Text = token;
                     Ambiente.Chama(f, "buttonConfirma_Click", null, EventArgs.Empty);
