@@ -8,7 +8,7 @@ dotnet build DbWatcher.slnx 2>&1 | grep -E "error|Build succeeded|Build FAILED" 
 [ "${PIPESTATUS[0]}" -eq 0 ] || { echo "0 passed, 1 failed"; exit 1; }
 stubs/firebird.sh
 export PATH="$raiz/stubs/bin:$PATH"
-console=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+console="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 passou=0; falhou=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
     # Output goes through a file: a stand-in left running must not hold a pipe open.
