@@ -28,13 +28,8 @@ namespace UsinaLibrary
                 if (inicio < 0)
                     return padrao;
 
-                for (int i = inicio + 1; i < linhas.Count && !EhSecao(linhas[i]); i++)
-                {
-                    var igual = linhas[i].IndexOf('=');
-                    if (igual > 0 && linhas[i].Substring(0, igual).Trim() == chave)
-                        return linhas[i].Substring(igual + 1).Trim();
-                }
-                return padrao;
+                var linha = ProcuraChave(linhas, inicio, chave, out _);
+                return linha < 0 ? padrao : linhas[linha].Substring(linhas[linha].IndexOf('=') + 1).Trim();
             }
         }
 
@@ -55,19 +50,12 @@ namespace UsinaLibrary
                     {
                         // The key is replaced where it stands, or added after the last line of
                         // its section.
-                        var fim = inicio + 1;
-                        var escrito = false;
-                        for (; fim < linhas.Count && !EhSecao(linhas[fim]); fim++)
+                        var linha = ProcuraChave(linhas, inicio, chave, out var fim);
+                        if (linha >= 0)
                         {
-                            var igual = linhas[fim].IndexOf('=');
-                            if (igual > 0 && linhas[fim].Substring(0, igual).Trim() == chave)
-                            {
-                                linhas[fim] = chave + "=" + valor;
-                                escrito = true;
-                                break;
-                            }
+                            linhas[linha] = chave + "=" + valor;
                         }
-                        if (!escrito)
+                        else
                         {
                             while (fim > inicio + 1 && linhas[fim - 1].Trim() == "")
                                 fim--;
@@ -129,6 +117,21 @@ namespace UsinaLibrary
         {
             var l = linha.Trim();
             return l.StartsWith("[") && l.EndsWith("]");
+        }
+
+        /// <summary>
+        /// The line of chave in the section that starts at inicio, or -1; fim is the line after
+        /// the section.
+        /// </summary>
+        private static int ProcuraChave(List<string> linhas, int inicio, string chave, out int fim)
+        {
+            for (fim = inicio + 1; fim < linhas.Count && !EhSecao(linhas[fim]); fim++)
+            {
+                var igual = linhas[fim].IndexOf('=');
+                if (igual > 0 && linhas[fim].Substring(0, igual).Trim() == chave)
+                    return fim;
+            }
+            return -1;
         }
 
         private static int ProcuraSecao(List<string> linhas, string secao)

@@ -24,11 +24,6 @@ namespace UsinaLibrary
             return ConfigurationManager.AppSettings["EnderecoNuvem"].TrimEnd('/') + "/" + caminho;
         }
 
-        private static string Local()
-        {
-            return Environment.GetEnvironmentVariable("LocalAppData");
-        }
-
         public static bool ChecaConexao()
         {
             try
@@ -104,13 +99,13 @@ namespace UsinaLibrary
             var linhas = _cliente.GetStringAsync(Endereco("idiomas")).Result
                 .Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
-            var conexao = string.Format(DadosHelper.GetStringConexao("BancoIdiomasLocal"), Local());
-            if (!File.Exists(new FbConnectionStringBuilder(conexao).Database))
+            var conexao = LocalHelper.StringConexao("Idiomas");
+            if (!File.Exists(conexao.Database))
             {
                 LocalHelper.CriaBanco("Idiomas", new string[] { "Idiomas" }, "Chave varchar(50) not null primary key, Texto varchar(500)");
             }
 
-            using (var banco = new FbConnection(conexao))
+            using (var banco = new FbConnection(conexao.ToString()))
             {
                 banco.Open();
                 using (var t = banco.BeginTransaction())
@@ -150,7 +145,7 @@ namespace UsinaLibrary
             }
 
             using (var nuvem = new FbConnection(string.Format(DadosHelper.GetStringConexao("BancoOcorrenciasNuvem"), usina.Token)))
-            using (var local = new FbConnection(string.Format(DadosHelper.GetStringConexao("BancoOcorrenciasLocal"), Local())))
+            using (var local = new FbConnection(string.Format(DadosHelper.GetStringConexao("BancoOcorrenciasLocal"), Environment.GetEnvironmentVariable("LocalAppData"))))
             {
                 nuvem.Open();
                 local.Open();

@@ -109,13 +109,21 @@ namespace Testes
                 _iniciado = true;
                 return;
             }
-            // Comunic's RTU client is static, so a bare instance reads through the program's link.
-            var modbus = Activator.CreateInstance(Assembly.LoadFrom(LocalAppData + "\\Landevo\\drv\\Comunic.dll").GetType("Comunic.Modbus"));
             for (var relogio = Stopwatch.StartNew(); relogio.Elapsed.TotalSeconds < 20; Thread.Sleep(200))
             {
-                if ((int)Chama(modbus, "LeInt", (byte)1, 0) != int.MinValue)
+                if (LeInt(1, 0) != int.MinValue)
                     return;
             }
+        }
+
+        /// <summary>
+        /// Reads one register through Comunic.dll from the drv folder; its RTU client is static,
+        /// so a bare instance reads through the link the plant opened.
+        /// </summary>
+        public static int LeInt(byte id, int registro)
+        {
+            var comunic = Assembly.LoadFrom(LocalAppData + "\\Landevo\\drv\\Comunic.dll").GetType("Comunic.Modbus");
+            return (int)Chama(Activator.CreateInstance(comunic), "LeInt", id, registro);
         }
 
         /// <summary>Reads until the device answers (up to 15 s), as the program's offline retry does.</summary>

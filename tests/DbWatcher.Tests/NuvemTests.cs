@@ -85,7 +85,7 @@ namespace DbWatcher.Tests
             Ambiente.Usina.InicializaNuvem();
 
             Assert.True(File.Exists("/etc/soltenor/" + Ambiente.Token + "/Ocorrencias.fdb"));
-            var idiomas = Ambiente.Consulta(string.Format(DadosHelper.GetStringConexao("BancoIdiomasLocal"), Ambiente.LocalAppData), "SELECT Chave, Texto FROM Idiomas ORDER BY Chave");
+            var idiomas = Ambiente.Consulta(LocalHelper.StringConexao("Idiomas").ToString(), "SELECT Chave, Texto FROM Idiomas ORDER BY Chave");
             Assert.Equal("Connected", idiomas[0][1]);
             Assert.Equal(2, idiomas.Count);
 

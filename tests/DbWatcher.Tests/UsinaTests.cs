@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using ModbusDevice;
 using Testes;
 using UsinaLibrary;
@@ -13,12 +12,6 @@ namespace DbWatcher.Tests
         public UsinaTests()
         {
             Ambiente.Prepara();
-        }
-
-        private static int LeInt(byte id, int registro)
-        {
-            var comunic = Assembly.LoadFrom(Ambiente.LocalAppData + "\\Landevo\\drv\\Comunic.dll").GetType("Comunic.Modbus");
-            return (int)comunic.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, Activator.CreateInstance(comunic), new object[] { id, registro });
         }
 
         [Fact]
@@ -42,7 +35,7 @@ namespace DbWatcher.Tests
         public void LinkRTU_AbertoPelaUsinaEMovidoParaOutraPorta()
         {
             Ambiente.Registros("1=42");
-            Assert.Equal(42, LeInt(1, 1));
+            Assert.Equal(42, Ambiente.LeInt(1, 1));
 
             var tabela = new TabelaRegistros();
             tabela.Define("1=43");
@@ -50,10 +43,10 @@ namespace DbWatcher.Tests
             {
                 outro.ServeRtu(Ambiente.Pasta + "/COM2");
                 Ambiente.Usina.AtualizaParametrosModbus(9600, Ambiente.Pasta + "/COM2");
-                Assert.Equal(43, LeInt(1, 1));
+                Assert.Equal(43, Ambiente.LeInt(1, 1));
             }
             Ambiente.Usina.AtualizaParametrosModbus(9600, Ambiente.Porta);
-            Assert.Equal(42, LeInt(1, 1));
+            Assert.Equal(42, Ambiente.LeInt(1, 1));
         }
 
         [Fact]
