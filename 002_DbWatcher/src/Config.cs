@@ -239,7 +239,6 @@ namespace DbWatcher
 
             this.buttonConfirma.BackColor = Color.White;
             this.buttonConfirma.Cursor = Cursors.Hand;
-            this.buttonConfirma.DialogResult = DialogResult.Cancel;
             this.buttonConfirma.FlatAppearance.BorderColor = Color.FromArgb(35, 91, 123);
             this.buttonConfirma.FlatAppearance.BorderSize = 0;
             this.buttonConfirma.FlatAppearance.MouseOverBackColor = Color.FromArgb(35, 91, 123);

@@ -140,6 +140,8 @@ namespace DbWatcher
                     && Convert.ToInt32(locationX) >= 0
                     && Convert.ToInt32(locationY) >= 0)
                 {
+                    // Manual, so that Mono, which centres the form after Load, keeps this place.
+                    StartPosition = FormStartPosition.Manual;
                     Location = new Point(Convert.ToInt32(locationX), Convert.ToInt32(locationY));
                 }
             }
@@ -275,7 +277,8 @@ namespace DbWatcher
 
         private void panelControle_MouseDown(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            // Under Mono user32.dll is missing, so the press leaves the window where it is.
+            if (e.Button == MouseButtons.Left && Type.GetType("Mono.Runtime") == null)
             {
                 ReleaseCapture();
                 SendMessage(Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
@@ -283,7 +286,7 @@ namespace DbWatcher
         }
         private void labelUsina_MouseDown(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left && Type.GetType("Mono.Runtime") == null)
             {
                 ReleaseCapture();
                 SendMessage(Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
@@ -291,7 +294,7 @@ namespace DbWatcher
         }
         private void panelMove_MouseDown(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left && Type.GetType("Mono.Runtime") == null)
             {
                 ReleaseCapture();
                 SendMessage(Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
@@ -815,9 +818,9 @@ namespace DbWatcher
                             // leaves the list.
                             driverType.InvokeMember("Fecha", BindingFlags.InvokeMethod, null, driverArray[1], null);
 
-                            // With no slotted device left, every slot above the first three is
-                            // removed and the view returns to page one.
-                            if (qtdEquipamentosAtuais == 0)
+                            // After a slotted removal that leaves no slotted device, every slot
+                            // above the first three is removed and the view returns to page one.
+                            if (tipo != "TemperaturaUmidade" && qtdEquipamentosAtuais == 0)
                             {
                                 var qtdTotalPaineis = _paineis.Count;
                                 for (int i = 3; i < qtdTotalPaineis; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Drawing;
@@ -94,6 +95,73 @@ namespace DbWatcher.Tests
             Assert.Equal(Ambiente.Porta, ArquivoIniHelper.LeValor("Geral", "PortaSerial", ""));
             Assert.Equal("500", ArquivoIniHelper.LeValor("Geral", "Demanda", ""));
             Assert.True(config.IsDisposed);
+        }
+
+        [Fact]
+        public void Config_ComAPortaVaziaFicaAberto()
+        {
+            var config = new Config(Ambiente.Usina);
+            var aberto = false;
+            config.Shown += delegate
+            {
+                config.BeginInvoke((MethodInvoker)delegate
+                {
+                    ((ComboBox)Ambiente.Campo(config, "comboBoxBaudrate")).SelectedItem = "4800";
+                    ((ComboBox)Ambiente.Campo(config, "comboBoxPorta")).SelectedIndex = -1;
+                    ((Button)Ambiente.Campo(config, "buttonConfirma")).PerformClick();
+                    // A modal dialog whose DialogResult is set closes once the click is done.
+                    aberto = config.DialogResult == DialogResult.None && !config.IsDisposed;
+                    config.Close();
+                });
+            };
+            try
+            {
+                config.ShowDialog();
+                Assert.True(aberto);
+                Assert.Equal("4800", ArquivoIniHelper.LeValor("Geral", "Baudrate", ""));
+            }
+            finally
+            {
+                ArquivoIniHelper.EscreveValor("Geral", "Baudrate", "9600");
+                ArquivoIniHelper.EscreveValor("Geral", "PortaSerial", Ambiente.Porta);
+            }
+        }
+
+        [Fact]
+        public void ExcluiEquipamento_DaFaixaDeStatusMantemOsSlots()
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                ArquivoIniHelper.EscreveValor("Z_" + i, "Modelo", "Nenhum");
+                ArquivoIniHelper.EscreveValor("Z_" + i, "Slot", i.ToString());
+            }
+            ArquivoIniHelper.EscreveValor("MD02_9", "Modelo", "MD02");
+            ArquivoIniHelper.EscreveValor("MD02_9", "Tipo", "TemperaturaUmidade");
+            ArquivoIniHelper.EscreveValor("MD02_9", "Id", "1");
+            // Principal lists the drv folder itself, as the start script fills it.
+            var drv = Ambiente.LocalAppData + "\\Landevo\\drv";
+            File.Copy(drv + "\\MD02.dll", drv + "/MD02.dll", true);
+            try
+            {
+                var principal = new Principal(Ambiente.Usina);
+                var handle = principal.Handle;
+                Ambiente.Chama(principal, "Principal_Load", principal, EventArgs.Empty);
+                Ambiente.Chama(principal, "InicializaEquipamentos");
+                var paineis = (Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis");
+                var slot3 = paineis[3];
+
+                principal.ExcluiEquipamento("MD02_9", Ambiente.Token);
+
+                Assert.DoesNotContain("MD02_9", ArquivoIniHelper.LeSecoes());
+                Assert.Equal(5, paineis.Count);
+                Assert.Same(slot3, paineis[3]);
+                Assert.Contains(slot3, principal.Controls.Cast<Control>());
+            }
+            finally
+            {
+                for (int i = 0; i < 4; i++)
+                    ArquivoIniHelper.DeletaSecao("Z_" + i);
+            }
         }
 
         [Fact]
