@@ -1,5 +1,5 @@
 #!/bin/bash
-# Builds everything and runs every test assembly under Mono (on Xvfb), one process each, with
+# Builds everything and runs every test assembly under Mono (on one Xvfb), one process each, with
 # the Firebird server started. Prints "N passed, N failed"; exits non-zero when a test fails or
 # nothing ran.
 raiz="$(cd "$(dirname "$0")" && pwd)"
@@ -9,10 +9,18 @@ dotnet build DbWatcher.slnx 2>&1 | grep -E "error|Build succeeded|Build FAILED" 
 stubs/firebird.sh
 export PATH="$raiz/stubs/bin:$PATH"
 console="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+# One X server for the whole run, waited for until a client can open it: with one server
+# started and stopped per assembly (xvfb-run), an assembly could find no display.
+n=99
+while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
+Xvfb :$n -screen 0 1024x768x24 -nolisten tcp > /dev/null 2>&1 &
+trap "kill $!" EXIT
+export DISPLAY=:$n
+for i in $(seq 1 100); do xdpyinfo > /dev/null 2>&1 && break; sleep 0.2; done
 passou=0; falhou=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
     # Output goes through a file: a stand-in left running must not hold a pipe open.
-    xvfb-run -a -s "-screen 0 1024x768x24" mono "$console" "$dll" -parallel none -noshadow > tests/saida.txt 2>&1
+    mono "$console" "$dll" -parallel none -noshadow > tests/saida.txt 2>&1
     saida=$(cat tests/saida.txt)
     echo "$saida" | grep -vE "^\s+at |^\*\* \(mono|^$|gdip_bitmap"
     linha=$(echo "$saida" | grep -oE "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" | tail -1)

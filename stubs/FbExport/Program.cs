@@ -73,9 +73,17 @@ namespace FbExport
                 while (reader.Read())
                 {
                     saida.WriteLine(string.Join("\t", Enumerable.Range(0, reader.FieldCount)
-                        .Select(i => reader.IsDBNull(i) ? "\\N" : Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture))));
+                        .Select(i => reader.IsDBNull(i) ? "\\N" : Texto(reader.GetValue(i)))));
                 }
             }
+        }
+
+        // Floats and doubles in the round-trip format, so that the copy holds the same number.
+        private static string Texto(object valor)
+        {
+            if (valor is float || valor is double)
+                return ((IFormattable)valor).ToString("R", CultureInfo.InvariantCulture);
+            return Convert.ToString(valor, CultureInfo.InvariantCulture);
         }
 
         private static void Importa(FbConnection banco, string tabela, TextReader entrada, bool substitui)

@@ -104,6 +104,8 @@ namespace MIC90.Tests
         public void UpaRegistros_CopiaAsLeiturasLocaisParaANuvem()
         {
             var painel = Painel("MIC90_4", "24");
+            // A float and a double that a copy as 7 or 15 digits of text would change.
+            Ambiente.Registros(Valores.Concat(new[] { "3=f:400.50793", "11=f:0.4" }).ToArray());
             Ambiente.Chama(painel, "LeEquipamento");
             Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
             Ambiente.Chama(painel, "UpaRegistros");
