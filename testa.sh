@@ -8,6 +8,7 @@ dotnet build DbWatcher.slnx 2>&1 | grep -E "error|Build succeeded|Build FAILED" 
 [ "${PIPESTATUS[0]}" -eq 0 ] || { echo "0 passed, 1 failed"; exit 1; }
 stubs/firebird.sh
 export PATH="$raiz/stubs/bin:$PATH"
+export FONTCONFIG_FILE="$raiz/fonts.conf"
 console="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 # One X server for the whole run, waited for until a client can open it: with one server
 # started and stopped per assembly (xvfb-run), an assembly could find no display.

@@ -24,6 +24,7 @@ namespace KM3P
             _principal = principal;
             _token = token;
             _equipamento = new Equipamento(this, token, alias);
+            AjustaFonte();
         }
 
         public Painel(Form principal, string token, string alias, string modbus, string nome, string id, string minimo, string maximo)
@@ -32,6 +33,17 @@ namespace KM3P
             _principal = principal;
             _token = token;
             _equipamento = new Equipamento(this, token, alias, modbus, nome, id, minimo, maximo);
+            AjustaFonte();
+        }
+
+        /// <summary>
+        /// Mono draws no text in a label that is not taller than one line of its font, and the font
+        /// of the main reading is missing there, so under Mono its size comes down until it is.
+        /// </summary>
+        private void AjustaFonte()
+        {
+            while (Type.GetType("Mono.Runtime") != null && labelValor1.Font.Height >= labelValor1.Height)
+                labelValor1.Font = new Font(labelValor1.Font.FontFamily, labelValor1.Font.Size - 1, FontStyle.Italic);
         }
 
         /// <summary>
@@ -79,6 +91,7 @@ namespace KM3P
             labelValor1.Size = new Size(130, 36);
             BackgroundImage = null;
             this.Size = new Size(130, 36);
+            AjustaFonte();
             _maximizado = false;
         }
 
@@ -93,6 +106,7 @@ namespace KM3P
             labelValor1.Size = new Size(200, 70);
             labelValor1.Font = new Font(labelValor1.Font.FontFamily, 64, FontStyle.Italic);
             labelValor1.Location = new Point(0, 30);
+            AjustaFonte();
             _maximizado = true;
         }
 

@@ -29,6 +29,7 @@ namespace MD02
             _token = token;
 
             _equipamento = new Equipamento(this, token, alias);
+            PosicionaUmidade();
         }
 
         // Instancia o painel com parâmetros de configuração
@@ -40,6 +41,15 @@ namespace MD02
             _token = token;
 
             _equipamento = new Equipamento(this, token, alias, modbus, nome, id, minimo, maximo);
+            PosicionaUmidade();
+        }
+
+        // Under Mono the humidity, first of the controls, is left behind the overlay when it is
+        // made; it is placed again each time it takes its size from the value.
+        private void PosicionaUmidade()
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                labelUmidade.SizeChanged += delegate { labelUmidade.SendToBack(); labelUmidade.BringToFront(); };
         }
 
         #endregion

@@ -109,7 +109,7 @@ namespace TALRAVEL
         {
             // A height of 198 matches the check in Principal_Load. Only labelDisplay1 is moved
             // back, because Minimiza never moves the other labels.
-            Size = new Size(192, 198);
+            Size = new Size(198, 198);
             BackgroundImage = Properties.Resources.TALRAVEL;
             labelDisplay1.Location = new Point(33, 26);
             labelDisplay1.Size = new Size(64, 24);
