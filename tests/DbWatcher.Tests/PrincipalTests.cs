@@ -130,23 +130,14 @@ namespace DbWatcher.Tests
         [Fact]
         public void ExcluiEquipamento_DaFaixaDeStatusMantemOsSlots()
         {
-            for (int i = 0; i < 4; i++)
-            {
-                ArquivoIniHelper.EscreveValor("Z_" + i, "Modelo", "Nenhum");
-                ArquivoIniHelper.EscreveValor("Z_" + i, "Slot", i.ToString());
-            }
             ArquivoIniHelper.EscreveValor("MD02_9", "Modelo", "MD02");
             ArquivoIniHelper.EscreveValor("MD02_9", "Tipo", "TemperaturaUmidade");
             ArquivoIniHelper.EscreveValor("MD02_9", "Id", "1");
             // Principal lists the drv folder itself, as the start script fills it.
             var drv = Ambiente.LocalAppData + "\\Landevo\\drv";
             File.Copy(drv + "\\MD02.dll", drv + "/MD02.dll", true);
-            try
+            ComQuatroSlots(principal =>
             {
-                var principal = new Principal(Ambiente.Usina);
-                var handle = principal.Handle;
-                Ambiente.Chama(principal, "Principal_Load", principal, EventArgs.Empty);
-                Ambiente.Chama(principal, "InicializaEquipamentos");
                 var paineis = (Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis");
                 var slot3 = paineis[3];
 
@@ -156,16 +147,29 @@ namespace DbWatcher.Tests
                 Assert.Equal(5, paineis.Count);
                 Assert.Same(slot3, paineis[3]);
                 Assert.Contains(slot3, principal.Controls.Cast<Control>());
-            }
-            finally
-            {
-                for (int i = 0; i < 4; i++)
-                    ArquivoIniHelper.DeletaSecao("Z_" + i);
-            }
+            });
         }
 
         [Fact]
         public void Slots_UmSlotVazioAMaisEPaginacao()
+        {
+            ComQuatroSlots(principal =>
+            {
+                Assert.Equal(5, ((Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis")).Count);
+                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                Assert.Equal(5, Ambiente.Campo(principal, "_tela"));
+                Ambiente.Chama(principal, "buttonAnterior_Click", principal, EventArgs.Empty);
+                Assert.Equal(4, Ambiente.Campo(principal, "_tela"));
+            });
+        }
+
+        /// <summary>
+        /// Runs teste on a main window loaded as at start, with slots 0 to 3 taken by INI sections
+        /// of no driver; the sections are removed afterwards.
+        /// </summary>
+        private static void ComQuatroSlots(Action<Principal> teste)
         {
             for (int i = 0; i < 4; i++)
             {
@@ -178,14 +182,7 @@ namespace DbWatcher.Tests
                 var handle = principal.Handle;
                 Ambiente.Chama(principal, "Principal_Load", principal, EventArgs.Empty);
                 Ambiente.Chama(principal, "InicializaEquipamentos");
-
-                Assert.Equal(5, ((Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis")).Count);
-                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
-                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
-                Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
-                Assert.Equal(5, Ambiente.Campo(principal, "_tela"));
-                Ambiente.Chama(principal, "buttonAnterior_Click", principal, EventArgs.Empty);
-                Assert.Equal(4, Ambiente.Campo(principal, "_tela"));
+                teste(principal);
             }
             finally
             {
