@@ -37,6 +37,14 @@ namespace Testes
             if (Usina != null)
                 return;
 
+            // The Firebird client's pool-cleanup timer is ended before any pool exists. Under Mono,
+            // Timer.Dispose(WaitHandle) does not wait for a running callback, so a prune could meet
+            // the pools the client disposes at the domain's unload; its ObjectDisposedException
+            // reached xunit's Environment.Exit, and exit and unload then waited on each other.
+            var gestor = typeof(FbConnection).Assembly.GetType("FirebirdSql.Data.FirebirdClient.FbConnectionPoolManager");
+            var instancia = gestor.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((System.Threading.Timer)gestor.GetField("_cleanupTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instancia)).Dispose();
+
             // The folder that holds LocalAppData must be writable by the Firebird server, which
             // creates the databases under the same literal names.
             Pasta = "/tmp/dbwatcher-testes/" + Process.GetCurrentProcess().Id;
