@@ -53,7 +53,7 @@ mono "$raiz/stubs/ModbusDevice/$bin/ModbusDevice.exe" --rtu COM1 --file "$run/re
 if [ -z "$DISPLAY" ]; then
     n=99
     while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
-    Xvfb :$n -screen 0 1024x768x24 &
+    Xvfb :$n -screen 0 1024x768x24 -noreset &
     export DISPLAY=:$n
     echo "DbWatcher no display :$n"
     sleep 1

@@ -10,11 +10,12 @@ stubs/firebird.sh
 export PATH="$raiz/stubs/bin:$PATH"
 export FONTCONFIG_FILE="$raiz/fonts.conf"
 console="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-# One X server for the whole run, waited for until a client can open it: with one server
-# started and stopped per assembly (xvfb-run), an assembly could find no display.
+# One X server for the whole run, waited for until a client can open it, and never reset: a
+# server resets when its last client leaves, and each test process's libgdiplus opens and closes
+# a display just before WinForms opens its own, which then could find no display.
 n=99
 while [ -e /tmp/.X$n-lock ]; do n=$((n + 1)); done
-Xvfb :$n -screen 0 1024x768x24 -nolisten tcp > /dev/null 2>&1 &
+Xvfb :$n -screen 0 1024x768x24 -nolisten tcp -noreset > /dev/null 2>&1 &
 trap "kill $!" EXIT
 export DISPLAY=:$n
 for i in $(seq 1 100); do xdpyinfo > /dev/null 2>&1 && break; sleep 0.2; done
