@@ -43,7 +43,7 @@ namespace Testes
             // reached xunit's Environment.Exit, and exit and unload then waited on each other.
             var gestor = typeof(FbConnection).Assembly.GetType("FirebirdSql.Data.FirebirdClient.FbConnectionPoolManager");
             var instancia = gestor.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            ((System.Threading.Timer)gestor.GetField("_cleanupTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instancia)).Dispose();
+            ((System.Threading.Timer)Campo(instancia, "_cleanupTimer")).Dispose();
 
             // The folder that holds LocalAppData must be writable by the Firebird server, which
             // creates the databases under the same literal names.
