@@ -621,8 +621,12 @@ namespace MD02
                                     
                                     processFbExport.StartInfo.FileName = "cmd.exe";
                                     // cmd /C runs the two fbexport calls as a pipe, feeding the
-                                    // output of the local export into the cloud import.
-                                    processFbExport.StartInfo.Arguments = $"/C {caminhoFbExport} -S -V {Alias} -D {Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{primeiraDataBancoLocal}' AND Data < '{primeiraDataBancoLocalMaisUmDiaLong}'\" -F - | {caminhoFbExport} -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R";
+                                    // output of the local export into the cloud import. The paths
+                                    // are quoted, as a profile folder may hold a space; cmd drops
+                                    // the first and the last quote of its line, so on Windows the
+                                    // whole line is quoted once more, which Mono would split.
+                                    var aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                    processFbExport.StartInfo.Arguments = $"/C {aspas}\"{caminhoFbExport}\" -S -V {Alias} -D \"{Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb\" -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{primeiraDataBancoLocal}' AND Data < '{primeiraDataBancoLocalMaisUmDiaLong}'\" -F - | \"{caminhoFbExport}\" -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{aspas}";
                                     processFbExport.StartInfo.CreateNoWindow = true;
                                     processFbExport.StartInfo.UseShellExecute = false;
                                     processFbExport.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -155,13 +155,35 @@ namespace Testes
             return CriaPainel(modelo, new object[] { Principal, Token, alias });
         }
 
-        private static Form CriaPainel(string modelo, object[] argumentos)
+        public static Form CriaPainel(string modelo, object[] argumentos)
         {
             Prepara();
             var driver = Usina.CarregaDriverEquipamento(LocalAppData + "\\Landevo\\drv\\" + modelo + ".dll");
             var painel = (Form)Activator.CreateInstance(driver.GetType(modelo + ".Painel"), argumentos);
             painel.TopLevel = false;
             return painel;
+        }
+
+        /// <summary>Runs cria while the drv folder holds no Comunic.dll, as when the file is missing.</summary>
+        public static Form SemComunic(Func<Form> cria)
+        {
+            Prepara();
+            var dll = LocalAppData + "\\Landevo\\drv\\Comunic.dll";
+            File.Move(dll, dll + ".fora");
+            try { return cria(); } finally { File.Move(dll + ".fora", dll); }
+        }
+
+        /// <summary>
+        /// Runs acao with LocalAppData in a folder whose name has a space, as a user's profile may
+        /// have; fbexport is copied there, the databases are made there as the drivers need them.
+        /// </summary>
+        public static void ComEspaco(Action acao)
+        {
+            var lad = Pasta + "/Perfil Usuario";
+            File.Copy(LocalAppData + "\\Landevo\\res\\fbexport", lad + "\\Landevo\\res\\fbexport", true);
+            Roda("chmod", "+x '" + lad + "\\Landevo\\res\\fbexport'");
+            Environment.SetEnvironmentVariable("LocalAppData", lad);
+            try { acao(); } finally { Environment.SetEnvironmentVariable("LocalAppData", LocalAppData); }
         }
 
         /// <summary>

@@ -116,6 +116,16 @@ namespace MD02Tests
             Assert.Single(nuvem);
             Assert.Equal(23.5f, Convert.ToSingle(nuvem[0][0]));
             Assert.Equal(45.5f, Convert.ToSingle(nuvem[0][1]));
+
+            Ambiente.ComEspaco(() =>
+            {
+                Ambiente.Registros("1=240", "2=460");
+                Assert.True(Ambiente.Le(painel));
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+                Ambiente.Chama(painel, "UpaRegistros");
+            });
+            nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("MD02_4"), "SELECT Temperatura FROM MD02_4 WHERE Data > '19900101000000000' ORDER BY Data");
+            Assert.Equal(new[] { 23.5f, 24f }, nuvem.Select(l => Convert.ToSingle(l[0])));
         }
 
         [Fact]
