@@ -83,6 +83,13 @@ namespace DbWatcher
                 comboBoxPorta.Items.Add(item);
             }
 
+            // A saved baud rate missing from the list is added too, so that confirming without
+            // touching it does not write it empty.
+            if (!String.IsNullOrEmpty(_baudrateAtual) && !comboBoxBaudrate.Items.Contains(_baudrateAtual))
+            {
+                comboBoxBaudrate.Items.Add(_baudrateAtual);
+            }
+
             comboBoxBaudrate.SelectedItem = _baudrateAtual;
             comboBoxPorta.SelectedItem = _portaSerialAtual;
             textBoxDemanda.Text = _demandaAtual;

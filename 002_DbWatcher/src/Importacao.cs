@@ -21,8 +21,8 @@ namespace DbWatcher
 
             String pasta = Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\drv";
 
-            // Subfolders are searched too. This throws if the drv folder does not exist.
-            String[] arquivos = System.IO.Directory.GetFiles(pasta, "*.*", System.IO.SearchOption.AllDirectories);
+            // Subfolders are searched too. A missing drv folder gives an empty choice.
+            String[] arquivos = System.IO.Directory.Exists(pasta) ? System.IO.Directory.GetFiles(pasta, "*.*", System.IO.SearchOption.AllDirectories) : new String[0];
             foreach (String arquivo in arquivos)
             {
                 if (arquivo != "Comunic.dll")
@@ -38,8 +38,11 @@ namespace DbWatcher
             }
 
             // Selecting the first item raises SelectedIndexChanged, which loads the first preview.
-            // If no driver file is found, this throws because the list is empty.
-            comboBoxEquipamentos.SelectedIndex = 0;
+            // If no driver file is found, the list stays empty.
+            if (comboBoxEquipamentos.Items.Count > 0)
+            {
+                comboBoxEquipamentos.SelectedIndex = 0;
+            }
         }
 
         private void Importacao_Shown(object sender, EventArgs e)
@@ -91,9 +94,12 @@ namespace DbWatcher
 
             bool arr = System.IO.File.Exists(Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\res\\" + driver + ".png");
 
+            // The previous preview is released, so its png file is not held open.
+            pictureBoxPainel.Image?.Dispose();
+
             if (arr)
             {   
-                // Image.FromFile keeps the png file open for as long as the image lives.
+                // Image.FromFile keeps the png file open until the image is disposed.
                 pictureBoxPainel.Image = System.Drawing.Image.FromFile(Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\res\\" + driver + ".png");
             }
             else

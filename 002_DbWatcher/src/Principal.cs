@@ -374,7 +374,10 @@ namespace DbWatcher
                                 // [1] as the target.
                                 var driverArray = new object[] { type, painel };
                                 var equipamento = new Equipamento(a, modelo, tipo, nomeEquipamento, id, driverArray);
-                                _usina.Equipamentos.Add(equipamento);
+                                lock (_usina.Equipamentos)
+                                {
+                                    _usina.Equipamentos.Add(equipamento);
+                                }
 
                                 // TemperaturaUmidade devices take no slot. They go into the strip
                                 // in the status bar, placed at x 360 in Load. Every other device
@@ -605,7 +608,10 @@ namespace DbWatcher
                             var driverArray = new object[] { type, painel };
                             var id = ArquivoIniHelper.LeValor(alias, "Id", "");
                             var equipamento = new Equipamento(alias, modelo, tipoNovo, nomeNovo, id, driverArray);
-                            _usina.Equipamentos.Add(equipamento);
+                            lock (_usina.Equipamentos)
+                            {
+                                _usina.Equipamentos.Add(equipamento);
+                            }
 
 
                             if (tipoNovo != "TemperaturaUmidade")
@@ -636,7 +642,9 @@ namespace DbWatcher
                                     painelNovo.Cursor = Cursors.Hand;
                                     painelNovo.Click += delegate
                                     {
-                                        var importacao = new Importacao(this, nPainel.ToString());
+                                        // Looked up at click time, as in CriaSlots: drag and drop
+                                        // moves this panel to another key.
+                                        var importacao = new Importacao(this, _paineis.FirstOrDefault(x => x.Value == painelNovo).Key.ToString());
                                         importacao.ShowDialog();
                                     };
                                     Label titulo = new Label();
@@ -805,12 +813,15 @@ namespace DbWatcher
                             }
                             else
                             {
-                                Controls.Remove(_painelTemperaturaUmidade);
+                                panelStatus.Controls.Remove(_painelTemperaturaUmidade);
                             }
 
                             if (_usina.Equipamentos.Contains(equipamento))
                             {
-                                _usina.Equipamentos.Remove(equipamento);
+                                lock (_usina.Equipamentos)
+                                {
+                                    _usina.Equipamentos.Remove(equipamento);
+                                }
                             }
                             var driverArray = (object[])equipamento.Driver;
                             var driverType = (driverArray[0] as Type);
@@ -983,7 +994,15 @@ namespace DbWatcher
             List<Equipamento> listaConectados = new List<Equipamento>();
             List<Equipamento> listaDesconectados = new List<Equipamento>();
 
-            foreach (var e in _usina.Equipamentos)
+            // The pass runs on the thread pool while the UI thread adds and removes devices, so
+            // it goes through a copy taken under the list's lock.
+            Equipamento[] equipamentos;
+            lock (_usina.Equipamentos)
+            {
+                equipamentos = _usina.Equipamentos.ToArray();
+            }
+
+            foreach (var e in equipamentos)
             {
                 if (e.Conectado)
                 {

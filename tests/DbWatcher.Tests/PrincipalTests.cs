@@ -136,7 +136,7 @@ namespace DbWatcher.Tests
             // Principal lists the drv folder itself, as the start script fills it.
             var drv = Ambiente.LocalAppData + "\\Landevo\\drv";
             File.Copy(drv + "\\MD02.dll", drv + "/MD02.dll", true);
-            ComQuatroSlots(principal =>
+            ComSlots(4, principal =>
             {
                 var paineis = (Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis");
                 var slot3 = paineis[3];
@@ -153,7 +153,7 @@ namespace DbWatcher.Tests
         [Fact]
         public void Slots_UmSlotVazioAMaisEPaginacao()
         {
-            ComQuatroSlots(principal =>
+            ComSlots(4, principal =>
             {
                 Assert.Equal(5, ((Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis")).Count);
                 Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
@@ -165,13 +165,117 @@ namespace DbWatcher.Tests
             });
         }
 
-        /// <summary>
-        /// Runs teste on a main window loaded as at start, with slots 0 to 3 taken by INI sections
-        /// of no driver; the sections are removed afterwards.
-        /// </summary>
-        private static void ComQuatroSlots(Action<Principal> teste)
+        [Fact]
+        public void Importacao_ListaOsDriversOuNadaSemAPasta()
         {
-            for (int i = 0; i < 4; i++)
+            var drv = Ambiente.LocalAppData + "\\Landevo\\drv";
+            File.Copy(drv + "\\MD02.dll", drv + "/MD02.dll", true);
+            var importacao = new Importacao(new Principal(Ambiente.Usina), "0");
+            Ambiente.Chama(importacao, "Importacao_Load", null, EventArgs.Empty);
+            Assert.Equal("MD02", Texto(importacao, "comboBoxEquipamentos"));
+
+            Environment.SetEnvironmentVariable("LocalAppData", Ambiente.Pasta + "/sem-drv");
+            try
+            {
+                importacao = new Importacao(new Principal(Ambiente.Usina), "0");
+                Ambiente.Chama(importacao, "Importacao_Load", null, EventArgs.Empty);
+                Assert.Empty(((ComboBox)Ambiente.Campo(importacao, "comboBoxEquipamentos")).Items);
+            }
+            finally { Environment.SetEnvironmentVariable("LocalAppData", Ambiente.LocalAppData); }
+        }
+
+        /// <summary>
+        /// A device added into the last free slot appends a spare one; dragged onto the device's
+        /// slot, the spare then imports into the slot it stands in.
+        /// </summary>
+        [Fact]
+        public void Arrasto_SlotNovoImportaNoSlotOndeEsta()
+        {
+            var drv = Ambiente.LocalAppData + "\\Landevo\\drv";
+            File.Copy(drv + "\\MD02.dll", drv + "/MD02.dll", true);
+            var ocupados = new[] { new Equipamento("Z_0", "Nenhum", "X", "", "1", null), new Equipamento("Z_1", "Nenhum", "X", "", "1", null) };
+            Ambiente.Usina.Equipamentos.AddRange(ocupados);
+            string alias = null;
+            try
+            {
+                ComSlots(2, principal =>
+                {
+                    // MD02's Config writes Tipo TemperaturaUmidade; a slotted Tipo puts it in slot 2.
+                    Ambiente.Dialogos(() => principal.AdicionaDispoisitivo("MD02", "2"), f =>
+                    {
+                        alias = (string)Ambiente.Campo(f, "_alias");
+                        ((TextBox)Ambiente.Campo(f, "textBoxNome")).Text = "Estufa";
+                        ((TextBox)Ambiente.Campo(f, "textBoxId")).Text = "77";
+                        Ambiente.Chama(f, "buttonConfirma_Click", null, EventArgs.Empty);
+                        ArquivoIniHelper.EscreveValor(alias, "Tipo", "Dosagem");
+                    });
+                    var paineis = (Dictionary<int, Panel>)Ambiente.Campo(principal, "_paineis");
+                    var novo = paineis[3];
+                    Ambiente.Chama(principal, "buttonProximo_Click", principal, EventArgs.Empty);
+                    var p3 = (int)Ambiente.Campo(principal, "_p3");
+                    var arrasto = new DragEventArgs(new DataObject(paineis[2]), 0, principal.Location.X + p3 + 10, principal.Location.Y + paineis[2].Location.Y + 10, DragDropEffects.Move, DragDropEffects.Move);
+                    Ambiente.Chama(principal, "Principal_DragDrop", principal, arrasto);
+                    Assert.Equal("3", ArquivoIniHelper.LeValor(alias, "Slot", ""));
+                    Assert.Same(novo, paineis[2]);
+
+                    var slots = new List<object>();
+                    Ambiente.Dialogos(() => Ambiente.Chama(novo, "OnClick", EventArgs.Empty), f => { slots.Add(Ambiente.Campo(f, "_slot")); f.Close(); });
+                    Assert.Equal(new object[] { "2" }, slots);
+                });
+            }
+            finally
+            {
+                foreach (var e in Ambiente.Usina.Equipamentos.Where(e => e.Alias == alias).ToList())
+                {
+                    Ambiente.Usina.Equipamentos.Remove(e);
+                    Ambiente.Chama(e.Driver[1], "Fecha");
+                }
+                foreach (var e in ocupados)
+                    Ambiente.Usina.Equipamentos.Remove(e);
+                ArquivoIniHelper.DeletaSecao(alias);
+            }
+        }
+
+        /// <summary>
+        /// The polling pass runs on the thread pool while the UI thread adds and removes devices
+        /// under the list's lock.
+        /// </summary>
+        [Fact]
+        public void Comunica_ComAListaMudandoAoMesmoTempo()
+        {
+            var principal = new Principal(Ambiente.Usina);
+            var lista = Ambiente.Usina.Equipamentos;
+            var outros = Enumerable.Range(0, 2000).Select(i => new Equipamento("Y_" + i, "Nenhum", "X", "", "1", null) { Conectado = false }).ToList();
+            lock (lista) { lista.AddRange(outros); }
+            Exception erro = null;
+            var passes = new System.Threading.Thread(() =>
+            {
+                try { for (int i = 0; i < 30; i++) Ambiente.Chama(principal, "Comunica"); }
+                catch (Exception ex) { erro = ex; }
+            });
+            try
+            {
+                passes.Start();
+                while (passes.IsAlive)
+                {
+                    lock (lista) { lista.Add(outros[0]); }
+                    lock (lista) { lista.Remove(outros[0]); }
+                }
+                Assert.Null(erro);
+            }
+            finally
+            {
+                lock (lista) { lista.RemoveAll(e => outros.Contains(e)); }
+            }
+        }
+
+        /// <summary>
+        /// Runs teste on a main window loaded as at start, with slots 0 to ocupados - 1 taken by INI
+        /// sections of no driver; the sections are removed afterwards.
+        /// </summary>
+        private static void ComSlots(int ocupados, Action<Principal> teste)
+        {
+            for (int i = 0; i < ocupados; i++)
             {
                 ArquivoIniHelper.EscreveValor("Z_" + i, "Modelo", "Nenhum");
                 ArquivoIniHelper.EscreveValor("Z_" + i, "Slot", i.ToString());
@@ -186,7 +290,7 @@ namespace DbWatcher.Tests
             }
             finally
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < ocupados; i++)
                     ArquivoIniHelper.DeletaSecao("Z_" + i);
             }
         }
