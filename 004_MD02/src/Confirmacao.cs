@@ -71,6 +71,7 @@ namespace MD02
             {
                 Token form = new Token(_painel);
                 form.ShowDialog();
+                form.Dispose();
             }
             else
             {

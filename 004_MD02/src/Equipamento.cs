@@ -102,7 +102,9 @@ namespace MD02
                     "SELECT 1 FROM RDB$RELATIONS " +
                     "WHERE RDB$RELATION_NAME = @nome", conexaoBancoLocal))
                 {
-                    cmd.Parameters.AddWithValue("nome", Alias);
+                    // Firebird stores unquoted identifiers in upper case, so the lookup must use
+                    // the upper-cased Alias to find a table created as CREATE TABLE Alias.
+                    cmd.Parameters.AddWithValue("nome", Alias.ToUpper());
 
                     var reader = cmd.ExecuteReader();
 
@@ -110,6 +112,7 @@ namespace MD02
                     // creation fails the connection is discarded and null is returned.
                     if (!reader.Read() && !CriaTabelaBancoLocal(conexaoBancoLocal))
                     {
+                        conexaoBancoLocal.Dispose();
                         conexaoBancoLocal = null;
                     }
                 }
@@ -118,6 +121,7 @@ namespace MD02
             {
                 // Any failure to open or query, such as a missing database file, falls back to
                 // creating the database and table.
+                conexaoBancoLocal.Dispose();
                 conexaoBancoLocal = CriaBancoLocal();
                 Console.WriteLine(e.Message);
             }
@@ -132,7 +136,9 @@ namespace MD02
                 return null;
             }
 
-            var conexaoBancoNuvem = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
+            // Without a token (an unauthenticated start) there is no cloud database: null is
+            // returned.
+            var conexaoBancoNuvem = _token == null ? null : new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
             
             if (_token != null)
             {
@@ -144,18 +150,20 @@ namespace MD02
                         "SELECT 1 FROM RDB$RELATIONS " +
                         "WHERE RDB$RELATION_NAME = @nome", conexaoBancoNuvem))
                     {
-                        cmd.Parameters.AddWithValue("nome", Alias);
+                        cmd.Parameters.AddWithValue("nome", Alias.ToUpper());
 
                         var reader = cmd.ExecuteReader();
 
                         if (!reader.Read() && !CriaTabelaBancoNuvem(conexaoBancoNuvem))
                         {
+                            conexaoBancoNuvem.Dispose();
                             conexaoBancoNuvem = null;
                         }
                     }
                 }
                 catch (Exception e)
                 {
+                    conexaoBancoNuvem.Dispose();
                     conexaoBancoNuvem = CriaBancoNuvem();
                     Console.WriteLine(e.Message);
                 }
@@ -187,7 +195,13 @@ namespace MD02
 
                 conexaoBancoLocal.Open();
 
-                return CriaTabelaBancoLocal(conexaoBancoLocal) ? conexaoBancoLocal : null;
+                if (CriaTabelaBancoLocal(conexaoBancoLocal))
+                {
+                    return conexaoBancoLocal;
+                }
+
+                conexaoBancoLocal.Dispose();
+                return null;
             }
             catch (Exception e)
             {
@@ -221,7 +235,13 @@ namespace MD02
 
                 conexaoBancoNuvem.Open();
 
-                return CriaTabelaBancoNuvem(conexaoBancoNuvem) ? conexaoBancoNuvem : null;
+                if (CriaTabelaBancoNuvem(conexaoBancoNuvem))
+                {
+                    return conexaoBancoNuvem;
+                }
+
+                conexaoBancoNuvem.Dispose();
+                return null;
             }
             catch (Exception e)
             {
@@ -320,8 +340,9 @@ namespace MD02
         
         public bool LeEquipamento()
         {
-            var assemblyModbus = _modbus[0] as Type;
-            Endereco1 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
+            var assemblyModbus = _modbus?[0] as Type;
+            // Without the driver (_modbus null) the first read counts as a failed one.
+            Endereco1 = _modbus == null ? Int32.MinValue : assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
 
             // LeInt signals a failed read with Int32.MinValue. The second register is read only
             // after the first succeeds, and either failure marks the device disconnected.
@@ -633,6 +654,7 @@ namespace MD02
                                     processFbExport.Start();
                                     // Blocks the caller until both piped processes have finished.
                                     processFbExport.WaitForExit();
+                                    processFbExport.Dispose();
                                 }
                             }
                         }

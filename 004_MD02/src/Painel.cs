@@ -129,7 +129,9 @@ namespace MD02
                         {
                             // The raw register value is shown with a comma before its last digit,
                             // so 57 shows as "5,7 °C", 253 as "25,3 °C" and 1012 as "101,2 °C".
-                            labelTemperatura.Text = string.Format("{0},{1} °C", temperatura[0], temperatura[1]);
+                            // Below 100 the value is formatted whole, as it may be one digit or
+                            // signed: 5 shows as "0,5 °C" and -2 as "-0,2 °C".
+                            labelTemperatura.Text = string.Format("{0:0','0} °C", _equipamento.Endereco1);
                         }
                         else if (_equipamento.Endereco1 < 1000)
                         {
@@ -144,7 +146,7 @@ namespace MD02
                         if (_equipamento.Endereco2 < 100)
                         {
                             // Humidity follows the same rule, so 455 shows as "45,5%".
-                            labelUmidade.Text = string.Format("{0},{1}%", umidade[0], umidade[1]);
+                            labelUmidade.Text = string.Format("{0:0','0}%", _equipamento.Endereco2);
                         }
                         else if (_equipamento.Endereco2 < 1000)
                         {
@@ -240,18 +242,21 @@ namespace MD02
             // ShowDialog blocks this panel's UI until Config closes.
             Config tela = new Config(this, _equipamento.Alias);
             tela.ShowDialog();
+            tela.Dispose();
         }
 
         private void buttonUmidade_Click(object sender, EventArgs e)
         {
             Config tela = new Config(this, _equipamento.Alias);
             tela.ShowDialog();
+            tela.Dispose();
         }
 
         private void configuraçõesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Config tela = new Config(this, _equipamento.Alias);
             tela.ShowDialog();
+            tela.Dispose();
         }
 
         //Chama método para excluir equipamento
@@ -260,6 +265,7 @@ namespace MD02
             // The site token given to this panel is handed to the confirmation dialog.
             Confirmacao tela = new Confirmacao(this, _token);
             tela.ShowDialog();
+            tela.Dispose();
         }
 
         #endregion

@@ -57,6 +57,16 @@ namespace MD02Tests
             finally { Ambiente.IniciaDispositivo(); }
             Assert.True(Ambiente.Le(painel));
             Assert.Equal("101,2 °C", Texto(painel, "labelTemperatura"));
+
+            Ambiente.Registros("1=-2", "2=5");
+            Assert.Equal(true, Ambiente.Chama(painel, "LeEquipamento"));
+            Assert.Equal("-0,2 °C", Texto(painel, "labelTemperatura"));
+            Assert.Equal("0,5%", Texto(painel, "labelUmidade"));
+
+            var semDriver = Ambiente.SemComunic(() => Painel("MD02_9"));
+            Assert.Equal(false, Ambiente.Chama(semDriver, "LeEquipamento"));
+            Assert.Equal("-", Texto(semDriver, "labelTemperatura"));
+            Assert.Equal("-", Texto(semDriver, "labelUmidade"));
         }
 
         [Fact]
@@ -126,6 +136,11 @@ namespace MD02Tests
             });
             nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("MD02_4"), "SELECT Temperatura FROM MD02_4 WHERE Data > '19900101000000000' ORDER BY Data");
             Assert.Equal(new[] { 23.5f, 24f }, nuvem.Select(l => Convert.ToSingle(l[0])));
+
+            // As Principal makes every panel after an unauthenticated start; the panel only logs
+            // what its device's upload throws, so the device's own call is made.
+            var semToken = Ambiente.CriaPainel("MD02", new object[] { Ambiente.Principal, null, "MD02_4", "RTU", "Nome", "1", "", "" });
+            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
         }
 
         [Fact]
