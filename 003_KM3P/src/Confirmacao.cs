@@ -71,6 +71,7 @@ namespace KM3P
             {
                 Token form = new Token(_painel);
                 form.ShowDialog();
+                form.Dispose();
             }
             else
             {

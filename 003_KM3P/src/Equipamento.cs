@@ -139,7 +139,9 @@ namespace KM3P
                 return null;
             }
 
-            var conexaoBancoNuvem = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
+            // Without a token (an unauthenticated start) there is no cloud database: null is
+            // returned.
+            var conexaoBancoNuvem = _token == null ? null : new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
             
             if (_token != null)
             {
@@ -332,8 +334,9 @@ namespace KM3P
         
         public bool LeEquipamento()
         {
-            var assemblyModbus = _modbus[0] as Type;
-            Endereco1 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
+            var assemblyModbus = _modbus?[0] as Type;
+            // Without the driver (_modbus null) the first read counts as a failed one.
+            Endereco1 = _modbus == null ? Int32.MinValue : assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
 
             // LeInt signals a failed read with Int32.MinValue. Each register is read only after
             // the one before it succeeds, and any failure marks the device disconnected.
@@ -662,8 +665,12 @@ namespace KM3P
                                     
                                     processFbExport.StartInfo.FileName = "cmd.exe";
                                     // cmd /C runs the two fbexport calls as a pipe, feeding the
-                                    // output of the local export into the cloud import.
-                                    processFbExport.StartInfo.Arguments = $"/C {caminhoFbExport} -S -V {Alias} -D {Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{primeiraDataBancoLocal}' AND Data < '{primeiraDataBancoLocalMaisUmDiaLong}'\" -F - | {caminhoFbExport} -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R";
+                                    // output of the local export into the cloud import. The paths
+                                    // are quoted, as a profile folder may hold a space; cmd drops
+                                    // the first and the last quote of its line, so on Windows the
+                                    // whole line is quoted once more, which Mono would split.
+                                    var aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                    processFbExport.StartInfo.Arguments = $"/C {aspas}\"{caminhoFbExport}\" -S -V {Alias} -D \"{Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb\" -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{primeiraDataBancoLocal}' AND Data < '{primeiraDataBancoLocalMaisUmDiaLong}'\" -F - | \"{caminhoFbExport}\" -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{aspas}";
                                     processFbExport.StartInfo.CreateNoWindow = true;
                                     processFbExport.StartInfo.UseShellExecute = false;
                                     processFbExport.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

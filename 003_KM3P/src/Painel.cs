@@ -233,12 +233,14 @@ namespace KM3P
         {
             Config config = new Config(this, _equipamento.Alias);
             config.ShowDialog();
+            config.Dispose();
         }
 
         private void excluirToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Confirmacao confirmacao = new Confirmacao(this, _token);
             confirmacao.ShowDialog();
+            confirmacao.Dispose();
         }
 
         public void ExcluiEquipamento(string token)

@@ -73,6 +73,10 @@ namespace KM3PTests
                 Assert.True(Ambiente.Le(painel));
                 Assert.Equal("180", Label(painel, "labelValor1").Text);
             }
+
+            var semDriver = Ambiente.SemComunic(() => Painel("KM3P_9"));
+            Assert.Equal(false, Ambiente.Chama(semDriver, "LeEquipamento"));
+            Assert.Equal("OFF", Label(semDriver, "labelValor1").Text);
         }
 
         [Fact]
@@ -146,6 +150,21 @@ namespace KM3PTests
             var nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("KM3P_5"), "SELECT Valor1, Valor2 FROM KM3P_5 WHERE Data > '19900101000000000'");
             Assert.Single(nuvem);
             Assert.Equal(new object[] { 250, 300 }, nuvem[0]);
+
+            Ambiente.ComEspaco(() =>
+            {
+                Ambiente.Registros("1=260", "5=310");
+                Assert.True(Ambiente.Le(painel));
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+                Ambiente.Chama(painel, "UpaRegistros");
+            });
+            nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("KM3P_5"), "SELECT Valor1 FROM KM3P_5 WHERE Data > '19900101000000000' ORDER BY Data");
+            Assert.Equal(new[] { 250, 260 }, nuvem.Select(l => Convert.ToInt32(l[0])));
+
+            // As Principal makes every panel after an unauthenticated start; the panel only logs
+            // what its device's upload throws, so the device's own call is made.
+            var semToken = Ambiente.CriaPainel("KM3P", new object[] { Ambiente.Principal, null, "KM3P_5", "RTU", "Nome", "1", "", "" });
+            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
         }
 
         [Fact]
