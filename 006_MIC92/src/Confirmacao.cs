@@ -71,6 +71,7 @@ namespace MIC92
             {
                 Token form = new Token(_painel);
                 form.ShowDialog();
+                form.Dispose();
             }
             else
             {

@@ -114,7 +114,10 @@ namespace MIC92
                     {
                         // A null return tells callers to skip their database work for this call.
                         if (!CriaTabelaBancoLocal(conexaoBancoLocal))   // Cria tabela com o nome do equipamento neste Banco de Dados
+                        {
+                            conexaoBancoLocal.Dispose();
                             conexaoBancoLocal = null;
+                        }
                     }
                 }
             }
@@ -123,6 +126,7 @@ namespace MIC92
                 // Any failure to open or inspect the database, including a missing file, leads to
                 // an attempt to create it. CriaBancoLocal creates the file only when it does not
                 // exist.
+                conexaoBancoLocal.Dispose();
                 conexaoBancoLocal = CriaBancoLocal();   // Cria o banco de dados do equipamento neste computador
 
                 Console.WriteLine(ex.Message);
@@ -135,7 +139,8 @@ namespace MIC92
         {
             FbConnection conexaoBancoNuvem = new FbConnection(string.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
 
-            // The cloud database is opened, checked or created only when a token exists.
+            // The cloud database is opened, checked or created only when a token exists; without
+            // one the method returns null, so callers skip the cloud.
             if (_token != null)
             {
                 try
@@ -149,17 +154,23 @@ namespace MIC92
                         if (!verificaTabelaCmd.ExecuteReader().Read())      // A tabela com o nome do equipamento não existe
                         {
                             if (!CriaTabelaBancoNuvem(conexaoBancoNuvem))   // Cria tabela com o nome do equipamento neste Banco de Dados
+                            {
+                                conexaoBancoNuvem.Dispose();
                                 conexaoBancoNuvem = null;
+                            }
                         }
                     }
                 }
                 catch (Exception ex)
                 {
+                    conexaoBancoNuvem.Dispose();
                     conexaoBancoNuvem = CriaBancoNuvem();   // Cria o banco de dados do equipamento na nuvem
 
                     Console.WriteLine(ex.Message);
                 }
             }
+            else
+                conexaoBancoNuvem = null;
 
             return conexaoBancoNuvem;
         }
@@ -187,8 +198,8 @@ namespace MIC92
 
                 if (CriaTabelaBancoLocal(conexaoBancoLocal))      // Cria tabela com o nome do equipamento neste Banco de Dados
                     return conexaoBancoLocal;
-                else
-                    return null;
+                conexaoBancoLocal.Dispose();
+                return null;
             }
             catch (Exception ex)
             {
@@ -224,8 +235,8 @@ namespace MIC92
 
                 if (CriaTabelaBancoNuvem(conexaoBancoNuvem))      // Cria tabela com o nome do equipamento neste Banco de Dados
                     return conexaoBancoNuvem;
-                else
-                    return null;
+                conexaoBancoNuvem.Dispose();
+                return null;
             }
             catch (Exception ex)
             {
@@ -339,10 +350,10 @@ namespace MIC92
         public bool LeEquipamento()
         {
              // This requires the driver loaded by InicializaEquipamento. When the DLL was not
-             // found, _modbus is null.
-             Type equipamentoModbus = _modbus[0] as Type;
+             // found, _modbus is null and the first read counts as not answered.
+             Type equipamentoModbus = _modbus?[0] as Type;
 
-            Endereco1 = equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            Endereco1 = _modbus == null ? float.MinValue : equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
             // float.MinValue is how the driver reports a register that did not answer. The method
             // stops at the first such register, and the registers not yet read keep their values
             // from the previous call. If the driver returns another type, "as" gives null, which
@@ -590,9 +601,9 @@ namespace MIC92
 
                         // Verifica se não houve tentativa de inserção anterior que foi bloqueada pelo filtro de data
                         bool fazInsercao = false;
-                        // The last Data is read again for every code. Two codes in the same run
-                        // that fall in the same millisecond are not both written: only the first
-                        // one is inserted.
+                        // The last Data is read again for every code. Data is the primary key,
+                        // so a code that falls in the same millisecond as the newest row waits for
+                        // the clock to move on; every code of a run is written.
                         using (FbCommand verificaUltimaInsercaoCmd = new FbCommand("SELECT FIRST 1 Data FROM Ocorrencias ORDER BY Data DESC", conexaoBancoLocal))
                         using (FbDataReader verificaUltimaInsercaoDtReader = verificaUltimaInsercaoCmd.ExecuteReader())
                         {
@@ -600,6 +611,13 @@ namespace MIC92
                             {
                                 DateTime dtAtual = DateTime.ParseExact(data, "yyyyMMddHHmmssfff", null);
                                 DateTime dtUltimaInsercao = DateTime.ParseExact(verificaUltimaInsercaoDtReader["Data"].ToString(), "yyyyMMddHHmmssfff", null);
+
+                                while (dtAtual == dtUltimaInsercao)
+                                {
+                                    System.Threading.Thread.Sleep(1);
+                                    data = DateTime.Now.ToString("yyyyMMddHHmmssfff");
+                                    dtAtual = DateTime.ParseExact(data, "yyyyMMddHHmmssfff", null);
+                                }
 
                                 if (dtAtual > dtUltimaInsercao)
                                 {
@@ -730,9 +748,13 @@ namespace MIC92
                                 // import into the cloud table of the same name. The filter covers
                                 // the half-open range from inicio up to but not including fim. A
                                 // reading exactly at fim goes in the next window, whose start is
-                                // found again from the cloud's newest Data.
-                                process.StartInfo.Arguments = string.Format(@"/C {0} -S -V {1} -D {2}\Landevo\db\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R"
-                                , fbExportPath, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicio, fim, fbExportPath, Alias, _token, Alias);                      
+                                // found again from the cloud's newest Data. The paths are quoted,
+                                // as a profile folder may hold a space; cmd drops the first and the
+                                // last quote of its line, so on Windows the whole line is quoted
+                                // once more, which Mono would split.
+                                var aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                process.StartInfo.Arguments = string.Format(@"/C {10}""{0}"" -S -V {1} -D ""{2}\Landevo\db\{3}.fdb"" -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | ""{6}"" -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{10}"
+                                , fbExportPath, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicio, fim, fbExportPath, Alias, _token, Alias, aspas);                      
                                 process.StartInfo.CreateNoWindow = true;
                                 process.StartInfo.UseShellExecute = false;
                                 process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -741,6 +763,7 @@ namespace MIC92
                                 // The exit code is not read, so a failed transfer shows up only as
                                 // the same window being tried again on the next call.
                                 process.WaitForExit();
+                                process.Dispose();
                             }
                         }
                     }

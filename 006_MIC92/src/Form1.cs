@@ -377,6 +377,7 @@ namespace MIC92
         {
             Config config = new Config(this, _equipamento.Alias);
             config.ShowDialog();
+            config.Dispose();
         }
 
         private void excluirToolStripMenuItem_Click(object sender, EventArgs e)
@@ -384,6 +385,7 @@ namespace MIC92
             // The dialog receives the plant code held since construction.
             Confirmacao token = new Confirmacao(this, _token);
             token.ShowDialog();
+            token.Dispose();
         }
 
 

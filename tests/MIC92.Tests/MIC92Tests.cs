@@ -50,6 +50,11 @@ namespace MIC92.Tests
                 Assert.Equal("", Texto(painel, "labelBaixo"));
             }
             finally { Ambiente.IniciaDispositivo(); }
+
+            // Without Comunic.dll the read fails as one that got no answer.
+            var semDriver = Ambiente.SemComunic(() => Painel("MIC92_7", "17"));
+            Assert.Equal(false, Ambiente.Chama(semDriver, "LeEquipamento"));
+            Assert.Equal("  DESCONECTADO  ", Texto(semDriver, "labelCima"));
         }
 
         [Fact]
@@ -78,7 +83,7 @@ namespace MIC92.Tests
             {
                 Ambiente.Chama(painel, "LeEquipamento");
                 Ambiente.Chama(painel, "GravaOcorrencias");
-                // The driver skips a row in the same millisecond as the last; cycles are a minute apart.
+                // Cycles are a minute apart in the program.
                 System.Threading.Thread.Sleep(2);
             }
             Assert.Equal(30, Ambiente.Conta("MIC92_3", 10012));
@@ -115,6 +120,20 @@ namespace MIC92.Tests
             var local = Ambiente.Consulta(Ambiente.BancoLocal("MIC92_4"), sql);
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("MIC92_4"), sql));
+
+            Ambiente.ComEspaco(() =>
+            {
+                Ambiente.Registros(Valores.Concat(new[] { "1=f:55.5" }).ToArray());
+                Ambiente.Chama(painel, "LeEquipamento");
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+                Ambiente.Chama(painel, "UpaRegistros");
+            });
+            Assert.Equal(new[] { 5.5, 55.5 }, Ambiente.Consulta(Ambiente.BancoNuvem("MIC92_4"), sql).Select(l => Convert.ToDouble(l[1])));
+
+            // An unauthenticated start gives the panel a null token; the panel only logs what
+            // the device's upload throws, so the device's own method is called.
+            var semToken = Ambiente.CriaPainel("MIC92", new object[] { Ambiente.Principal, null, "MIC92_8", "RTU", "Dosador 18", "18", "", "" });
+            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
         }
 
         [Fact]
