@@ -198,8 +198,11 @@ namespace MIC92
 
                 if (CriaTabelaBancoLocal(conexaoBancoLocal))      // Cria tabela com o nome do equipamento neste Banco de Dados
                     return conexaoBancoLocal;
-                conexaoBancoLocal.Dispose();
-                return null;
+                else
+                {
+                    conexaoBancoLocal.Dispose();
+                    return null;
+                }
             }
             catch (Exception ex)
             {
@@ -235,8 +238,11 @@ namespace MIC92
 
                 if (CriaTabelaBancoNuvem(conexaoBancoNuvem))      // Cria tabela com o nome do equipamento neste Banco de Dados
                     return conexaoBancoNuvem;
-                conexaoBancoNuvem.Dispose();
-                return null;
+                else
+                {
+                    conexaoBancoNuvem.Dispose();
+                    return null;
+                }
             }
             catch (Exception ex)
             {
