@@ -71,6 +71,7 @@ namespace TALRAVEL
             {
                 Token form = new Token(_painel);
                 form.ShowDialog();
+                form.Dispose();
             }
             else
             {

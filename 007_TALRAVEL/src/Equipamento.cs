@@ -102,7 +102,7 @@ namespace TALRAVEL
             try
             {
                 string caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
-                // With no driver file, _modbus stays null and any later read throws.
+                // With no driver file, _modbus stays null and every read fails (see LeFloat).
                 if (File.Exists(caminhoDriver))
                 {
                     Type tipoModbus = Assembly.LoadFrom(caminhoDriver).GetType("Comunic.Modbus");
@@ -133,7 +133,10 @@ namespace TALRAVEL
                     {
                         if (!dataReader.Read())
                             if (!CriaTabelaBancoLocal(conexaoBancoLocal))
+                            {
+                                conexaoBancoLocal.Dispose();
                                 conexaoBancoLocal = null;
+                            }
                     }
                 }
             }
@@ -141,6 +144,7 @@ namespace TALRAVEL
             {
                 // Any failure to open or query, such as a missing database file, falls back to
                 // creating the database and table.
+                conexaoBancoLocal.Dispose();
                 conexaoBancoLocal = CriaBancoLocal();
                 Console.WriteLine(err.Message);
             }
@@ -164,12 +168,16 @@ namespace TALRAVEL
                         {
                             if (!dataReader.Read())
                                 if (!CriaTabelaBancoNuvem(conexaoBancoNuvem))
+                                {
+                                    conexaoBancoNuvem.Dispose();
                                     conexaoBancoNuvem = null;
+                                }
                         }
                     }
                 }
                 catch (Exception err)
                 {
+                    conexaoBancoNuvem.Dispose();
                     conexaoBancoNuvem = CriaBancoNuvem();
                     Console.WriteLine(err.Message);
                 }
@@ -195,6 +203,7 @@ namespace TALRAVEL
                 conexaoBancoLocal.Open();
                 if (CriaTabelaBancoLocal(conexaoBancoLocal))
                     return conexaoBancoLocal;
+                conexaoBancoLocal.Dispose();
                 return null;
             }
             catch (Exception err)
@@ -223,6 +232,7 @@ namespace TALRAVEL
                 conexaoBancoNuvem.Open();
                 if (CriaTabelaBancoNuvem(conexaoBancoNuvem))
                     return conexaoBancoNuvem;
+                conexaoBancoNuvem.Dispose();
                 return null;
             }
             catch (Exception err)
@@ -397,9 +407,10 @@ namespace TALRAVEL
 
         private float? LeFloat(int endereco)
         {
-            Type tipoModbus = _modbus[0] as Type;
+            Type tipoModbus = _modbus?[0] as Type;
             // The "as" cast yields null when the driver returns anything other than a float.
-            return tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, endereco, 0 }) as float?;
+            // Without the driver (_modbus null) the read counts as a failed one.
+            return _modbus == null ? float.MinValue : tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, endereco, 0 }) as float?;
         }
 
         private int? LeInt32(int endereco)
@@ -831,7 +842,11 @@ namespace TALRAVEL
                                 // interprets. That is why this goes through cmd /C with
                                 // UseShellExecute false.
                                 processo.StartInfo.FileName = "cmd.exe";
-                                processo.StartInfo.Arguments = String.Format(@"/C {0} -S -V {1} -D {2}\Landevo\db\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R", fbexportLocal, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioPeriodo, finalPeriodo, fbexportLocal, Alias, _token, Alias);
+                                // The paths are quoted, as a profile folder may hold a space; cmd
+                                // drops the first and the last quote of its line, so on Windows the
+                                // whole line is quoted once more, which Mono would split.
+                                string aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                processo.StartInfo.Arguments = String.Format(@"/C {10}""{0}"" -S -V {1} -D ""{2}\Landevo\db\{3}.fdb"" -H localhost -U SYSDBA -P masterkey -Q ""WHERE Data >= '{4}' AND Data < '{5}'"" -F - | ""{6}"" -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{10}", fbexportLocal, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioPeriodo, finalPeriodo, fbexportLocal, Alias, _token, Alias, aspas);
                                 processo.StartInfo.CreateNoWindow = true;
                                 processo.StartInfo.UseShellExecute = false;
                                 processo.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -839,6 +854,7 @@ namespace TALRAVEL
                                 // Blocks the calling thread until both sides of the pipe have
                                 // finished.
                                 processo.WaitForExit();
+                                processo.Dispose();
                             }
                         }
                     }

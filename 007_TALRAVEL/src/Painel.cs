@@ -1127,6 +1127,7 @@ namespace TALRAVEL
             // messages on the same thread, so timerRegistro still ticks meanwhile.
             Config nvConfig = new Config(this, _equipamento.Alias);
             nvConfig.ShowDialog();
+            nvConfig.Dispose();
         }
 
         // Deleta o equipamento
@@ -1135,6 +1136,7 @@ namespace TALRAVEL
             // The dialog gets the stored _token, not a new one.
             Confirmacao nvConfirmacao = new Confirmacao(this, _token);
             nvConfirmacao.ShowDialog();
+            nvConfirmacao.Dispose();
         }
 
         /// <summary>

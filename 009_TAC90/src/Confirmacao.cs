@@ -71,6 +71,7 @@ namespace TAC90
             {
                 Token form = new Token(_painel);
                 form.ShowDialog();
+                form.Dispose();
             }
             else
             {

@@ -111,13 +111,18 @@ namespace TAC90
 
                 using (var comandoConsulta = new FbCommand(@"SELECT 1 FROM RDB$RELATIONS WHERE RDB$RELATION_NAME = @nome", conexaoBancoLocal))
                 {
-                    comandoConsulta.Parameters.AddWithValue("nome", Alias);
+                    // Firebird stores unquoted identifiers in upper case, so the lookup must use
+                    // the upper-cased Alias to find a table created as CREATE TABLE Alias.
+                    comandoConsulta.Parameters.AddWithValue("nome", Alias.ToUpper());
 
-                    if (!comandoConsulta.ExecuteReader().Read())
+                    if (comandoConsulta.ExecuteScalar() == null)
                     {
                         // A null connection tells callers to skip the work for this cycle.
                         if (!CriaTabelaBancoLocal(conexaoBancoLocal))
+                        {
+                            conexaoBancoLocal.Dispose();
                             conexaoBancoLocal = null;
+                        }
                     }
                 }
             }
@@ -125,6 +130,7 @@ namespace TAC90
             {
                 // Any failure while opening or checking falls back to creating the database and
                 // table. The result is null when that also fails.
+                conexaoBancoLocal.Dispose();
                 conexaoBancoLocal = CriaBancoLocal();
 
                 Console.WriteLine(ex.Message);
@@ -145,22 +151,28 @@ namespace TAC90
 
                     using (var comandoConsulta = new FbCommand(@"SELECT 1 FROM RDB$RELATIONS WHERE RDB$RELATION_NAME = @nome", conexaoBancoNuvem))
                     {
-                        comandoConsulta.Parameters.AddWithValue("nome", Alias);
+                        comandoConsulta.Parameters.AddWithValue("nome", Alias.ToUpper());
 
-                        if (!comandoConsulta.ExecuteReader().Read())
+                        if (comandoConsulta.ExecuteScalar() == null)
                         {
                             if (!CriaTabelaBancoNuvem(conexaoBancoNuvem))
+                            {
+                                conexaoBancoNuvem.Dispose();
                                 conexaoBancoNuvem = null;
+                            }
                         }
                     }
                 }
                 catch (Exception ex)
                 {
+                    conexaoBancoNuvem.Dispose();
                     conexaoBancoNuvem = CriaBancoNuvem();
 
                     Console.WriteLine(ex.Message);
                 }
             }
+            else
+                conexaoBancoNuvem = null;
 
             return conexaoBancoNuvem;
         }
@@ -190,7 +202,10 @@ namespace TAC90
                 if (CriaTabelaBancoLocal(novaConexaoBancoLocal))
                     return novaConexaoBancoLocal;
                 else
+                {
+                    novaConexaoBancoLocal.Dispose();
                     return null;
+                }
             }
             catch (Exception ex)
             {
@@ -223,7 +238,10 @@ namespace TAC90
                 if (CriaTabelaBancoNuvem(novaConexaoBancoNuvem))
                     return novaConexaoBancoNuvem;
                 else
+                {
+                    novaConexaoBancoNuvem.Dispose();
                     return null;
+                }
             }
             catch (Exception ex)
             {
@@ -343,10 +361,11 @@ namespace TAC90
         /// </summary>
         public bool LeEquipamento()
         {
-            var metodoModbus = _modbus[0] as Type;
+            var metodoModbus = _modbus?[0] as Type;
 
             #region Leituras
-            Endereco1 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            // Without the driver (_modbus null) the first read counts as a failed one.
+            Endereco1 = _modbus == null ? float.MinValue : metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
 
             // A float.MinValue result marks a failed read. Code 10086 is recorded once, the device
             // is shown as disconnected and the remaining registers are not read. Properties read
@@ -683,7 +702,10 @@ namespace TAC90
                     {
                         using (var leitor = comandoDataNuvem.ExecuteReader())
                         {
-                            leitor.Read();
+                            // A table left without its seed row gives no starting point, so
+                            // nothing is cleaned or uploaded.
+                            if (!leitor.Read())
+                                return;
 
                             ultimoDataNuvem = Convert.ToInt64(leitor["Data"]);
                         }
@@ -759,8 +781,12 @@ namespace TAC90
                                     pExpImp.StartInfo.FileName = "cmd.exe";
                                     // The export of the local window is piped straight into the
                                     // import on the cloud server inside one cmd process, so no
-                                    // intermediate file is written.
-                                    pExpImp.StartInfo.Arguments = string.Format("/C {0} -S -V {1} -D {2}\\Landevo\\db\\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{4}' AND Data < '{5}'\" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R", fbexport, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioUpaLocal, fimUpaLocal, fbexport, Alias, _token, Alias);
+                                    // intermediate file is written. The paths are quoted, as a
+                                    // profile folder may hold a space; cmd drops the first and the
+                                    // last quote of its line, so on Windows the whole line is
+                                    // quoted once more, which Mono would split.
+                                    var aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                    pExpImp.StartInfo.Arguments = string.Format("/C {10}\"{0}\" -S -V {1} -D \"{2}\\Landevo\\db\\{3}.fdb\" -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{4}' AND Data < '{5}'\" -F - | \"{6}\" -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{10}", fbexport, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioUpaLocal, fimUpaLocal, fbexport, Alias, _token, Alias, aspas);
                                     pExpImp.StartInfo.CreateNoWindow = true;
                                     pExpImp.StartInfo.UseShellExecute = false;
                                     pExpImp.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -769,6 +795,7 @@ namespace TAC90
                                     // Blocks the caller until both the export and the import
                                     // finish.
                                     pExpImp.WaitForExit();
+                                    pExpImp.Dispose();
                                 }
                             }
                         }

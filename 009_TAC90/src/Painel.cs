@@ -410,6 +410,7 @@ namespace TAC90
         {
             Config tela = new Config(this, _equipamento.Alias);
             tela.ShowDialog();
+            tela.Dispose();
         }
 
         /// <summary>
@@ -419,6 +420,7 @@ namespace TAC90
         {
             Confirmacao dialogo = new Confirmacao(this, _token);
             dialogo.ShowDialog();
+            dialogo.Dispose();
         }
 
         // GERAL

@@ -53,6 +53,10 @@ namespace TALRAVEL.Tests
             finally { Ambiente.IniciaDispositivo(); }
             Ambiente.Le(painel);
             Assert.Equal("9.50", Linhas(painel)[0]);
+
+            var semDriver = Ambiente.SemComunic(() => Painel("TALRAVEL_1", "21"));
+            Assert.Equal(false, Ambiente.Chama(semDriver, "LeEquipamento"));
+            Assert.All(Linhas(semDriver), l => Assert.Equal("OFF", l));
         }
 
         [Fact]
@@ -96,6 +100,16 @@ namespace TALRAVEL.Tests
             var local = Ambiente.Consulta(Ambiente.BancoLocal("TALRAVEL_4"), sql);
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("TALRAVEL_4"), sql));
+
+            Ambiente.ComEspaco(() =>
+            {
+                Ambiente.Registros(Valores.Concat(new[] { "0=f:231.5" }).ToArray());
+                Assert.True(Ambiente.Le(painel));
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+                Ambiente.Chama(painel, "UpaRegistros");
+            });
+            var nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("TALRAVEL_4"), sql);
+            Assert.Equal(new[] { 229.75, 231.5 }, nuvem.Select(l => Convert.ToDouble(l[1])));
         }
 
         [Fact]
