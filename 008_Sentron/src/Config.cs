@@ -195,9 +195,9 @@ namespace Sentron
         {
             if (textBoxNome.Text != "" && textBoxId.Text != "")
             {
-                // The loop includes this device's own section. It is skipped only because its
-                // values equal _nomeAtual or _idAtual, not by its name.
-                foreach (string secao in ArquivoIniHelper.LeSecoes())
+                // The loop leaves out this device's own section, so a new protocol or address is
+                // never refused as a duplicate of the device's own stored values.
+                foreach (string secao in ArquivoIniHelper.LeSecoes().Where(s => s != _alias))
                 {
                     string modbus = ArquivoIniHelper.LeValor(secao, "Modbus", "");
                     string nome = ArquivoIniHelper.LeValor(secao, "Nome", "");
@@ -241,7 +241,7 @@ namespace Sentron
                         }
                         else
                         {
-                            if (id.Substring(id.LastIndexOf('.') + 1) == textBoxId.Text.Substring(textBoxId.Text.LastIndexOf('.') + 1) && textBoxId.Text != _idAtual)
+                            if (id == textBoxId.Text && textBoxId.Text != _idAtual)
                             {
                                 MessageBox.Show("Não foi possível adicionar esse equipamento pois já existe um equipamento com o endereço IP inserido.", "Atenção", MessageBoxButtons.OK);
                                 return;
@@ -251,7 +251,7 @@ namespace Sentron
                 }
                 if (_modbus == "RTU")
                 {
-                    if (Convert.ToInt32(textBoxId.Text) < 1 || Convert.ToInt32(textBoxId.Text) > 247)
+                    if (!int.TryParse(textBoxId.Text, out int idNumerico) || idNumerico < 1 || idNumerico > 247)
                     {
                         MessageBox.Show("O Id do equipamento deve estar entre 1 e 247.", "Atenção", MessageBoxButtons.OK);
                         return;

@@ -114,8 +114,8 @@ namespace Sentron
             try
             {
                 // The driver is loaded by reflection from LocalAppData\Landevo\drv\Comunic.dll.
-                // When the file is absent both driver arrays stay null, and LeEquipamento and
-                // AtualizaModbusTCP need them.
+                // When the file is absent both driver arrays stay null, and LeEquipamento then
+                // reports a failed read.
                 string pathDll = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
 
                 if (File.Exists(pathDll))
@@ -178,6 +178,7 @@ namespace Sentron
                     {
                         if (CriaTabelaBancoLocal(conexaoBancoLocal) == false)
                         {
+                            conexaoBancoLocal.Dispose();
                             conexaoBancoLocal = null;
                         }
                     }
@@ -187,6 +188,7 @@ namespace Sentron
             {
                 // Any failure to open or query falls back to creating the database file and the
                 // table. The result is null if that also fails.
+                conexaoBancoLocal?.Dispose();
                 conexaoBancoLocal = CriaBancoLocal();
                 Console.WriteLine(ex.Message);
             }
@@ -221,6 +223,7 @@ namespace Sentron
                         {
                             if (CriaTabelaBancoNuvem(conexaoBancoNuvem) == false)
                             {
+                                conexaoBancoNuvem.Dispose();
                                 conexaoBancoNuvem = null;
                             }
                         }
@@ -228,9 +231,15 @@ namespace Sentron
                 }
                 catch (Exception ex)
                 {
+                    conexaoBancoNuvem?.Dispose();
                     conexaoBancoNuvem = CriaBancoNuvem();
                     Console.WriteLine(ex.Message);
                 }
+            }
+            else
+            {
+                // With no token there is no remote database; null makes callers skip the upload.
+                conexaoBancoNuvem = null;
             }
             return conexaoBancoNuvem;
         }
@@ -271,6 +280,7 @@ namespace Sentron
                 }
                 else
                 {
+                    conexaoBancoLocal.Dispose();
                     return null;
                 }
             }
@@ -317,6 +327,7 @@ namespace Sentron
                 }
                 else
                 {
+                    conexaoBancoNuvem.Dispose();
                     return null;
                 }
             }
@@ -480,11 +491,11 @@ namespace Sentron
 
         /// <summary>
         /// Sends the current Id to the TCP driver as its new address, so call it after changing Id
-        /// in TCP mode. Needs the TCP pair created in InicializaEquipamento.
+        /// in TCP mode. Without the TCP pair created in InicializaEquipamento it does nothing.
         /// </summary>
         public void AtualizaModbusTCP()
         {
-            (_modbusTCP[0] as Type).InvokeMember("MudaEnderecoIP", BindingFlags.InvokeMethod, null, _modbusTCP[1], new object[] { Id });
+            (_modbusTCP?[0] as Type)?.InvokeMember("MudaEnderecoIP", BindingFlags.InvokeMethod, null, _modbusTCP[1], new object[] { Id });
         }
 
         /// <summary>
@@ -507,7 +518,7 @@ namespace Sentron
                 modbus = _modbusTCP;
             }
 
-            Type modbus_Type = modbus[0] as Type;
+            Type modbus_Type = modbus?[0] as Type;
             object[] arguments;
 
             if (Modbus == "RTU")
@@ -523,8 +534,9 @@ namespace Sentron
             }
 
             // A failed read is recognised by float.MinValue, or double.MinValue for LeDouble. A
-            // null from the cast does not equal that value and passes as a good read.
-            Endereco1 = modbus_Type.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, modbus[1], arguments) as float?;
+            // null from the cast does not equal that value and passes as a good read. Without the
+            // driver (no Comunic.dll, or no TCP pair) the first read counts as failed.
+            Endereco1 = modbus == null ? float.MinValue : modbus_Type.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, modbus[1], arguments) as float?;
 
             if (Endereco1 == float.MinValue)
             {
@@ -537,7 +549,7 @@ namespace Sentron
 
                 if (Modbus == "TCP")
                 {
-                    modbus_Type.InvokeMember("Desconecta", BindingFlags.InvokeMethod, null, modbus[1], new object[] { "TCP" });
+                    modbus_Type?.InvokeMember("Desconecta", BindingFlags.InvokeMethod, null, modbus[1], new object[] { "TCP" });
                 }
 
                 _conectadoModbus = false;
@@ -1887,8 +1899,12 @@ namespace Sentron
                                     // standard input into the remote file. cmd.exe /C supplies the
                                     // pipe between them. The quoted WHERE compares strings, which
                                     // order correctly only because every Data value has the same
-                                    // width.
-                                    processo.StartInfo.Arguments = $"/C {fbprg} -S -V {Alias} -D {Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{data_inicio}' AND Data < '{data_fim}'\" -F - | {fbprg} -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R";
+                                    // width. The paths are quoted, as a profile folder may hold a
+                                    // space; cmd drops the first and the last quote of its line,
+                                    // so on Windows the whole line is quoted once more, which Mono
+                                    // would split.
+                                    var aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                    processo.StartInfo.Arguments = $"/C {aspas}\"{fbprg}\" -S -V {Alias} -D \"{Environment.GetEnvironmentVariable("LocalAppData")}\\Landevo\\db\\{Alias}.fdb\" -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{data_inicio}' AND Data < '{data_fim}'\" -F - | \"{fbprg}\" -I -V {Alias} -D /etc/soltenor/{_token}/{Alias}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{aspas}";
                                     processo.StartInfo.CreateNoWindow = true;
                                     processo.StartInfo.UseShellExecute = false;
                                     processo.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -1898,6 +1914,7 @@ namespace Sentron
                                     // nothing leaves the remote newest date unchanged, so the next
                                     // call picks the same window again.
                                     processo.WaitForExit();
+                                    processo.Dispose();
                                 }
                             }
                         }

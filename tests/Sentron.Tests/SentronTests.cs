@@ -58,6 +58,10 @@ namespace Sentron.Tests
                 Assert.Equal(new[] { "OFF", "OFF", "OFF", "OFF" }, Linhas(painel));
             }
             finally { Ambiente.IniciaDispositivo(); }
+
+            var semDriver = Ambiente.SemComunic(() => Painel("Sentron_11", "31"));
+            Assert.Equal(false, Ambiente.Chama(semDriver, "LeEquipamento"));
+            Assert.Equal(new[] { "OFF", "OFF", "OFF", "OFF" }, Linhas(semDriver));
         }
 
         [Fact]
@@ -114,6 +118,19 @@ namespace Sentron.Tests
             var local = Ambiente.Consulta(Ambiente.BancoLocal("Sentron_4"), sql);
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("Sentron_4"), sql));
+
+            Ambiente.ComEspaco(() =>
+            {
+                Ambiente.Registros(Valores.Concat(new[] { "1=f:232.5" }).ToArray());
+                Assert.True(Ambiente.Le(painel));
+                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+                Ambiente.Chama(painel, "UpaRegistros");
+            });
+            Assert.Equal(new[] { 231.25, 232.5 }, Ambiente.Consulta(Ambiente.BancoNuvem("Sentron_4"), sql).Select(l => Convert.ToDouble(l[1])));
+
+            // The Painel only logs what its Equipamento throws, so the upload is called there.
+            var semToken = Ambiente.CriaPainel("Sentron", new object[] { Ambiente.Principal, null, "Sentron_8", "RTU", "Medidor 8", "28", "", "" });
+            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
         }
 
         /// <summary>Runs acao, closing the message boxes it shows; returns the last text, or null.</summary>
@@ -148,6 +165,15 @@ namespace Sentron.Tests
             Assert.Contains("Id inserido", Ambiente.Configura(outro, "Sentron_6", "Outro", "25", out configurado, "radioButtonRTU"));
             Assert.False(configurado);
             Assert.Equal("", ArquivoIniHelper.LeValor("Sentron_6", "Nome", ""));
+
+            Assert.Contains("entre 1 e 247", Ambiente.Configura(outro, "Sentron_6", "Outro", "A1", out configurado, "radioButtonRTU"));
+            Assert.False(configurado);
+
+            Assert.Null(Ambiente.Configura(painel, "Sentron_5", "Medidor 5", "192.168.0.25", out configurado, "radioButtonTCP"));
+            Assert.Equal("192.168.0.25", ArquivoIniHelper.LeValor("Sentron_5", "Id", ""));
+
+            Assert.Null(Ambiente.Configura(outro, "Sentron_6", "Outro", "192.168.1.25", out configurado, "radioButtonTCP"));
+            Assert.True(configurado);
         }
 
         [Fact]
