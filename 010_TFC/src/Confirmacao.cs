@@ -71,6 +71,7 @@ namespace TFC
             {
                 Token form = new Token(_painel);
                 form.ShowDialog();
+                form.Dispose();
             }
             else
             {

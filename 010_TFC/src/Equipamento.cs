@@ -162,6 +162,9 @@ namespace TFC
                     Console.WriteLine(ex.Message);
                 }
             }
+            else
+                // With no token there is no cloud database; null makes callers skip the upload.
+                conexaoBancoNuvem = null;
 
             return conexaoBancoNuvem;
         }
@@ -344,10 +347,11 @@ namespace TFC
         /// </summary>
         public bool LeEquipamento()
         {
-            var metodoModbus = _modbus[0] as Type;
+            var metodoModbus = _modbus?[0] as Type;
 
             #region Leituras
-            Endereco1 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            // Without the driver (_modbus null) the first read counts as failed.
+            Endereco1 = _modbus == null ? float.MinValue : metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
 
             // A float.MinValue result marks a failed read. Code 10086 is recorded once, the device
             // is shown as disconnected and the remaining registers are not read. Properties read
@@ -775,8 +779,12 @@ namespace TFC
                                     pExpImp.StartInfo.FileName = "cmd.exe";
                                     // The export of the local window is piped straight into the
                                     // import on the cloud server inside one cmd process, so no
-                                    // intermediate file is written.
-                                    pExpImp.StartInfo.Arguments = string.Format("/C {0} -S -V {1} -D {2}\\Landevo\\db\\{3}.fdb -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{4}' AND Data < '{5}'\" -F - | {6} -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R", fbexport, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioUpaLocal, fimUpaLocal, fbexport, Alias, _token, Alias);
+                                    // intermediate file is written. The paths are quoted, as a
+                                    // profile folder may hold a space; cmd drops the first and the
+                                    // last quote of its line, so on Windows the whole line is
+                                    // quoted once more, which Mono would split.
+                                    var aspas = Type.GetType("Mono.Runtime") == null ? "\"" : "";
+                                    pExpImp.StartInfo.Arguments = string.Format("/C {10}\"{0}\" -S -V {1} -D \"{2}\\Landevo\\db\\{3}.fdb\" -H localhost -U SYSDBA -P masterkey -Q \"WHERE Data >= '{4}' AND Data < '{5}'\" -F - | \"{6}\" -I -V {7} -D /etc/soltenor/{8}/{9}.fdb -H db.nuvem.example -U USUARIO_NUVEM -P SENHA_NUVEM -F - -R{10}", fbexport, Alias, Environment.GetEnvironmentVariable("LocalAppData"), Alias, inicioUpaLocal, fimUpaLocal, fbexport, Alias, _token, Alias, aspas);
                                     pExpImp.StartInfo.CreateNoWindow = true;
                                     pExpImp.StartInfo.UseShellExecute = false;
                                     pExpImp.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;

@@ -418,6 +418,7 @@ namespace TFC
         {
             var config = new Config(this, _equipamento.Alias);
             config.ShowDialog();
+            config.Dispose();
         }
 
         private void excluirToolStripMenuItem_Click(object sender, EventArgs e)
@@ -426,6 +427,7 @@ namespace TFC
             // through ExcluiEquipamento.
             var confirmacao = new Confirmacao(this, _token);
             confirmacao.ShowDialog();
+            confirmacao.Dispose();
         }
 
         /// <summary>
