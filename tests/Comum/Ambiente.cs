@@ -174,16 +174,35 @@ namespace Testes
         }
 
         /// <summary>
-        /// Runs acao with LocalAppData in a folder whose name has a space, as a user's profile may
-        /// have; fbexport is copied there, the databases are made there as the drivers need them.
+        /// Reads registros, writes the reading and uploads it, as the panel's timers do, with
+        /// LocalAppData in a folder whose name has a space, as a user's profile may have; fbexport
+        /// is copied there, the databases are made there as the drivers need them.
         /// </summary>
-        public static void ComEspaco(Action acao)
+        public static void UpaComEspaco(Form painel, params string[] registros)
         {
             var lad = Pasta + "/Perfil Usuario";
             File.Copy(LocalAppData + "\\Landevo\\res\\fbexport", lad + "\\Landevo\\res\\fbexport", true);
             Roda("chmod", "+x '" + lad + "\\Landevo\\res\\fbexport'");
             Environment.SetEnvironmentVariable("LocalAppData", lad);
-            try { acao(); } finally { Environment.SetEnvironmentVariable("LocalAppData", LocalAppData); }
+            try
+            {
+                Registros(registros);
+                Le(painel);
+                Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
+                Chama(painel, "UpaRegistros");
+            }
+            finally { Environment.SetEnvironmentVariable("LocalAppData", LocalAppData); }
+        }
+
+        /// <summary>
+        /// Uploads from a panel made with no token, as Principal makes every panel after an
+        /// unauthenticated start. The panel only logs what its device's upload throws, so the
+        /// device's own method is called.
+        /// </summary>
+        public static void UpaSemToken(string modelo, string alias, string id)
+        {
+            var painel = CriaPainel(modelo, new object[] { Principal, null, alias, "RTU", "Nome", id, "", "" });
+            Chama(Campo(painel, "_equipamento"), "UpaRegistros");
         }
 
         /// <summary>

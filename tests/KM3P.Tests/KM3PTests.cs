@@ -151,20 +151,11 @@ namespace KM3PTests
             Assert.Single(nuvem);
             Assert.Equal(new object[] { 250, 300 }, nuvem[0]);
 
-            Ambiente.ComEspaco(() =>
-            {
-                Ambiente.Registros("1=260", "5=310");
-                Assert.True(Ambiente.Le(painel));
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, "1=260", "5=310");
             nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("KM3P_5"), "SELECT Valor1 FROM KM3P_5 WHERE Data > '19900101000000000' ORDER BY Data");
             Assert.Equal(new[] { 250, 260 }, nuvem.Select(l => Convert.ToInt32(l[0])));
 
-            // As Principal makes every panel after an unauthenticated start; the panel only logs
-            // what its device's upload throws, so the device's own call is made.
-            var semToken = Ambiente.CriaPainel("KM3P", new object[] { Ambiente.Principal, null, "KM3P_5", "RTU", "Nome", "1", "", "" });
-            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
+            Ambiente.UpaSemToken("KM3P", "KM3P_5", "1");
         }
 
         [Fact]

@@ -127,20 +127,11 @@ namespace MD02Tests
             Assert.Equal(23.5f, Convert.ToSingle(nuvem[0][0]));
             Assert.Equal(45.5f, Convert.ToSingle(nuvem[0][1]));
 
-            Ambiente.ComEspaco(() =>
-            {
-                Ambiente.Registros("1=240", "2=460");
-                Assert.True(Ambiente.Le(painel));
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, "1=240", "2=460");
             nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("MD02_4"), "SELECT Temperatura FROM MD02_4 WHERE Data > '19900101000000000' ORDER BY Data");
             Assert.Equal(new[] { 23.5f, 24f }, nuvem.Select(l => Convert.ToSingle(l[0])));
 
-            // As Principal makes every panel after an unauthenticated start; the panel only logs
-            // what its device's upload throws, so the device's own call is made.
-            var semToken = Ambiente.CriaPainel("MD02", new object[] { Ambiente.Principal, null, "MD02_4", "RTU", "Nome", "1", "", "" });
-            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
+            Ambiente.UpaSemToken("MD02", "MD02_4", "1");
         }
 
         [Fact]

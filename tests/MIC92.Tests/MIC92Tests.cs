@@ -121,19 +121,10 @@ namespace MIC92.Tests
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("MIC92_4"), sql));
 
-            Ambiente.ComEspaco(() =>
-            {
-                Ambiente.Registros(Valores.Concat(new[] { "1=f:55.5" }).ToArray());
-                Ambiente.Chama(painel, "LeEquipamento");
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, Valores.Concat(new[] { "1=f:55.5" }).ToArray());
             Assert.Equal(new[] { 5.5, 55.5 }, Ambiente.Consulta(Ambiente.BancoNuvem("MIC92_4"), sql).Select(l => Convert.ToDouble(l[1])));
 
-            // An unauthenticated start gives the panel a null token; the panel only logs what
-            // the device's upload throws, so the device's own method is called.
-            var semToken = Ambiente.CriaPainel("MIC92", new object[] { Ambiente.Principal, null, "MIC92_8", "RTU", "Dosador 18", "18", "", "" });
-            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
+            Ambiente.UpaSemToken("MIC92", "MIC92_8", "18");
         }
 
         [Fact]

@@ -119,18 +119,10 @@ namespace Sentron.Tests
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("Sentron_4"), sql));
 
-            Ambiente.ComEspaco(() =>
-            {
-                Ambiente.Registros(Valores.Concat(new[] { "1=f:232.5" }).ToArray());
-                Assert.True(Ambiente.Le(painel));
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, Valores.Concat(new[] { "1=f:232.5" }).ToArray());
             Assert.Equal(new[] { 231.25, 232.5 }, Ambiente.Consulta(Ambiente.BancoNuvem("Sentron_4"), sql).Select(l => Convert.ToDouble(l[1])));
 
-            // The Painel only logs what its Equipamento throws, so the upload is called there.
-            var semToken = Ambiente.CriaPainel("Sentron", new object[] { Ambiente.Principal, null, "Sentron_8", "RTU", "Medidor 8", "28", "", "" });
-            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
+            Ambiente.UpaSemToken("Sentron", "Sentron_8", "28");
         }
 
         /// <summary>Runs acao, closing the message boxes it shows; returns the last text, or null.</summary>

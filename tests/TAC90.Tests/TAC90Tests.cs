@@ -121,20 +121,11 @@ namespace TAC90.Tests
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("TAC90_4"), sql));
 
-            Ambiente.ComEspaco(() =>
-            {
-                Ambiente.Registros(Valores.Concat(new[] { "1=f:10.5" }).ToArray());
-                Assert.True(Ambiente.Le(painel));
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, Valores.Concat(new[] { "1=f:10.5" }).ToArray());
             var nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("TAC90_4"), sql);
             Assert.Equal(new[] { 9.5, 10.5 }, nuvem.Select(l => Convert.ToDouble(l[1])));
 
-            // As Principal makes every panel after an unauthenticated start. The panel only logs
-            // what its Equipamento throws, so the Equipamento is called.
-            var semToken = Ambiente.CriaPainel("TAC90", new object[] { Ambiente.Principal, null, "TAC90_4", "RTU", "Nome", "1", "", "" });
-            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
+            Ambiente.UpaSemToken("TAC90", "TAC90_4", "1");
 
             // A cloud table without its seed row gives no baseline: nothing is uploaded.
             Ambiente.Executa(Ambiente.BancoNuvem("TAC90_4"), "DELETE FROM TAC90_4");

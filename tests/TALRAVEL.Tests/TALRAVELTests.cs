@@ -101,13 +101,7 @@ namespace TALRAVEL.Tests
             Assert.Single(local);
             Assert.Equal(local, Ambiente.Consulta(Ambiente.BancoNuvem("TALRAVEL_4"), sql));
 
-            Ambiente.ComEspaco(() =>
-            {
-                Ambiente.Registros(Valores.Concat(new[] { "0=f:231.5" }).ToArray());
-                Assert.True(Ambiente.Le(painel));
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, Valores.Concat(new[] { "0=f:231.5" }).ToArray());
             var nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("TALRAVEL_4"), sql);
             Assert.Equal(new[] { 229.75, 231.5 }, nuvem.Select(l => Convert.ToDouble(l[1])));
         }

@@ -134,18 +134,11 @@ namespace TFCTests
             var nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("TFC_5"), "SELECT Consumo, Totalizador FROM TFC_5 WHERE Data > '19900101000000000'");
             Assert.Equal(new[] { 5, 70000.4 }, nuvem.Single().Select(v => Math.Round(Convert.ToDouble(v), 3)));
 
-            Ambiente.ComEspaco(() =>
-            {
-                Le(painel, Valores.Concat(new[] { "1=f:6" }).ToArray());
-                Ambiente.Chama(painel, "timerRegistro_Tick", null, EventArgs.Empty);
-                Ambiente.Chama(painel, "UpaRegistros");
-            });
+            Ambiente.UpaComEspaco(painel, Valores.Concat(new[] { "1=f:6" }).ToArray());
             nuvem = Ambiente.Consulta(Ambiente.BancoNuvem("TFC_5"), "SELECT Consumo FROM TFC_5 WHERE Data > '19900101000000000' ORDER BY Data");
             Assert.Equal(new[] { 5.0, 6.0 }, nuvem.Select(l => Convert.ToDouble(l[0])));
 
-            // The Painel only logs what its Equipamento throws, so the upload is called there.
-            var semToken = Ambiente.CriaPainel("TFC", new object[] { Ambiente.Principal, null, "TFC_11", "RTU", "Nome", "1", "", "" });
-            Ambiente.Chama(Ambiente.Campo(semToken, "_equipamento"), "UpaRegistros");
+            Ambiente.UpaSemToken("TFC", "TFC_11", "1");
         }
 
         [Fact]
