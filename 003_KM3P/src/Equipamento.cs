@@ -139,9 +139,7 @@ namespace KM3P
                 return null;
             }
 
-            // Without a token (an unauthenticated start) there is no cloud database: null is
-            // returned.
-            var conexaoBancoNuvem = _token == null ? null : new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
+            var conexaoBancoNuvem = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
             
             if (_token != null)
             {
@@ -168,6 +166,12 @@ namespace KM3P
                     conexaoBancoNuvem = CriaBancoNuvem();
                     Console.WriteLine(e.Message);
                 }
+            }
+            else
+            {
+                // Without a token (an unauthenticated start) there is no cloud database: null is
+                // returned, so callers skip the cloud.
+                conexaoBancoNuvem = null;
             }
 
             return conexaoBancoNuvem;

@@ -136,9 +136,7 @@ namespace MD02
                 return null;
             }
 
-            // Without a token (an unauthenticated start) there is no cloud database: null is
-            // returned.
-            var conexaoBancoNuvem = _token == null ? null : new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
+            var conexaoBancoNuvem = new FbConnection(String.Format(DadosHelper.GetStringConexao("BancoEquipamentoNuvem"), _token, Alias));
             
             if (_token != null)
             {
@@ -167,6 +165,12 @@ namespace MD02
                     conexaoBancoNuvem = CriaBancoNuvem();
                     Console.WriteLine(e.Message);
                 }
+            }
+            else
+            {
+                // Without a token (an unauthenticated start) there is no cloud database: null is
+                // returned, so callers skip the cloud.
+                conexaoBancoNuvem = null;
             }
 
             return conexaoBancoNuvem;
