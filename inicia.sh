@@ -37,9 +37,9 @@ insert into Acesso values ('acesso1');
 commit;
 SQL
 fi
-cp "$raiz/001_Comunic/$bin/Comunic.dll" "$lad\\Landevo\\drv\\Comunic.dll"
-cp "$raiz/001_Comunic/$bin/EasyModbus.dll" "$run/"
-for d in "$raiz"/0[01][0-9]_*/; do
+cp "$raiz/Comunic/$bin/Comunic.dll" "$lad\\Landevo\\drv\\Comunic.dll"
+cp "$raiz/Comunic/$bin/EasyModbus.dll" "$run/"
+for d in "$raiz"/*/; do
     m=$(basename "$d"); m=${m#*_}
     [ -f "$d$bin/$m.dll" ] && [ "$m" != Comunic ] && [ "$m" != DbWatcher ] && [ "$m" != UsinaLibrary ] && cp "$d$bin/$m.dll" "$lad\\Landevo\\drv/"
 done

@@ -60,7 +60,7 @@ namespace Testes
             Usina.InicializaUsina(new Controlador("Controlador Teste"));
 
             var drv = LocalAppData + "\\Landevo\\drv\\";
-            File.Copy(Path.Combine(_raiz, "001_Comunic", "bin", "Debug", "net48", "Comunic.dll"), drv + "Comunic.dll", true);
+            File.Copy(Path.Combine(_raiz, "Comunic", "bin", "Debug", "net48", "Comunic.dll"), drv + "Comunic.dll", true);
             foreach (var dll in Directory.GetFiles(_bin, "*.dll"))
             {
                 var nome = Path.GetFileName(dll);
