@@ -14,7 +14,7 @@ command -v mono >/dev/null && command -v socat >/dev/null && command -v Xvfb >/d
     apt-get update -q
     DEBIAN_FRONTEND=noninteractive apt-get install -y -q mono-devel libgdiplus xvfb socat fonts-liberation2
 }
-[ -f "$raiz/002_DbWatcher/$bin/DbWatcher.exe" ] || dotnet build "$raiz/DbWatcher.slnx"
+[ -f "$raiz/DbWatcher/$bin/DbWatcher.exe" ] || dotnet build "$raiz/DbWatcher.slnx"
 "$raiz/stubs/firebird.sh" "$token"
 
 mkdir -p "$run/nuvem"
@@ -59,4 +59,4 @@ if [ -z "$DISPLAY" ]; then
     sleep 1
 fi
 sleep 1
-PATH="$raiz/stubs/bin:$PATH" LocalAppData="$lad" FONTCONFIG_FILE="$raiz/fonts.conf" mono "$raiz/002_DbWatcher/$bin/DbWatcher.exe"
+PATH="$raiz/stubs/bin:$PATH" LocalAppData="$lad" FONTCONFIG_FILE="$raiz/fonts.conf" mono "$raiz/DbWatcher/$bin/DbWatcher.exe"
