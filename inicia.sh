@@ -40,7 +40,7 @@ fi
 cp "$raiz/Comunic/$bin/Comunic.dll" "$lad\\Landevo\\drv\\Comunic.dll"
 cp "$raiz/Comunic/$bin/EasyModbus.dll" "$run/"
 for d in "$raiz"/*/; do
-    m=$(basename "$d"); m=${m#*_}
+    m=$(basename "$d")
     [ -f "$d$bin/$m.dll" ] && [ "$m" != Comunic ] && [ "$m" != DbWatcher ] && [ "$m" != UsinaLibrary ] && cp "$d$bin/$m.dll" "$lad\\Landevo\\drv/"
 done
 printf '#!/bin/sh\nexec mono "%s" "$@"\n' "$raiz/stubs/FbExport/$bin/FbExport.exe" > "$lad\\Landevo\\res\\fbexport"
