@@ -114,7 +114,7 @@ namespace DbWatcher
 
             // The chosen driver is handed to the main window for this dialog's slot before the
             // dialog closes.
-            _principal.AdicionaDispoisitivo(driver, _slot);
+            _principal.AdicionaDispositivo(driver, _slot);
 
             this.Close();
         }

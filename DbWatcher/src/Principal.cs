@@ -356,7 +356,7 @@ namespace DbWatcher
 
                                 Type type = driver.GetType(nome + ".Painel");
                                 // The order of these arguments must match the eight-argument
-                                // constructor of the driver's Painel type. AdicionaDispoisitivo
+                                // constructor of the driver's Painel type. AdicionaDispositivo
                                 // uses a three-argument constructor instead.
                                 object[] oArgs = new object[] { this, _usina.Token, a, modbus, nomeEquipamento, id, batMinima, batMaxima };
                                 // The driver form is made on the UI thread, whose message loop runs
@@ -526,7 +526,7 @@ namespace DbWatcher
         /// section of the same Modelo. Example: with X_1 and X_3 present, the new alias is X_2. An
         /// empty slot argument means the lowest free slot is used.
         /// </summary>
-        public void AdicionaDispoisitivo(string modelo, string slot)
+        public void AdicionaDispositivo(string modelo, string slot)
         {
             try
             {

@@ -201,7 +201,7 @@ namespace DbWatcher.Tests
                 ComSlots(2, principal =>
                 {
                     // MD02's Config writes Tipo TemperaturaUmidade; a slotted Tipo puts it in slot 2.
-                    Ambiente.Dialogos(() => principal.AdicionaDispoisitivo("MD02", "2"), f =>
+                    Ambiente.Dialogos(() => principal.AdicionaDispositivo("MD02", "2"), f =>
                     {
                         alias = (string)Ambiente.Campo(f, "_alias");
                         ((TextBox)Ambiente.Campo(f, "textBoxNome")).Text = "Estufa";
