@@ -582,15 +582,15 @@ namespace DbWatcher
                         painel.TopLevel = false;
                         painel.Controls.Find("painelTransparente", true)[0].MouseDown += new MouseEventHandler(Painel_MouseDown);
 
-                        Type type2 = driver.GetType(nome + ".Config");
+                        Type configType = driver.GetType(nome + ".Config");
                         oArgs = new object[] { painel, alias };
-                        var config = (Activator.CreateInstance(type2, oArgs)) as Form;
+                        var config = (Activator.CreateInstance(configType, oArgs)) as Form;
                         config.ShowDialog();
 
                         // Configurado is called as a method. "as bool?" yields null for any other
                         // return type. Only true adds the device; otherwise the driver form is
                         // closed with Fecha.
-                        var configurado = type2.InvokeMember("Configurado", BindingFlags.InvokeMethod, null, config, null) as bool?;
+                        var configurado = configType.InvokeMember("Configurado", BindingFlags.InvokeMethod, null, config, null) as bool?;
 
                         if (configurado == true)
                         {
