@@ -92,12 +92,12 @@ namespace DbWatcher
             // With a DropDownList style, Text is the selected driver name.
             String driver = comboBoxEquipamentos.Text;
 
-            bool arr = System.IO.File.Exists(Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\res\\" + driver + ".png");
+            bool existeImagem = System.IO.File.Exists(Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\res\\" + driver + ".png");
 
             // The previous preview is released, so its png file is not held open.
             pictureBoxPainel.Image?.Dispose();
 
-            if (arr)
+            if (existeImagem)
             {   
                 // Image.FromFile keeps the png file open until the image is disposed.
                 pictureBoxPainel.Image = System.Drawing.Image.FromFile(Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\res\\" + driver + ".png");
