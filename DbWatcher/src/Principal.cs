@@ -370,7 +370,7 @@ namespace DbWatcher
                                 painel.Controls.Find("painelTransparente", true)[0].MouseDown += new MouseEventHandler(Painel_MouseDown);
 
                                 // Equipamento.Driver holds the driver Type and the form instance.
-                                // Other methods cast it back, use [0] for InvokeMember and pass
+                                // Other methods cast [0] back to Type for InvokeMember and pass
                                 // [1] as the target.
                                 var driverArray = new object[] { type, painel };
                                 var equipamento = new Equipamento(a, modelo, tipo, nomeEquipamento, id, driverArray);
@@ -823,7 +823,7 @@ namespace DbWatcher
                                     _usina.Equipamentos.Remove(equipamento);
                                 }
                             }
-                            var driverArray = (object[])equipamento.Driver;
+                            var driverArray = equipamento.Driver;
                             var driverType = (driverArray[0] as Type);
                             // The driver form is closed through its Fecha method after the device
                             // leaves the list.
@@ -1260,7 +1260,7 @@ namespace DbWatcher
 
             foreach (var equipamento in _usina.Equipamentos)
             {
-                var driverArray = (object[])equipamento.Driver;
+                var driverArray = equipamento.Driver;
                 var driverType = (driverArray[0] as Type);
                 driverType.InvokeMember("Minimiza", BindingFlags.InvokeMethod, null, driverArray[1], null);
             }
@@ -1394,7 +1394,7 @@ namespace DbWatcher
 
             foreach (var equipamento in _usina.Equipamentos)
             {
-                var driverArray = (object[])equipamento.Driver;
+                var driverArray = equipamento.Driver;
                 var driverType = (driverArray[0] as Type);
                 driverType.InvokeMember("Maximiza", BindingFlags.InvokeMethod, null, driverArray[1], null);
             }
@@ -1456,7 +1456,7 @@ namespace DbWatcher
             {
                 foreach (var equipamento in _usina.Equipamentos)
                 {
-                    var driverArray = (object[])equipamento.Driver;
+                    var driverArray = equipamento.Driver;
                     var driverType = (driverArray[0] as Type);
                     driverType.InvokeMember("GravaOcorrencias", BindingFlags.InvokeMethod, null, driverArray[1], null);
                     Thread.Sleep(10);
