@@ -76,8 +76,7 @@ namespace KM3P
         /// </summary>
         private void buttonConfirma_Click(object sender, EventArgs e)
         {
-            string token = textBoxToken.Text;
-            _painel.ExcluiEquipamento(token);
+            _painel.ExcluiEquipamento(textBoxToken.Text);
             this.Close();
         }
 
