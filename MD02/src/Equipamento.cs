@@ -65,9 +65,9 @@ namespace MD02
                 
                 if (File.Exists(caminhoDriver))
                 {
-                    var assemblyModbus = Assembly.LoadFrom(caminhoDriver).GetType("Comunic.Modbus");
-                    object modbus = Activator.CreateInstance(assemblyModbus);
-                    _modbus = (new object[] { assemblyModbus, modbus });
+                    var tipoModbus = Assembly.LoadFrom(caminhoDriver).GetType("Comunic.Modbus");
+                    object modbus = Activator.CreateInstance(tipoModbus);
+                    _modbus = (new object[] { tipoModbus, modbus });
                 }
             }
             catch (Exception e)
@@ -344,9 +344,9 @@ namespace MD02
         
         public bool LeEquipamento()
         {
-            var assemblyModbus = _modbus?[0] as Type;
+            var tipoModbus = _modbus?[0] as Type;
             // Without the driver (_modbus null) the first read counts as a failed one.
-            Endereco1 = _modbus == null ? Int32.MinValue : assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
+            Endereco1 = _modbus == null ? Int32.MinValue : tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1 }) as int?;
 
             // LeInt signals a failed read with Int32.MinValue. The second register is read only
             // after the first succeeds, and either failure marks the device disconnected.
@@ -365,7 +365,7 @@ namespace MD02
                 return false;
             }
 
-            Endereco2 = assemblyModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 2 }) as int?;
+            Endereco2 = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 2 }) as int?;
 
             if (Endereco2 == Int32.MinValue)
             {
