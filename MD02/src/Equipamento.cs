@@ -182,19 +182,19 @@ namespace MD02
 
             try
             {
-                var fbConnection = new FbConnectionStringBuilder();
+                var conexaoBancoLocalStringBuilder = new FbConnectionStringBuilder();
                 
-                fbConnection.DataSource = "localhost";
-                fbConnection.UserID = "SYSDBA";
-                fbConnection.Password = "masterkey";
-                fbConnection.Database = Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\db\\" + Alias + ".fdb";
-                fbConnection.ServerType = FbServerType.Default;
+                conexaoBancoLocalStringBuilder.DataSource = "localhost";
+                conexaoBancoLocalStringBuilder.UserID = "SYSDBA";
+                conexaoBancoLocalStringBuilder.Password = "masterkey";
+                conexaoBancoLocalStringBuilder.Database = Environment.GetEnvironmentVariable("LocalAppData") + "\\Landevo\\db\\" + Alias + ".fdb";
+                conexaoBancoLocalStringBuilder.ServerType = FbServerType.Default;
 
                 // CreateDatabase is called with page size 4096, forced writes and no overwrite.
                 // The existence check avoids the exception it raises for an existing file.
-                if (!File.Exists(fbConnection.Database))
+                if (!File.Exists(conexaoBancoLocalStringBuilder.Database))
                 {
-                    FbConnection.CreateDatabase(fbConnection.ToString(), 4096, true, false);
+                    FbConnection.CreateDatabase(conexaoBancoLocalStringBuilder.ToString(), 4096, true, false);
                 }
 
                 conexaoBancoLocal.Open();
@@ -225,17 +225,17 @@ namespace MD02
 
             try
             {
-                var fbConnection = new FbConnectionStringBuilder();
+                var conexaoBancoNuvemStringBuilder = new FbConnectionStringBuilder();
                 
-                fbConnection.DataSource = "db.nuvem.example";
-                fbConnection.UserID = "USUARIO_NUVEM";
-                fbConnection.Password = "SENHA_NUVEM";
-                fbConnection.Database = "/etc/soltenor/" + _token + "/" + Alias + ".fdb";
-                fbConnection.ServerType = FbServerType.Default;
+                conexaoBancoNuvemStringBuilder.DataSource = "db.nuvem.example";
+                conexaoBancoNuvemStringBuilder.UserID = "USUARIO_NUVEM";
+                conexaoBancoNuvemStringBuilder.Password = "SENHA_NUVEM";
+                conexaoBancoNuvemStringBuilder.Database = "/etc/soltenor/" + _token + "/" + Alias + ".fdb";
+                conexaoBancoNuvemStringBuilder.ServerType = FbServerType.Default;
 
                 // No existence check here, so an existing cloud file makes CreateDatabase throw
                 // and the method return null.
-                FbConnection.CreateDatabase(fbConnection.ToString(), 4096, true, false);
+                FbConnection.CreateDatabase(conexaoBancoNuvemStringBuilder.ToString(), 4096, true, false);
 
                 conexaoBancoNuvem.Open();
 
