@@ -261,22 +261,22 @@ namespace MD02
 
         private bool CriaTabelaBancoLocal(FbConnection conexaoBancoLocal)
         {
-            using (var t = conexaoBancoLocal.BeginTransaction())
+            using (var transacao = conexaoBancoLocal.BeginTransaction())
             {
                 // Schema shared with the cloud table. Data is a varchar primary key holding the
                 // 17-digit timestamp.
                 using (var cmd = new FbCommand(
-                    "CREATE TABLE " + Alias + "(Data varchar(25) not null primary key, Temperatura float not null, Umidade float not null)", conexaoBancoLocal, t))
+                    "CREATE TABLE " + Alias + "(Data varchar(25) not null primary key, Temperatura float not null, Umidade float not null)", conexaoBancoLocal, transacao))
                 {
                     try
                     {
                         cmd.ExecuteNonQuery();
-                        t.Commit();
+                        transacao.Commit();
                         return true;
                     }
                     catch (Exception e)
                     {
-                        t.Rollback();
+                        transacao.Rollback();
                         Console.WriteLine(e.Message);
                         return false;
                     }
@@ -286,10 +286,10 @@ namespace MD02
 
         private bool CriaTabelaBancoNuvem(FbConnection conexaoBancoNuvem)
         {
-            using (var t = conexaoBancoNuvem.BeginTransaction())
+            using (var transacao = conexaoBancoNuvem.BeginTransaction())
             {
                 using (var cmd = new FbCommand(
-                    "CREATE TABLE " + Alias + "(Data varchar(25) not null primary key, Temperatura float not null, Umidade float not null)", conexaoBancoNuvem, t))
+                    "CREATE TABLE " + Alias + "(Data varchar(25) not null primary key, Temperatura float not null, Umidade float not null)", conexaoBancoNuvem, transacao))
                 {
                     // A failed CREATE TABLE, for example because the table already exists, is only
                     // logged. The seed insert still runs, and its outcome alone decides the return
@@ -297,20 +297,20 @@ namespace MD02
                     try
                     {
                         cmd.ExecuteNonQuery();
-                        t.Commit();
+                        transacao.Commit();
                     }
                     catch (Exception e)
                     {
-                        t.Rollback();
+                        transacao.Rollback();
                         Console.WriteLine(e.Message);
                     }
                 }
             }
 
-            using (var t = conexaoBancoNuvem.BeginTransaction())
+            using (var transacao = conexaoBancoNuvem.BeginTransaction())
             {
                 using (var cmd = new FbCommand(
-                    "INSERT INTO " + Alias + "(Data, Temperatura, Umidade) VALUES(@data, @temperatura, @umidade)", conexaoBancoNuvem, t))
+                    "INSERT INTO " + Alias + "(Data, Temperatura, Umidade) VALUES(@data, @temperatura, @umidade)", conexaoBancoNuvem, transacao))
                 {
                     try
                     {
@@ -324,12 +324,12 @@ namespace MD02
                         cmd.Parameters.AddWithValue("umidade", FbDbType.Float).Value = 0;
                         
                         cmd.ExecuteNonQuery();
-                        t.Commit();
+                        transacao.Commit();
                         return true;
                     }
                     catch (Exception e)
                     {
-                        t.Rollback();
+                        transacao.Rollback();
                         Console.WriteLine(e.Message);
                         return false;
                     }
@@ -426,10 +426,10 @@ namespace MD02
 
                     if (gravar)
                     {
-                        using (var t = conexaoBancoLocal.BeginTransaction())
+                        using (var transacao = conexaoBancoLocal.BeginTransaction())
                         {
                             using (var cmd = new FbCommand(
-                                "INSERT INTO " + Alias + "(Data, Temperatura, Umidade) VALUES(@data, @temperatura, @umidade)", conexaoBancoLocal, t))
+                                "INSERT INTO " + Alias + "(Data, Temperatura, Umidade) VALUES(@data, @temperatura, @umidade)", conexaoBancoLocal, transacao))
                             {
                                 try
                                 {
@@ -438,11 +438,11 @@ namespace MD02
                                     cmd.Parameters.AddWithValue("umidade", FbDbType.Float).Value = valorUmidade;
 
                                     cmd.ExecuteNonQuery();
-                                    t.Commit();
+                                    transacao.Commit();
                                 }
                                 catch (Exception e)
                                 {
-                                    t.Rollback();
+                                    transacao.Rollback();
                                     Console.WriteLine(e.Message);
                                 }
                             }
@@ -515,11 +515,11 @@ namespace MD02
                         
                         if (gravar)
                         {
-                            using (var t = conexaoBancoOcorrenciasLocal.BeginTransaction())
+                            using (var transacao = conexaoBancoOcorrenciasLocal.BeginTransaction())
                             {
                                 using (var cmd = new FbCommand(
                                         "INSERT INTO Ocorrencias(Data, Id, Dispositivo, Ocorrencia) VALUES(@data, @id, @dispositivo, @ocorrencia)"
-                                        , conexaoBancoOcorrenciasLocal, t))
+                                        , conexaoBancoOcorrenciasLocal, transacao))
                                 {
                                     try
                                     {
@@ -529,11 +529,11 @@ namespace MD02
                                         cmd.Parameters.AddWithValue("ocorrencia", FbDbType.Integer).Value = ocorrencia;
                                         
                                         cmd.ExecuteNonQuery();
-                                        t.Commit();
+                                        transacao.Commit();
                                     }
                                     catch (Exception e)
                                     {
-                                        t.Rollback();
+                                        transacao.Rollback();
                                         Console.WriteLine(e.Message);
                                     }
                                 }
@@ -592,19 +592,19 @@ namespace MD02
                     
                     long dataMenosUmAnoLong = Convert.ToInt64(dataMenosUmAno.ToString("yyyyMMddHHmmssfff"));
 
-                    using (var t = conexaoBancoNuvem.BeginTransaction())
+                    using (var transacao = conexaoBancoNuvem.BeginTransaction())
                     {
                         using (var cmd = new FbCommand(
-                            $"DELETE FROM {Alias} WHERE Data > '19900101000000000' AND Data < '{dataMenosUmAnoLong}'", conexaoBancoNuvem, t))
+                            $"DELETE FROM {Alias} WHERE Data > '19900101000000000' AND Data < '{dataMenosUmAnoLong}'", conexaoBancoNuvem, transacao))
                         {
                             try
                             {
                                 cmd.ExecuteNonQuery();
-                                t.Commit();
+                                transacao.Commit();
                             }
                             catch (Exception e)
                             {
-                                t.Rollback();
+                                transacao.Rollback();
                                 Console.WriteLine(e.Message);
                             }
                         }
