@@ -66,8 +66,7 @@ namespace MD02
                 if (File.Exists(caminhoDriver))
                 {
                     var tipoModbus = Assembly.LoadFrom(caminhoDriver).GetType("Comunic.Modbus");
-                    object modbus = Activator.CreateInstance(tipoModbus);
-                    _modbus = (new object[] { tipoModbus, modbus });
+                    _modbus = (new object[] { tipoModbus, Activator.CreateInstance(tipoModbus) });
                 }
             }
             catch (Exception e)
@@ -106,11 +105,9 @@ namespace MD02
                     // the upper-cased Alias to find a table created as CREATE TABLE Alias.
                     cmd.Parameters.AddWithValue("nome", Alias.ToUpper());
 
-                    var reader = cmd.ExecuteReader();
-
                     // No row in RDB$RELATIONS means the table is missing, so it is created. If
                     // creation fails the connection is discarded and null is returned.
-                    if (!reader.Read() && !CriaTabelaBancoLocal(conexaoBancoLocal))
+                    if (!cmd.ExecuteReader().Read() && !CriaTabelaBancoLocal(conexaoBancoLocal))
                     {
                         conexaoBancoLocal.Dispose();
                         conexaoBancoLocal = null;
@@ -150,9 +147,7 @@ namespace MD02
                     {
                         cmd.Parameters.AddWithValue("nome", Alias.ToUpper());
 
-                        var reader = cmd.ExecuteReader();
-
-                        if (!reader.Read() && !CriaTabelaBancoNuvem(conexaoBancoNuvem))
+                        if (!cmd.ExecuteReader().Read() && !CriaTabelaBancoNuvem(conexaoBancoNuvem))
                         {
                             conexaoBancoNuvem.Dispose();
                             conexaoBancoNuvem = null;
@@ -317,9 +312,7 @@ namespace MD02
                         // Seed row so the cloud table is never empty. UpaRegistros reads the first
                         // row without checking Read, and its DELETE excludes exactly this Data
                         // value so the seed survives trimming.
-                        string dateTime = "19900101000000000";
-                        
-                        cmd.Parameters.AddWithValue("data", FbDbType.VarChar).Value = dateTime;
+                        cmd.Parameters.AddWithValue("data", FbDbType.VarChar).Value = "19900101000000000";
                         cmd.Parameters.AddWithValue("temperatura", FbDbType.Float).Value = 0;
                         cmd.Parameters.AddWithValue("umidade", FbDbType.Float).Value = 0;
                         
