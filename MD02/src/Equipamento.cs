@@ -386,8 +386,8 @@ namespace MD02
             var dateTime = DateTime.Now.ToString("yyyyMMddHHmmssfff");
             // Registers hold tenths, so a raw 235 becomes 23.5. A null register stays null through
             // the division.
-            var valorTemperatura = (float?)(Endereco1 / 10f);
-            var valorUmidade = (float?)(Endereco2 / 10f);
+            var valorTemperatura = Endereco1 / 10f;
+            var valorUmidade = Endereco2 / 10f;
 
             using (var conexaoBancoLocal = AbreConexaoBancoLocal())
             {
