@@ -87,11 +87,10 @@ namespace MD02
         private void buttonConfirma_Click(object sender, EventArgs e)
         {
             //Passa o token para a tela Principal, chamando o método de apagar o equipamento
-            string token = textBoxToken.Text;
             // Pressing Enter in the box also lands here through AcceptButton. The text is at most
             // four characters, upper-cased by the box, and may be empty; it is passed on without
             // any check here.
-            _painel.ExcluiEquipamento(token);
+            _painel.ExcluiEquipamento(textBoxToken.Text);
             // The dialog closes whatever the outcome of the removal.
             Close();
         }
