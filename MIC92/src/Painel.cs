@@ -156,9 +156,9 @@ namespace MIC92
             {
                 // Bits 8, 9 and 10 of Endereco13 drive LEDs 2 to 4. For example, 1280 (1024 + 256)
                 // lights LED2 and LED4.
-                BitArray ba = new BitArray(new int[] { Convert.ToInt32(_equipamento.Endereco13) });
+                BitArray bits = new BitArray(new int[] { Convert.ToInt32(_equipamento.Endereco13) });
 
-                Boolean[] leds = new Boolean[] { ba[8], ba[9], ba[10] };
+                Boolean[] leds = new Boolean[] { bits[8], bits[9], bits[10] };
 
                 // Updates are marshalled to the UI thread and block the caller until they run. If
                 // the handle is missing or the form was disposed by Fecha, Invoke throws and the
@@ -383,9 +383,9 @@ namespace MIC92
         private void excluirToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // The dialog receives the plant code held since construction.
-            Confirmacao token = new Confirmacao(this, _token);
-            token.ShowDialog();
-            token.Dispose();
+            Confirmacao confirmacao = new Confirmacao(this, _token);
+            confirmacao.ShowDialog();
+            confirmacao.Dispose();
         }
 
 
