@@ -80,11 +80,11 @@ namespace MIC92
 
                 if (File.Exists(file))
                 {
-                    System.Type equipamentoModbus = Assembly.LoadFrom(file).GetType("Comunic.Modbus");
-                    object modbusEquipamento = System.Activator.CreateInstance(equipamentoModbus);
+                    System.Type tipoModbus = Assembly.LoadFrom(file).GetType("Comunic.Modbus");
+                    object instanciaModbus = System.Activator.CreateInstance(tipoModbus);
                     // Slot 0 holds the driver type and slot 1 the instance that LeEquipamento
                     // calls methods on.
-                    _modbus = new object[2] { equipamentoModbus, modbusEquipamento };
+                    _modbus = new object[2] { tipoModbus, instanciaModbus };
                 }
             }
             catch (Exception ex)
@@ -357,9 +357,9 @@ namespace MIC92
         {
              // This requires the driver loaded by InicializaEquipamento. When the DLL was not
              // found, _modbus is null and the first read counts as not answered.
-             Type equipamentoModbus = _modbus?[0] as Type;
+             Type tipoModbus = _modbus?[0] as Type;
 
-            Endereco1 = _modbus == null ? float.MinValue : equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            Endereco1 = _modbus == null ? float.MinValue : tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
             // float.MinValue is how the driver reports a register that did not answer. The method
             // stops at the first such register, and the registers not yet read keep their values
             // from the previous call. If the driver returns another type, "as" gives null, which
@@ -376,7 +376,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco3 = equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
+            Endereco3 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
             if (Endereco3 == float.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -387,7 +387,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco5 = equipamentoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5, 0 }) as long?;
+            Endereco5 = tipoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5, 0 }) as long?;
             if (Endereco5 == long.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -398,7 +398,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco7 = equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 7, 0 }) as float?;
+            Endereco7 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 7, 0 }) as float?;
             if (Endereco7 == float.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -409,7 +409,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco11 = equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
+            Endereco11 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
             if (Endereco11 == float.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -420,7 +420,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco13 = equipamentoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
+            Endereco13 = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
             if (Endereco13 == int.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -431,7 +431,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco27 = equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 27, 0 }) as float?;
+            Endereco27 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 27, 0 }) as float?;
             if (Endereco27 == float.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -442,7 +442,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco28 = equipamentoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 28, 0 }) as long?;
+            Endereco28 = tipoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 28, 0 }) as long?;
             if (Endereco28 == long.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -453,7 +453,7 @@ namespace MIC92
                 return false;
             }
 
-            Endereco30 = equipamentoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 30, 0 }) as float?;
+            Endereco30 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 30, 0 }) as float?;
             if (Endereco30 == float.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
@@ -466,7 +466,7 @@ namespace MIC92
 
             // The occurrence code is read from register 25. Only values above 10000 are kept, and
             // a null value fails the comparison and is ignored.
-            EnderecoOcorrencias = equipamentoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
+            EnderecoOcorrencias = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
             if (EnderecoOcorrencias == int.MinValue)  // Não houve resposta modbus
             {
                 if (!_listaOcorrencias.Contains(10086))
