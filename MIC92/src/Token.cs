@@ -75,10 +75,9 @@ namespace MIC92
 
         private void buttonConfirma_Click(object sender, EventArgs e)
         {
-            string tokenDigitado = textBoxToken.Text;
             // Also reached by Enter through AcceptButton. Whatever was typed, even empty, is
             // forwarded, and the dialog closes regardless.
-            _painel.ExcluiEquipamento(tokenDigitado);
+            _painel.ExcluiEquipamento(textBoxToken.Text);
 
             Close();
         }
