@@ -72,8 +72,7 @@ namespace MIC90
         /// </summary>
         private void buttonConfirma_Click(object sender, EventArgs e)
         {
-            string token = textBoxToken.Text;
-            _painel.ExcluiEquipamento(token);
+            _painel.ExcluiEquipamento(textBoxToken.Text);
             Close();
         }
 
