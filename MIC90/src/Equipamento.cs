@@ -78,11 +78,11 @@ namespace MIC90
             {
                 // The driver is loaded by path at run time. When the file is missing or loading
                 // fails, _modbus stays null and the constructor still returns.
-                var modbus = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
+                var caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
 
-                if (File.Exists(modbus))
+                if (File.Exists(caminhoDriver))
                 {
-                    var assembly = Assembly.LoadFrom(modbus);
+                    var assembly = Assembly.LoadFrom(caminhoDriver);
 
                     var tipo = assembly.GetType("Comunic.Modbus");
 
@@ -339,10 +339,10 @@ namespace MIC90
         /// </summary>
         public bool LeEquipamento()
         {
-            var metodoModbus = _modbus[0] as Type;
+            var tipoModbus = _modbus[0] as Type;
 
             #region Leituras
-            Endereco1 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            Endereco1 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
 
             // A float.MinValue result marks a failed read. Code 10086 is recorded once, the device
             // is shown as disconnected and the remaining registers are not read. Properties read
@@ -360,7 +360,7 @@ namespace MIC90
                 return false;
             }
 
-            Endereco3 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
+            Endereco3 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
 
             if (Endereco3 == float.MinValue)
             {
@@ -374,7 +374,7 @@ namespace MIC90
                 return false;
             }
 
-            Endereco9 = metodoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 9, 0 }) as long?;
+            Endereco9 = tipoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 9, 0 }) as long?;
 
             if (Endereco9 == long.MinValue)
             {
@@ -388,7 +388,7 @@ namespace MIC90
                 return false;
             }
 
-            Endereco11 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
+            Endereco11 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
 
             if (Endereco11 == float.MinValue)
             {
@@ -402,7 +402,7 @@ namespace MIC90
                 return false;
             }
 
-            Endereco13 = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
+            Endereco13 = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
 
             if (Endereco13 == int.MinValue)
             {
@@ -416,7 +416,7 @@ namespace MIC90
                 return false;
             }
 
-            EnderecoOcorrencias = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
+            EnderecoOcorrencias = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
 
             if (EnderecoOcorrencias == int.MinValue)
             {
