@@ -169,18 +169,18 @@ namespace MIC90
 
             try
             {
-                var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "localhost";
-                builder2.UserID = "SYSDBA";
-                builder2.Password = "masterkey";
-                builder2.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
-                builder2.ServerType = FbServerType.Default;
+                var builder = new FbConnectionStringBuilder();
+                builder.DataSource = "localhost";
+                builder.UserID = "SYSDBA";
+                builder.Password = "masterkey";
+                builder.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
+                builder.ServerType = FbServerType.Default;
 
-                if (!File.Exists(builder2.Database))
+                if (!File.Exists(builder.Database))
                 {
                     // Overwrite is false and the file is checked first, so an existing database is
                     // never replaced.
-                    FbConnection.CreateDatabase(builder2.ToString(), 4096, true, false);
+                    FbConnection.CreateDatabase(builder.ToString(), 4096, true, false);
                 }
 
                 novaConexaoBancoLocal.Open();
@@ -207,14 +207,14 @@ namespace MIC90
 
             try
             {
-                var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "db.nuvem.example";
-                builder2.UserID = "USUARIO_NUVEM";
-                builder2.Password = "SENHA_NUVEM";
-                builder2.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
-                builder2.ServerType = FbServerType.Default;
+                var builder = new FbConnectionStringBuilder();
+                builder.DataSource = "db.nuvem.example";
+                builder.UserID = "USUARIO_NUVEM";
+                builder.Password = "SENHA_NUVEM";
+                builder.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
+                builder.ServerType = FbServerType.Default;
 
-                FbConnection.CreateDatabase(builder2.ToString(), 4096, true, false);
+                FbConnection.CreateDatabase(builder.ToString(), 4096, true, false);
 
                 novaConexaoBancoNuvem.Open();
 
