@@ -595,7 +595,7 @@ namespace TALRAVEL
             float? u2N = Endereco20;
             float? u3N = Endereco40;
             float? u12 = Endereco2;
-            float? uu23 = Endereco22;
+            float? u23 = Endereco22;
             float? u31 = Endereco42;
             float? i1 = Endereco4;
             float? i2 = Endereco24;
@@ -673,7 +673,7 @@ namespace TALRAVEL
                                 command.Parameters.AddWithValue("u2N", FbDbType.Float).Value = u2N;
                                 command.Parameters.AddWithValue("u3N", FbDbType.Float).Value = u3N;
                                 command.Parameters.AddWithValue("u12", FbDbType.Float).Value = u12;
-                                command.Parameters.AddWithValue("u23", FbDbType.Float).Value = uu23;
+                                command.Parameters.AddWithValue("u23", FbDbType.Float).Value = u23;
                                 command.Parameters.AddWithValue("u31", FbDbType.Float).Value = u31;
                                 command.Parameters.AddWithValue("i1", FbDbType.Float).Value = i1;
                                 command.Parameters.AddWithValue("i2", FbDbType.Float).Value = i2;
