@@ -605,9 +605,9 @@ namespace TALRAVEL
             float? potenciar = Endereco70;
             float? fp = Endereco66;
             float? frequencia = Endereco74;
-            double? energiap = Endereco470;
+            double? energiaat = Endereco470;
             double? energiar = Endereco474;
-            double? energiaap = Math.Sqrt(Math.Pow(Convert.ToDouble(energiap), 2) + Math.Pow(Convert.ToDouble(energiar), 2));
+            double? energiaap = Math.Sqrt(Math.Pow(Convert.ToDouble(energiaat), 2) + Math.Pow(Convert.ToDouble(energiar), 2));
 
             using (FbConnection conexaoBancoLocal = AbreConexaoBancoLocal())
                 if (conexaoBancoLocal != null)
@@ -683,7 +683,7 @@ namespace TALRAVEL
                                 command.Parameters.AddWithValue("potenciaR", FbDbType.Float).Value = potenciar;
                                 command.Parameters.AddWithValue("fp", FbDbType.Float).Value = fp;
                                 command.Parameters.AddWithValue("frequencia", FbDbType.Float).Value = frequencia;
-                                command.Parameters.AddWithValue("energiaAt", FbDbType.Double).Value = energiap;
+                                command.Parameters.AddWithValue("energiaAt", FbDbType.Double).Value = energiaat;
                                 command.Parameters.AddWithValue("energiaR", FbDbType.Double).Value = energiar;
                                 command.Parameters.AddWithValue("energiaAp", FbDbType.Double).Value = energiaap;
                                 command.ExecuteNonQuery();
