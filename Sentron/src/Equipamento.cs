@@ -1673,7 +1673,7 @@ namespace Sentron
         public void GravaOcorrencias()
         {
             // This is the same list object, not a copy, so the Clear at the end empties it too.
-            List<int> listaOcorrenciasCopia = _listaOcorrencias;
+            List<int> listaOcorrenciasPendentes = _listaOcorrencias;
 
             using (FbConnection conexaoBancoOcorrenciasLocal = new FbConnection(string.Format(DadosHelper.GetStringConexao("BancoOcorrenciasLocal"), Environment.GetEnvironmentVariable("LocalAppData"))))
             {
@@ -1681,7 +1681,7 @@ namespace Sentron
                 // codes are not cleared.
                 conexaoBancoOcorrenciasLocal.Open();
 
-                foreach (int codigoOcorrencia in listaOcorrenciasCopia)
+                foreach (int codigoOcorrencia in listaOcorrenciasPendentes)
                 {
                     bool nao_grava = false;
 
