@@ -1807,7 +1807,7 @@ namespace Sentron
         {
             long data = 0;
             DateTime dataUP1;
-            long dataUP1Long;
+            long dataLimite;
 
             using (FbConnection conexaoBancoNuvem = AbreConexaoBancoNuvem())
             {
@@ -1831,7 +1831,7 @@ namespace Sentron
                     // 20220523101500123.
                     dataUP1 = dataUP1.AddYears(-1);
 
-                    dataUP1Long = Convert.ToInt64(dataUP1.ToString("yyyyMMddHHmmssfff"));
+                    dataLimite = Convert.ToInt64(dataUP1.ToString("yyyyMMddHHmmssfff"));
 
                     using (FbTransaction transaction = conexaoBancoNuvem.BeginTransaction())
                     {
@@ -1843,7 +1843,7 @@ namespace Sentron
                         {
                             try
                             {
-                                comando.Parameters.AddWithValue("dataLimite", dataUP1Long.ToString());
+                                comando.Parameters.AddWithValue("dataLimite", dataLimite.ToString());
 
                                 comando.ExecuteNonQuery();
                                 transaction.Commit();
