@@ -80,11 +80,11 @@ namespace TAC90
             {
                 // The driver is loaded by path at run time. When the file is missing or loading
                 // fails, _modbus stays null and the constructor still returns.
-                var modbus = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
+                var caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
 
-                if (File.Exists(modbus))
+                if (File.Exists(caminhoDriver))
                 {
-                    var assembly = Assembly.LoadFrom(modbus);
+                    var assembly = Assembly.LoadFrom(caminhoDriver);
 
                     var tipo = assembly.GetType("Comunic.Modbus");
 
@@ -183,18 +183,18 @@ namespace TAC90
 
             try
             {
-                var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "localhost";
-                builder2.UserID = "SYSDBA";
-                builder2.Password = "masterkey";
-                builder2.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
-                builder2.ServerType = FbServerType.Default;
+                var builder = new FbConnectionStringBuilder();
+                builder.DataSource = "localhost";
+                builder.UserID = "SYSDBA";
+                builder.Password = "masterkey";
+                builder.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
+                builder.ServerType = FbServerType.Default;
 
-                if (!File.Exists(builder2.Database))
+                if (!File.Exists(builder.Database))
                 {
                     // Overwrite is false and the file is checked first, so an existing database is
                     // never replaced.
-                    FbConnection.CreateDatabase(builder2.ToString(), 4096, true, false);
+                    FbConnection.CreateDatabase(builder.ToString(), 4096, true, false);
                 }
 
                 novaConexaoBancoLocal.Open();
@@ -224,14 +224,14 @@ namespace TAC90
 
             try
             {
-                var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "db.nuvem.example";
-                builder2.UserID = "USUARIO_NUVEM";
-                builder2.Password = "SENHA_NUVEM";
-                builder2.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
-                builder2.ServerType = FbServerType.Default;
+                var builder = new FbConnectionStringBuilder();
+                builder.DataSource = "db.nuvem.example";
+                builder.UserID = "USUARIO_NUVEM";
+                builder.Password = "SENHA_NUVEM";
+                builder.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
+                builder.ServerType = FbServerType.Default;
 
-                FbConnection.CreateDatabase(builder2.ToString(), 4096, true, false);
+                FbConnection.CreateDatabase(builder.ToString(), 4096, true, false);
 
                 novaConexaoBancoNuvem.Open();
 
@@ -361,11 +361,11 @@ namespace TAC90
         /// </summary>
         public bool LeEquipamento()
         {
-            var metodoModbus = _modbus?[0] as Type;
+            var tipoModbus = _modbus?[0] as Type;
 
             #region Leituras
             // Without the driver (_modbus null) the first read counts as a failed one.
-            Endereco1 = _modbus == null ? float.MinValue : metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            Endereco1 = _modbus == null ? float.MinValue : tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
 
             // A float.MinValue result marks a failed read. Code 10086 is recorded once, the device
             // is shown as disconnected and the remaining registers are not read. Properties read
@@ -383,7 +383,7 @@ namespace TAC90
                 return false;
             }
 
-            Endereco3 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
+            Endereco3 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
 
             if (Endereco3 == float.MinValue)
             {
@@ -397,7 +397,7 @@ namespace TAC90
                 return false;
             }
 
-            Endereco5 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5, 0 }) as float?;
+            Endereco5 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5, 0 }) as float?;
 
             if (Endereco5 == float.MinValue)
             {
@@ -411,7 +411,7 @@ namespace TAC90
                 return false;
             }
 
-            Endereco7 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 7, 0 }) as float?;
+            Endereco7 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 7, 0 }) as float?;
 
             if (Endereco7 == float.MinValue)
             {
@@ -425,7 +425,7 @@ namespace TAC90
                 return false;
             }
 
-            Endereco9 = metodoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 9, 0 }) as long?;
+            Endereco9 = tipoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 9, 0 }) as long?;
 
             if (Endereco9 == long.MinValue)
             {
@@ -439,7 +439,7 @@ namespace TAC90
                 return false;
             }
 
-            Endereco11 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
+            Endereco11 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
 
             if (Endereco11 == float.MinValue)
             {
@@ -453,7 +453,7 @@ namespace TAC90
                 return false;
             }
 
-            Endereco13 = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
+            Endereco13 = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
 
             if (Endereco13 == int.MinValue)
             {
@@ -467,7 +467,7 @@ namespace TAC90
                 return false;
             }
 
-            EnderecoOcorrencias = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
+            EnderecoOcorrencias = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
 
             if (EnderecoOcorrencias == int.MinValue)
             {
