@@ -68,7 +68,7 @@ namespace TAC90
             _equipamento = new Equipamento(this, token, alias, modbus, nome, id, minimo, maximo);
         }
 
-        private void Principal_Load(object sender, EventArgs e)
+        private void Painel_Load(object sender, EventArgs e)
         {
             _tela = 0;
 
@@ -85,7 +85,7 @@ namespace TAC90
             }
         }
 
-        private void Principal_Paint(object sender, PaintEventArgs e)
+        private void Painel_Paint(object sender, PaintEventArgs e)
         {
             if (_maximizado)
             {
@@ -121,7 +121,7 @@ namespace TAC90
             BackgroundImage = null;
             Size = new Size(130, 36);
 
-            // The flag must be set before Refresh, because Principal_Paint reads it to choose the
+            // The flag must be set before Refresh, because Painel_Paint reads it to choose the
             // border width.
             _maximizado = false;
             Refresh();
@@ -595,8 +595,8 @@ namespace TAC90
             DoubleBuffered = true;
             FormBorderStyle = FormBorderStyle.None;
             Name = "Painel";
-            Load += Principal_Load;
-            Paint += Principal_Paint;
+            Load += Painel_Load;
+            Paint += Painel_Paint;
             ((ISupportInitialize)buttonMenu).EndInit();
             ((ISupportInitialize)pictureBoxLED1).EndInit();
             ((ISupportInitialize)pictureBoxLED2).EndInit();
