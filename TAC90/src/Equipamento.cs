@@ -317,9 +317,7 @@ namespace TAC90
                         // UpaRegistros always has a starting point. The cleanup there excludes
                         // this exact value, so it is never deleted. While it is still the newest
                         // cloud row, the upload begins at the oldest local record.
-                        var data = "19900101000000000";
-
-                        comandoInsere.Parameters.AddWithValue("data", FbDbType.VarChar).Value = data;
+                        comandoInsere.Parameters.AddWithValue("data", FbDbType.VarChar).Value = "19900101000000000";
                         comandoInsere.Parameters.AddWithValue("referencia", FbDbType.Float).Value = 0;
                         comandoInsere.Parameters.AddWithValue("medido", FbDbType.Float).Value = 0;
                         comandoInsere.Parameters.AddWithValue("diferenca", FbDbType.Float).Value = 0;

@@ -399,8 +399,7 @@ namespace TAC90
 
             // The connection state is checked again here so the new screen is drawn at once,
             // without waiting for the next read.
-            var conectado = _equipamento.ChecaConexaoModbus();
-            AtualizaDisplay(conectado);
+            AtualizaDisplay(_equipamento.ChecaConexaoModbus());
         }
 
         /// <summary>
