@@ -81,11 +81,11 @@ namespace TFC
             {
                 // The driver is loaded by path at run time. When the file is missing or loading
                 // fails, _modbus stays null and the constructor still returns.
-                var modbus = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
+                var caminhoDriver = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\drv\Comunic.dll";
 
-                if (File.Exists(modbus))
+                if (File.Exists(caminhoDriver))
                 {
-                    var assembly = Assembly.LoadFrom(modbus);
+                    var assembly = Assembly.LoadFrom(caminhoDriver);
 
                     var tipo = assembly.GetType("Comunic.Modbus");
 
@@ -175,18 +175,18 @@ namespace TFC
 
             try
             {
-                var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "localhost";
-                builder2.UserID = "SYSDBA";
-                builder2.Password = "masterkey";
-                builder2.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
-                builder2.ServerType = FbServerType.Default;
+                var builder = new FbConnectionStringBuilder();
+                builder.DataSource = "localhost";
+                builder.UserID = "SYSDBA";
+                builder.Password = "masterkey";
+                builder.Database = Environment.GetEnvironmentVariable("LocalAppData") + @"\Landevo\db\" + Alias + ".fdb";
+                builder.ServerType = FbServerType.Default;
 
-                if (!File.Exists(builder2.Database))
+                if (!File.Exists(builder.Database))
                 {
                     // Overwrite is false and the file is checked first, so an existing database is
                     // never replaced.
-                    FbConnection.CreateDatabase(builder2.ToString(), 4096, true, false);
+                    FbConnection.CreateDatabase(builder.ToString(), 4096, true, false);
                 }
 
                 novaConexaoBancoLocal.Open();
@@ -213,14 +213,14 @@ namespace TFC
 
             try
             {
-                var builder2 = new FbConnectionStringBuilder();
-                builder2.DataSource = "db.nuvem.example";
-                builder2.UserID = "USUARIO_NUVEM";
-                builder2.Password = "SENHA_NUVEM";
-                builder2.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
-                builder2.ServerType = FbServerType.Default;
+                var builder = new FbConnectionStringBuilder();
+                builder.DataSource = "db.nuvem.example";
+                builder.UserID = "USUARIO_NUVEM";
+                builder.Password = "SENHA_NUVEM";
+                builder.Database = @"/etc/soltenor/" + _token + @"/" + Alias + ".fdb";
+                builder.ServerType = FbServerType.Default;
 
-                FbConnection.CreateDatabase(builder2.ToString(), 4096, true, false);
+                FbConnection.CreateDatabase(builder.ToString(), 4096, true, false);
 
                 novaConexaoBancoNuvem.Open();
 
@@ -347,11 +347,11 @@ namespace TFC
         /// </summary>
         public bool LeEquipamento()
         {
-            var metodoModbus = _modbus?[0] as Type;
+            var tipoModbus = _modbus?[0] as Type;
 
             #region Leituras
             // Without the driver (_modbus null) the first read counts as failed.
-            Endereco1 = _modbus == null ? float.MinValue : metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
+            Endereco1 = _modbus == null ? float.MinValue : tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 1, 0 }) as float?;
 
             // A float.MinValue result marks a failed read. Code 10086 is recorded once, the device
             // is shown as disconnected and the remaining registers are not read. Properties read
@@ -369,7 +369,7 @@ namespace TFC
                 return false;
             }
 
-            Endereco3 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
+            Endereco3 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 3, 0 }) as float?;
 
             if (Endereco3 == float.MinValue)
             {
@@ -383,7 +383,7 @@ namespace TFC
                 return false;
             }
 
-            Endereco5 = metodoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5, 0 }) as long?;
+            Endereco5 = tipoModbus.InvokeMember("LeLong", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 5, 0 }) as long?;
 
             if (Endereco5 == long.MinValue)
             {
@@ -397,7 +397,7 @@ namespace TFC
                 return false;
             }
 
-            Endereco7 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 7, 0 }) as float?;
+            Endereco7 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 7, 0 }) as float?;
 
             if (Endereco7 == float.MinValue)
             {
@@ -411,7 +411,7 @@ namespace TFC
                 return false;
             }
 
-            Endereco9 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 9, 0 }) as float?;
+            Endereco9 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 9, 0 }) as float?;
 
             if (Endereco9 == float.MinValue)
             {
@@ -425,7 +425,7 @@ namespace TFC
                 return false;
             }
 
-            Endereco11 = metodoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
+            Endereco11 = tipoModbus.InvokeMember("LeFloat", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 11, 0 }) as float?;
 
             if (Endereco11 == float.MinValue)
             {
@@ -439,7 +439,7 @@ namespace TFC
                 return false;
             }
 
-            Endereco13 = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
+            Endereco13 = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 13 }) as int?;
 
             if (Endereco13 == int.MinValue)
             {
@@ -454,7 +454,7 @@ namespace TFC
             }
 
             // Register 26 holds the unit the panel shows: 0 litres, 1 cubic metres, 2 tonnes.
-            Endereco26 = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 26 }) as int?;
+            Endereco26 = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 26 }) as int?;
 
             if (Endereco26 == int.MinValue)
             {
@@ -468,7 +468,7 @@ namespace TFC
                 return false;
             }
 
-            EnderecoOcorrencias = metodoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
+            EnderecoOcorrencias = tipoModbus.InvokeMember("LeInt", BindingFlags.InvokeMethod, null, _modbus[1], new object[] { Id, 25 }) as int?;
 
             if (EnderecoOcorrencias == int.MinValue)
             {
