@@ -56,7 +56,7 @@ namespace TFC
             _equipamento = new Equipamento(this, token, alias, modbus, nome, id, minimo, maximo);
         }
 
-        private void Principal_Load(object sender, EventArgs e)
+        private void Painel_Load(object sender, EventArgs e)
         {
             _tela = 0;
             // 198 is the height Maximiza sets. Any other height at load is treated as the
@@ -71,7 +71,7 @@ namespace TFC
             }
         }
 
-        private void Principal_Paint(object sender, PaintEventArgs e)
+        private void Painel_Paint(object sender, PaintEventArgs e)
         {
             if (_maximizado)
             {
@@ -615,8 +615,8 @@ namespace TFC
             this.Controls.Add(this.buttonMenu);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Painel";
-            this.Load += new System.EventHandler(this.Principal_Load);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Principal_Paint);
+            this.Load += new System.EventHandler(this.Painel_Load);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Painel_Paint);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLED4)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLED3)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLED2)).EndInit();
