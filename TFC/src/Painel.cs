@@ -410,8 +410,7 @@ namespace TFC
             {
                 _tela = 0;
             }
-            var conectadoModbus = _equipamento.ChecaConexaoModbus();
-            AtualizaDisplay(conectadoModbus);
+            AtualizaDisplay(_equipamento.ChecaConexaoModbus());
         }
 
         private void configuraçõesToolStripMenuItem_Click(object sender, EventArgs e)
