@@ -108,20 +108,20 @@ namespace UsinaLibrary
             using (var banco = new FbConnection(conexao.ToString()))
             {
                 banco.Open();
-                using (var t = banco.BeginTransaction())
+                using (var transacao = banco.BeginTransaction())
                 {
-                    new FbCommand("DELETE FROM Idiomas", banco, t).ExecuteNonQuery();
+                    new FbCommand("DELETE FROM Idiomas", banco, transacao).ExecuteNonQuery();
                     foreach (var linha in linhas)
                     {
                         var partes = linha.TrimEnd('\r').Split(new[] { ';' }, 2);
-                        using (var cmd = new FbCommand("INSERT INTO Idiomas(Chave, Texto) VALUES(@chave, @texto)", banco, t))
+                        using (var cmd = new FbCommand("INSERT INTO Idiomas(Chave, Texto) VALUES(@chave, @texto)", banco, transacao))
                         {
                             cmd.Parameters.AddWithValue("chave", partes[0]);
                             cmd.Parameters.AddWithValue("texto", partes.Length > 1 ? partes[1] : "");
                             cmd.ExecuteNonQuery();
                         }
                     }
-                    t.Commit();
+                    transacao.Commit();
                 }
             }
         }
@@ -156,11 +156,11 @@ namespace UsinaLibrary
                 {
                     leitura.Parameters.AddWithValue("ultima", ultima);
                     using (var reader = leitura.ExecuteReader())
-                    using (var t = nuvem.BeginTransaction())
+                    using (var transacao = nuvem.BeginTransaction())
                     {
                         while (reader.Read())
                         {
-                            using (var cmd = new FbCommand("INSERT INTO Ocorrencias(Data, Id, Dispositivo, Ocorrencia) VALUES(@data, @id, @dispositivo, @ocorrencia)", nuvem, t))
+                            using (var cmd = new FbCommand("INSERT INTO Ocorrencias(Data, Id, Dispositivo, Ocorrencia) VALUES(@data, @id, @dispositivo, @ocorrencia)", nuvem, transacao))
                             {
                                 cmd.Parameters.AddWithValue("data", reader["Data"]);
                                 cmd.Parameters.AddWithValue("id", reader["Id"]);
@@ -169,7 +169,7 @@ namespace UsinaLibrary
                                 cmd.ExecuteNonQuery();
                             }
                         }
-                        t.Commit();
+                        transacao.Commit();
                     }
                 }
             }
