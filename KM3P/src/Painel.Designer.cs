@@ -225,8 +225,8 @@ namespace KM3P
             this.DoubleBuffered = true;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Painel";
-            this.Load += new System.EventHandler(this.Principal_Load);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Principal_Paint);
+            this.Load += new System.EventHandler(this.Painel_Load);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Painel_Paint);
             this.contextMenuStrip.ResumeLayout(false);
             this.ResumeLayout(false);
 

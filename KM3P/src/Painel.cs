@@ -50,7 +50,7 @@ namespace KM3P
         /// The designer sets ClientSize to 198x198 and the form has no border, so a height of 198
         /// means the full face is showing. Any other height is taken as the compact strip.
         /// </summary>
-        private void Principal_Load(object sender, EventArgs e)
+        private void Painel_Load(object sender, EventArgs e)
         {
             if (Size.Height == 198) { _maximizado = true; }
             else { _maximizado = false; }
@@ -60,7 +60,7 @@ namespace KM3P
         /// The full face gets a zero-width border, so nothing is drawn. The compact 130x36 strip
         /// gets a 1-pixel outline.
         /// </summary>
-        private void Principal_Paint(object sender, PaintEventArgs e)
+        private void Painel_Paint(object sender, PaintEventArgs e)
         {
             if (_maximizado)
             {
@@ -96,7 +96,7 @@ namespace KM3P
         }
 
         /// <summary>
-        /// Restores the 198x198 face. Principal_Load treats a height of 198 as maximised, so keep
+        /// Restores the 198x198 face. Painel_Load treats a height of 198 as maximised, so keep
         /// these two sizes in step.
         /// </summary>
         public void Maximiza()
