@@ -297,9 +297,7 @@ namespace MIC90
                         // UpaRegistros always has a starting point. The cleanup there excludes
                         // this exact value, so it is never deleted. While it is still the newest
                         // cloud row, the upload begins at the oldest local record.
-                        var data = "19900101000000000";
-
-                        comandoInsere.Parameters.AddWithValue("data", FbDbType.VarChar).Value = data;
+                        comandoInsere.Parameters.AddWithValue("data", FbDbType.VarChar).Value = "19900101000000000";
                         comandoInsere.Parameters.AddWithValue("produzido", FbDbType.Float).Value = 0;
                         comandoInsere.Parameters.AddWithValue("parcial", FbDbType.Float).Value = 0;
                         comandoInsere.Parameters.AddWithValue("totalizador", FbDbType.Double).Value = 0;

@@ -125,8 +125,8 @@ namespace MIC90
             this.DoubleBuffered = true;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Painel";
-            this.Load += new System.EventHandler(this.Principal_Load);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Principal_Paint);
+            this.Load += new System.EventHandler(this.Painel_Load);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Painel_Paint);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLED)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.buttonMenu)).EndInit();
             this.contextMenuStrip.ResumeLayout(false);

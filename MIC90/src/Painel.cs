@@ -34,7 +34,7 @@ namespace MIC90
             _equipamento = new Equipamento(this, token, alias, modbus, nome, id, minimo, maximo);
         }
 
-        private void Principal_Load(object sender, EventArgs e)
+        private void Painel_Load(object sender, EventArgs e)
         {
             _tela = 0;
 
@@ -49,7 +49,7 @@ namespace MIC90
             _maximizado = false;
         }
 
-        private void Principal_Paint(object sender, PaintEventArgs e)
+        private void Painel_Paint(object sender, PaintEventArgs e)
         {
             // The full panel gets a zero-width border so the background image runs edge to edge.
             // The compact strip gets a 1-pixel black border.
@@ -281,8 +281,7 @@ namespace MIC90
             }
 
             // Redraws at once with a fresh connection check rather than waiting for the next poll.
-            bool conectado = _equipamento.ChecaConexaoModbus();
-            AtualizaDisplay(conectado);
+            AtualizaDisplay(_equipamento.ChecaConexaoModbus());
         }
 
         private void configuraçõesToolStripMenuItem_Click(object sender, EventArgs e)
