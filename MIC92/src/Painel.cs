@@ -58,7 +58,7 @@ namespace MIC92
         }
 
         //Método de carregamento do form
-        private void Principal_Load(object sender, EventArgs e)
+        private void Painel_Load(object sender, EventArgs e)
         {
             _tela = 0;
             // 198 is the height Maximiza sets, so any other starting height is treated as
@@ -73,7 +73,7 @@ namespace MIC92
         }
 
         //Método que desenha a borda
-        private void Principal_Paint(object sender, PaintEventArgs e)
+        private void Painel_Paint(object sender, PaintEventArgs e)
         {
 
             // When maximized, the background image supplies the frame, so the border width is 0.
@@ -572,8 +572,8 @@ namespace MIC92
             this.DoubleBuffered = true;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Painel";
-            this.Load += new System.EventHandler(this.Principal_Load);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Principal_Paint);
+            this.Load += new System.EventHandler(this.Painel_Load);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Painel_Paint);
             ((System.ComponentModel.ISupportInitialize)(this.buttonMenu)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLED1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxLED2)).EndInit();
