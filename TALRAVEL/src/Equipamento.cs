@@ -364,8 +364,7 @@ namespace TALRAVEL
                     // This zero row is the floor of the remote table. It makes the newest-row
                     // query in UpaRegistros always find a row, and the retention DELETE skips it
                     // with its Data > filter.
-                    string dataInicial = "19900101000000000";
-                    command.Parameters.AddWithValue("data", FbDbType.VarChar).Value = dataInicial;
+                    command.Parameters.AddWithValue("data", FbDbType.VarChar).Value = "19900101000000000";
                     command.Parameters.AddWithValue("u1N", FbDbType.Float).Value = 0;
                     command.Parameters.AddWithValue("u2N", FbDbType.Float).Value = 0;
                     command.Parameters.AddWithValue("u3N", FbDbType.Float).Value = 0;
