@@ -446,9 +446,7 @@ namespace Sentron
                         // empty remote table it gives UpaRegistros a newest date to start from, so
                         // the first upload begins at the oldest local reading. The delete in
                         // UpaRegistros excludes it by its date.
-                        string data = "19900101000000000";
-
-                        comando.Parameters.AddWithValue("data", FbDbType.VarChar).Value = data;
+                        comando.Parameters.AddWithValue("data", FbDbType.VarChar).Value = "19900101000000000";
                         comando.Parameters.AddWithValue("u1N", FbDbType.Float).Value = 0;
                         comando.Parameters.AddWithValue("u2N", FbDbType.Float).Value = 0;
                         comando.Parameters.AddWithValue("u3N", FbDbType.Float).Value = 0;

@@ -166,8 +166,8 @@ namespace Sentron
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Painel";
             this.Text = "Principal";
-            this.Load += new System.EventHandler(this.Principal_Load);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Principal_Paint);
+            this.Load += new System.EventHandler(this.Painel_Load);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.Painel_Paint);
             ((System.ComponentModel.ISupportInitialize)(this.buttonCima)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.buttonBaixo)).EndInit();
             this.contextMenuStrip.ResumeLayout(false);

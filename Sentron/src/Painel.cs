@@ -17,7 +17,7 @@ namespace Sentron
         private readonly Equipamento _equipamento;
         /// <summary>
         /// True in the full layout. It is set on load from the height and by Minimiza and Maximiza,
-        /// and read only by Principal_Paint.
+        /// and read only by Painel_Paint.
         /// </summary>
         private bool _maximizado;
         /// <summary>
@@ -54,7 +54,7 @@ namespace Sentron
         #endregion
 
         #region Métodos
-        private void Principal_Load(object sender, EventArgs e)
+        private void Painel_Load(object sender, EventArgs e)
         {
             // Starts on screen 0, the phase voltages. From then on AtualizaDisplay sets the screen
             // name from _tela.
@@ -71,7 +71,7 @@ namespace Sentron
             }
         }
 
-        private void Principal_Paint(object sender, PaintEventArgs e)
+        private void Painel_Paint(object sender, PaintEventArgs e)
         {
             // The flag set by Minimiza and Maximiza picks the border: width 0 for the full layout,
             // width 1 for the 130x36 strip.
@@ -97,14 +97,14 @@ namespace Sentron
             labelDisplay1.Size = new Size(130, 36);
             BackgroundImage = null;
             Size = new Size(130, 36);
-            // Principal_Paint reads this flag to draw the 1-pixel border.
+            // Painel_Paint reads this flag to draw the 1-pixel border.
             _maximizado = false;
         }
 
         // Maximiza a janela
         public void Maximiza()
         {
-            // A height of 198 matches the check in Principal_Load. Only labelDisplay1 is moved
+            // A height of 198 matches the check in Painel_Load. Only labelDisplay1 is moved
             // back, because Minimiza never moves the other labels.
             Size = new Size(198, 198);
             BackgroundImage = Properties.Resources.Sentron;
@@ -113,7 +113,7 @@ namespace Sentron
             buttonCima.Visible = true;
             buttonBaixo.Visible = true;
             labelTela.Visible = true;
-            // Principal_Paint reads this flag to draw the width-0 border.
+            // Painel_Paint reads this flag to draw the width-0 border.
             _maximizado = true;
         }
 
@@ -317,8 +317,7 @@ namespace Sentron
                 _tela = 5;
             }
             // The display is redrawn at once, so the new screen shows its own values immediately.
-            bool conectadoModbus = _equipamento.ChecaConexaoModbus();
-            AtualizaDisplay(conectadoModbus);
+            AtualizaDisplay(_equipamento.ChecaConexaoModbus());
         }
 
         // Muda de tela para baixo
@@ -333,8 +332,7 @@ namespace Sentron
             {
                 _tela = 0;
             }
-            bool conectadoModbus = _equipamento.ChecaConexaoModbus();
-            AtualizaDisplay(conectadoModbus);
+            AtualizaDisplay(_equipamento.ChecaConexaoModbus());
         }
 
         private void configuraçõesToolStripMenuItem_Click(object sender, EventArgs e)
@@ -360,8 +358,7 @@ namespace Sentron
         {
             try
             {
-                bool conectadoModbus = _equipamento.ChecaConexaoModbus();
-                if (conectadoModbus) _equipamento.GravaRegistro();
+                if (_equipamento.ChecaConexaoModbus()) _equipamento.GravaRegistro();
             }
             catch (Exception erro)
             {

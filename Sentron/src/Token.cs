@@ -97,8 +97,7 @@ namespace Sentron
         {
             // The text has at most 4 characters and is forced to upper case by the box. An empty
             // box is sent as it is, with no check here.
-            string token = textBoxToken.Text;
-            _painel.ExcluiEquipamento(token);
+            _painel.ExcluiEquipamento(textBoxToken.Text);
             // The dialog closes whatever the principal does with the token. The Enter key also
             // reaches this handler through AcceptButton.
             Close();
